@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+using TAX.HTKK.Utilities.Entity;
+
+namespace HTKK
+{    
+    public partial class frmWinToKhai : Form
+    {
+        
+    }
+}
