@@ -1,7 +1,6 @@
 using System;
 
 using Foundation.Base;
-using Foundation.Data;
 
 namespace Foundation.Utility
 {

@@ -1,7 +1,6 @@
 using System;
 
 using Foundation.Base;
-using Foundation.Log;
 
 namespace Foundation.Utility
 {
