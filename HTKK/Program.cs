@@ -11,6 +11,7 @@ namespace HTKK
             Environment.CurrentDirectory = Application.StartupPath;
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new HTKK.Forms.frmFormStart());
         }
     }
 }

@@ -1,10 +1,8 @@
 using System;
 using System.Reflection;
 using System.Windows.Forms;
-using TAX.HTKK.Utilities;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities.Controls;
-using TAX.HTKK.Utilities.Implement;
+using TAX.HTKK.Utilities.Control;
 using System.Drawing;
 using System.Xml;
 using System.IO;

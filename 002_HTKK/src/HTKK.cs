@@ -14,11 +14,8 @@ namespace HTKK
     using System.Xml;
     using System.Xml.Serialization;
     using TAX.HTKK.Business;
-    using TAX.HTKK.Utilities;
     using TAX.HTKK.Utilities.Core;
-    using TAX.HTKK.Utilities.DAO;
     using TAX.HTKK.Utilities.Entity;
-    using TAX.HTKK.Utilities.Signature;
 
     public partial class frmHTKKPeriod : Form
     {

@@ -3,7 +3,6 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Xml;
-using TAX.HTKK.Utilities;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
 

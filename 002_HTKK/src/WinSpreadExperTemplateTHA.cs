@@ -13,7 +13,6 @@ using TAX.HTKK.Utilities.Core;
 using System.Reflection;
 using TAX.HTKK.Business;
 using TAX.HTKK.Utilities.Entity;
-using TAX.HTKK.Utilities.Core.HTKKValidate;
 
 namespace HTKK
 {

@@ -6,12 +6,10 @@ namespace HTKK
 	using System.Reflection;
 	using System.Windows.Forms;
 	using TAX.HTKK.Utilities.Core;
-	using TAX.HTKK.Utilities.Implement;
 	using TAX.HTKK.Business;
 	using TAX.HTKK.ComputeHash;
 
 	using TAX.HTKK.Utilities.Control;
-	using TAX.HTKK.Utilities.Control.FPSpreadADO;
 	using FarPoint.Win.Spread;
 	using HTKK.Forms.Controls;
 

@@ -14,17 +14,9 @@ namespace HTKK
     using System.Windows.Forms;
     using System.Xml;
     using TAX.HTKK.Business;
-    using TAX.HTKK.Common.Constants;
-    using TAX.HTKK.Common.Forms;
-    using TAX.HTKK.Common.UserControls;
     using TAX.HTKK.ComputeHash;
-    using TAX.HTKK.Utilities;
-    using TAX.HTKK.Utilities.Common;
-    using TAX.HTKK.Utilities.Controls;
+    using TAX.HTKK.Utilities.Control;
     using TAX.HTKK.Utilities.Core;
-    using TAX.HTKK.Utilities.ExceptionCatcher;
-    using TAX.HTKK.Utilities.PrintObjects;
-    using TAX.HTKK.Utilities.UCOThers;
 
     public partial class WinFnProcess
     {

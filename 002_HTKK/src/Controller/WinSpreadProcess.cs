@@ -1,4 +1,3 @@
-using Interop.TBARCODE5Lib;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -7,11 +6,7 @@ using System.Windows.Forms;
 using System.Xml;
 using TAX.HTKK.Business;
 using TAX.HTKK.ComputeHash;
-using TAX.HTKK.Utilities;
 using TAX.HTKK.Utilities.Control;
-using TAX.HTKK.Utilities.Control.WebService;
-using TAX.HTKK.Utilities.Control.WebService.Request;
-using TAX.HTKK.Utilities.Control.WebService.Response;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
 using System.Management;

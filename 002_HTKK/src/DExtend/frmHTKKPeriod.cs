@@ -7,35 +7,13 @@ using System.Data.SqlClient;
 using TAX.HTKK.Utilities.Control;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Business;
-using HTKK.DExtend.frm;
-using HTKK.Classes;
 
 namespace HTKK
 {
     public partial class frmHTKKPeriod : System.Windows.Forms.Form
     {
-        private MaskedTextBox mskNgayLapKHBS;
-        private Panel pnNam;
-        private MaskedTextBox mskYear;
-        private Panel pnNgay;
-        private MaskedTextBox mskDay;
-        private ComboBox cbbQuy;
-        private Panel pnThang;
-        private MaskedTextBox mskMonth;
-        private ComboBox cboNganhKD;
-        private Panel pnDenThang;
-        private MaskedTextBox mskDenThang;
-        private Panel pnDenNgay;
-        private MaskedTextBox mskDenNgay;
-        private Panel pnTuThang;
-        private MaskedTextBox mskTuThang;
-        private Panel pnTuNgay;
-        private MaskedTextBox mskTuNgay;
-        private CheckBox chkTuQuyDenQuy;
-        private ComboBox cboKieuKy;
-        private ComboBox cbMaHSDNHT_DADT;
 
-        private static string menuID;
+        private string menuID;
         #region Events
 
         private void mskTuThang_Leave(object sender, EventArgs e)

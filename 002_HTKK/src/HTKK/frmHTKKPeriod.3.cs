@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Forms;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities.Container;
 using TAX.HTKK.Utilities.Entity;
-using TAX.HTKK.Utilities.Language;
 using System.IO;
 
 namespace HTKK {

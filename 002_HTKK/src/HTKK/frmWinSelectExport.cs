@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 
-using TAX.HTKK.Utilities;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
 using TAX.HTKK.Utilities.Control;

@@ -11,7 +11,6 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using Microsoft.Win32;
 using TAX.HTKK.Business;
-using TAX.HTKK.Utilities;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Control;
 using System.Linq;

@@ -8,29 +8,9 @@ using System.Xml;
 using System.Xml.XPath;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
-using HTKKBS;
 using TAX.HTKK.Business;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
-using TAX.HTKK.Utilities.Entity.PhuLuc;
-using TAX.HTKK.Utilities.Entity.PhuLuc.PhuLuc05;
-using TAX.HTKK.Utilities.Entity.ToKhai;
-using TAX.HTKK.Utilities.Entity.ToKhai.ToKhai03;
-using TAX.HTKK.Utilities.Entity.ToKhai.ToKhai04;
-using TAX.HTKK.Utilities.Entity.ToKhai.ToKhai07;
-using TAX.HTKK.Utilities.Entity.ToKhai.ToKhai08;
-using TAX.HTKK.Utilities.Entity.ToKhai.ToKhai10;
-using TAX.HTKK.Utilities.Entity.ToKhai.ToKhai10.ToKhai10_A;
-using TAX.HTKK.Utilities.Entity.ToKhai.ToKhai10.ToKhai10_B;
-using TAX.HTKK.Utilities.Entity.ToKhai.ToKhai10.ToKhai10_C;
-using TAX.HTKK.Utilities.Entity.ToKhai.ToKhai10.ToKhai10_D;
-using TAX.HTKK.Utilities.Entity.XET;
-using TAX.HTKK.Utilities.FixedAsset;
-using TAX.HTKK.Utilities;
-using TAX.HTKK.Utilities.Entity.ToKhai.ToKhai21;
-using TAX.HTKK.Utilities.Entity.ToKhai.ToKhai23;
-using TAX.HTKK.Utilities.Entity.ToKhai.ToKhai25;
-using TAX.HTKK.Utilities.Entity.ToKhai.ToKhai31;
 
 namespace HTKK
 {

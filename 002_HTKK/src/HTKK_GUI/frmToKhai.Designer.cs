@@ -1,18 +1,11 @@
 using FarPoint.Win.Spread.CellType;
-using HTKK_GUI;
-using HTKK_GUI.Base;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using HTKK.Business.TaxXmlBusiness;
-using HTKK_GUI.ViewModel;
-using Interop.TBARCODE5Lib;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Model;
-using HTKK_GUI.Custom;
 using System.Drawing.Drawing2D;
 using FarPoint.Win;
-using FarPoint.Win.Spread.Print;
 using System.Collections.Generic;
 using System.Security;
 

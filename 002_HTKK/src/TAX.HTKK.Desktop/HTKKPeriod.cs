@@ -11,11 +11,7 @@ using Microsoft.Win32;
 using System.Text.RegularExpressions;
 
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities.Plugin;
 
-using TAX.HTKK.Utilities.Constants;
-using TAX.HTKK.Utilities.Core.Validation;
-using TAX.HTKK.Utilities.Properties;
 
 
 namespace HTKK

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Management;
 
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities.Utility;
 using TAX.HTKK.Utilities.Control;
 using TAX.HTKK.Utilities.Entity;
 using TAX.HTKK.Business;

@@ -6,15 +6,12 @@ using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Business;
 using System.Data.SqlClient;
 using System.Data.Odbc;
-using TPM = TAX.HTKK.Utilities.Core.ThreadPoolManager;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography.X509Certificates;
 using System.Web;
 using FarPoint.Win.Spread;
 using TAX.HTKK.Utilities.Control;
 using TAX.HTKK.Utilities.Entity;
-using TAX.HTKK.Utilities.Core.Viettel;
-using TAX.HTKK.Utilities.Control.Configuration;
 namespace HTKK
 {
     public partial class frmHTKKPeriod : Form
@@ -22,8 +19,6 @@ namespace HTKK
 
         #region Form event
 
-        private static string menuID;
-        private static String startDate;
 
 
         private bool CheckPeriodBctc(HTKKPeriodInfo periodInfo, FpSpread winFpSpread)

@@ -15,7 +15,7 @@ using FarPoint.Win.Spread;
 
 namespace HTKK
 {
-    public class WinFnProcess
+    public partial class WinFnProcess
     {
         public static void ConverDataVb6(string pathDataFileOld, out string listFileError)
         {

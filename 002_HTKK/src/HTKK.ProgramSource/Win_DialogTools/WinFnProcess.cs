@@ -9,7 +9,6 @@ using System.Security;
 using System.Drawing;
 
 using FarPoint.Win.Spread;
-using TAX.HTKK.Utilities;
 using TAX.HTKK.Utilities.Entity;
 using System.Windows.Forms;
 using TAX.HTKK.Utilities.Core;

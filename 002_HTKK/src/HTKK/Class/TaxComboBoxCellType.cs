@@ -7,7 +7,7 @@ namespace HTKK.Class
 {
     public class TaxComboBoxCellType : ComboBoxCellType
     {
-        public override object IsReservedLocation(Graphics g, int x, int y, Rectangle rc, Appearance appearance, object value, float zoomFactor)
+        public override object IsReservedLocation(Graphics g, int x, int y, Rectangle rc, FarPoint.Win.Spread.Appearance appearance, object value, float zoomFactor)
         {
             return null;
         }

@@ -4,9 +4,7 @@ using FarPoint.Win.Spread;
 using System.Windows.Forms;
 using System.Collections.Generic;
 //Using project
-using HTKK.Forms.Daily;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Business.Function;
 using TAX.HTKK.Utilities.Control;
 using TAX.HTKK.Utilities.Entity;
 using System.ComponentModel;

@@ -8,7 +8,6 @@ using TAX.HTKK.Utilities.Core;
 using System.Windows.Forms;
 using TAX.HTKK.Utilities.Control;
 using System.Xml;
-using TAX.HTKK.Utilities;
 using System.Reflection;
 using Ionic.Zip;
 namespace HTKK

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Xml;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities;
 using System.IO;
 using FarPoint.Win.Spread;
 using TAX.HTKK.Utilities.Control;
@@ -16,8 +15,6 @@ namespace HTKK
     public partial class frmHTKKPeriod : Form
     {
         #region check ky khac
-        private String strKieuKy;
-        private String strDataFileToKhaiChinh;
         private bool CheckPeriodKhbs(HTKKPeriodInfo periodInfo, string strDataFileToKhaiChinh)
         {
             bool check = true;
@@ -693,36 +690,7 @@ namespace HTKK
                 mskNgayPS.Text = strValueReplace;
             }
         }
-        private Panel pnVT2_PhuLucKeKhai;
-        private FpSpread axfpsPhuLuc;
-        private Panel pnVT1_1CheckBox;
-
-        private CheckBox ckNam;
-        private CheckBox chkTKhaiLanXB;
-        private CheckBox chkTKKy;
-        private CheckBox chkTKQuy;
-        private CheckBox chkTkhaiThang;
-        private Panel pnQuyetToan_LienTuc;
-        private ComboBox cbbKy;
-        private MaskedTextBox mskYear;
-        private MaskedTextBox mskDay;
-        private ComboBox cbbQuy;
-        private MaskedTextBox mskMonth;
-        private Panel pnVT1_5DanhMucNghe;
-        private ComboBox cboNganhKD;
-        private MaskedTextBox mskDenThang;
-        private MaskedTextBox mskDenNgay;
-        private MaskedTextBox mskTuThang;
-        private MaskedTextBox mskTuNgay;
-        private TextBox txtLanXuatBan;
-        private TextBox txtLan;
-        private CheckBox chk_CoSoThanhLap;
-        private Label lbNgayPS;
-        private MaskedTextBox mskNgayPS;
-        private static string menuID;
-        private static string startDate;
-        private int ctrPadR;
-        private ComboBox cbMaHSDNHT_DADT;
+        private string startDate;
 
     }
 

@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using System;
 using System.Linq;
-using TAX.HTKK.Utilities;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
 using FarPoint.Win.Spread;

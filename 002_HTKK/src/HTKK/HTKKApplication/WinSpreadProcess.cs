@@ -7,11 +7,9 @@ using System.Reflection;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 
-using TAX.HTKK.Utilities;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
 using TAX.HTKK.Business;
-using TAX.HTKK.Business.DAO;
 using System.Xml;
 using System.Text.RegularExpressions;
 using System.Globalization;

@@ -9,7 +9,6 @@ namespace HTKK
   using TAX.HTKK.Business;
   using TAX.HTKK.Utilities.Core;
   using TAX.HTKK.Utilities.Entity;
-  using TAX.HTKK.Utilities;
   using System.Reflection;
   using FarPoint.Win.Spread.CellType;
   

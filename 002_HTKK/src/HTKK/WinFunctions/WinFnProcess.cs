@@ -7,7 +7,6 @@ using System.IO;
 using FarPoint.Win.Spread.Model;
 using TAX.HTKK.Business;
 using System.Xml;
-using CommonBusiness=TAX.HTKK.Business.CommonBusiness;
 using System.Runtime.CompilerServices;
 using System.Reflection;
 using TAX.HTKK.Utilities.Core;

@@ -2,16 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using HTKK.Properties;
 using TAX.HTKK.Business;
-using TAX.HTKK.Utilities;
 using TAX.HTKK.Utilities.Control;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities.Core.KeKhaiThueThuNhapCaNhan05_KK_TNCN;
 using TAX.HTKK.Utilities.Entity;
-using TAX.HTKK.Utilities.Entity.QuyetToanThueTNCN_2012.Entity;
-using TAX.Languages;
-using TBarCodeLib;
 
 namespace HTKK
 {

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using TAX.HTKK.Utilities.Entity;
 using TAX.HTKK.Utilities.Core;
 using FarPoint.Win.Spread;
-using TAX.HTKK.Utilities.Implement;
 using System.Xml;
 using FarPoint.Win.Spread.CellType;
 using System.Drawing;

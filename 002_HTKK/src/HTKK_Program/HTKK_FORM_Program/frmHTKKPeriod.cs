@@ -10,15 +10,12 @@ using FarPoint.Win.Spread.CellType;
 
 using TAX.HTKK.Business;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities.Utils;
 using System.Xml.XPath;
 using System.Xml.Schema;
 using FarPoint.Win.Spread.Model;
 using TAX.HTKK.ComputeHash;
 using Ionic.Zip;
 using FarPoint.Excel;
-using HTKK.Controls;
-using HTKK.Controls.PhuLucSpread;
 
 namespace HTKK {
     public partial class frmHTKKPeriod : Form {

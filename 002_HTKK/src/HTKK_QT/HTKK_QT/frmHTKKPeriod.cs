@@ -13,8 +13,6 @@ using TAX.HTKK.ComputeHash;
 using TAX.HTKK.Utilities.Entity;
 using TAX.HTKK.Utilities.Control;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities.Common;
-using HTKK.Entity;
 
 namespace HTKK
 {

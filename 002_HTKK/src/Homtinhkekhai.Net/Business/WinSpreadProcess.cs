@@ -2,11 +2,9 @@ using System;
 using TAX.HTKK.Utilities.Entity;
 using FarPoint.Win.Spread;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities;
 using FarPoint.Win.Spread.CellType;
 using System.Linq;
 using System.Reflection;
-using TAX.HTKK.Utilities.Entity.Enums;
 
 namespace HTKK
 {

@@ -20,7 +20,6 @@ using FarPoint.Excel;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using HTKK.common;
 using FarPoint.Win.Spread.CellType;
 using TAX.HTKK.Utilities.Entity;
 #endregion

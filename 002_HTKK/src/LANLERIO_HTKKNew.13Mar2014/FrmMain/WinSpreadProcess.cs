@@ -6,7 +6,6 @@ using System.Xml;
 using TAX.HTKK.Utilities.Entity;
 using System.Collections.Generic;
 using FarPoint.Win.Spread.CellType;
-using HTKK.Core;
 using TAX.HTKK.Business;
 using FarPoint.Win.Spread;
 using System.Linq;

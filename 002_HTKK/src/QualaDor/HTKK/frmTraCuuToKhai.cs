@@ -12,18 +12,10 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml;
-using HTKK.BankServices;
-using HTKK.Interfaces;
-using HTKK.Properties;
-using HTKK.Utilities;
 using TAX.HTKK.Business;
-using TAX.HTKK.Business.Services;
-using TAX.HTKK.Utilities;
 using TAX.HTKK.Utilities.Control;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities.DAO;
 using TAX.HTKK.Utilities.Entity;
-using TAX.HTKK.Utilities.Implement;
 
 #endregion
 
@@ -380,7 +372,7 @@ namespace HTKK
                 DropSacThue.Items.Clear();
                 Dictionary<string, string> tmp = new Dictionary<string, string>();
                 tmp.Add("-1", "Tất cả");
-                DropSacThue.Items.Add(new er<string, string>("Tất cả", "-1"));
+                DropSacThue.Items.Add(new KeyValuePair<string, string>("Tất cả", "-1"));
                 foreach (KeyValuePair<string, string> kvp in data)
                 {
                     tmp.Add(kvp.Key, kvp.Value.ToString().Split('$')[0]);
@@ -411,7 +403,7 @@ namespace HTKK
                     if ((isFisrtLoad))
                     {
                         tmp.Add("-1", "Tất cả");
-                        DropLoaiToKhai.Items.Add(new er<string, string>("Tất cả", "-1"));
+                        DropLoaiToKhai.Items.Add(new KeyValuePair<string, string>("Tất cả", "-1"));
                     }
 
                     foreach (KeyValuePair<string, HTKKTraCuuInfo> kvp in data)
@@ -424,7 +416,7 @@ namespace HTKK
                 }
                 if (!HTKKFormater.isNullString(strDropTK))
                 {
-                    DropLoaiToKhai.Items.Add(new er<string, string>(strDropTK, "-2"));
+                    DropLoaiToKhai.Items.Add(new KeyValuePair<string, string>(strDropTK, "-2"));
                 }
             }
             catch (Exception ex)

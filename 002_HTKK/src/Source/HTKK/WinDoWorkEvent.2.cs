@@ -6,9 +6,7 @@ using System.Reflection;
 
 using TAX.HTKK.Utilities.Entity;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities;
-using TAX.HTKK.Utilities.Resource;
-using TAX.HTKK.Utilities.Controls;
+using TAX.HTKK.Utilities.Control;
 
 namespace HTKK
 {

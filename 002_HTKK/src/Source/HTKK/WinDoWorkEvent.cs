@@ -1,4 +1,3 @@
-using helper;
 using Ionic.Zip;
 using System;
 using System.Collections.Generic;
@@ -20,8 +19,6 @@ using TAX.HTKK.Business;
 using TAX.HTKK.ComputeHash;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
-using TDiep;
-using TDiep.VanConTrap;
 using FarPoint.Win.Spread;
 
 namespace HTKK{

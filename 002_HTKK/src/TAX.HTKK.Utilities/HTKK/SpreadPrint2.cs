@@ -243,7 +243,7 @@ namespace HTKK
                         barcode5.Text = currentIdxBarcode < arrBarcode.Length ? arrBarcode[currentIdxBarcode] : string.Empty;
 
                         IntPtr hDc = e.Graphics.GetHdc();
-                        barcode5.BCDraw(hDc.ToInt32(), x, 50, width, 420);
+                        barcode5.BCDraw(hDc, x, 50, width, 420);
                         e.Graphics.ReleaseHdc();
                         currentIdxBarcode++;
                     }

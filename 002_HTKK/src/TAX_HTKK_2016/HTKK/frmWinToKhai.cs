@@ -13,14 +13,11 @@ using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using Ionic.Zip;
 using TAX.HTKK.Business;
-using TAX.HTKK.Utilities;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
 using System.Security.Cryptography.Xml;
-using TAX.HTKK.Utilities.Resources;
 using System.Security.Cryptography;
 using System.Runtime.Serialization.Formatters.Binary;
-using TAX.HTKK.Utilities.Core.Sign;
 using System.Management;
 using TBARCODE5Lib;
 

@@ -9,28 +9,15 @@ using System.Linq;
 using FarPoint.Excel;
 
 
-using TAX.HTKK.Utilities.Excel;
 
-using HTKK.UI.HTKKDatePicker;
-using HTKK.Utilities.NLogHelper;
 
-using TAX.HTKK.Utilities.Excel.FarpointProvider;
-using TAX.HTKK.Utilities.Excel.FarpointProvider.CellType;
 
 using TAX.HTKK.Utilities.Entity;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Business;
-using HTKK.Compute;
-using TAX.HTKK.Utilities.Language;
-using TAX.HTKK.Utilities.Core.CertificateComputer;
-using TAX.HTKK.Business.Procedure;
 
-using TAX.HTKK.Utilities.Models;
-using TAX.HTKK.Utilities.Models.BaseModels;
 using System.Linq.Expressions;
 
-using HTKK.Models;
-using TAX.HTKK.Business.Act;
 
 
 namespace HTKK

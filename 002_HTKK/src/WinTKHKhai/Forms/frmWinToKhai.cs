@@ -12,20 +12,10 @@ using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 
 using HTKK.Forms;
-using HTKK.Forms.GTGT;
-using HTKK.Forms.TNCN;
-using HTKK.Forms.TNDN;
-using HTKK.Properties;
 
-using TAX.HTKK.Utilities;
-using TAX.HTKK.Utilities.Utils;
 using TAX.HTKK.Utilities.Entity;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities.Config;
 using TAX.HTKK.Business;
-using TAX.HTKK.Business.Interface;
-using TAX.HTKK.Business.HTKK_BPhi;
-using TAX.HTKK.Business.HTKK_GTGT;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 

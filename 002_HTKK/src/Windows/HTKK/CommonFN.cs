@@ -7,20 +7,12 @@ using System.Linq;
 using System.Management;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using System.Xml;
 using System.Xml.Linq;
 using TAX.HTKK.Business;
-using TAX.HTKK.Business.Data;
-using TAX.HTKK.Business.Data.DAL;
-using TAX.HTKK.Business.Data.Entity;
-using TAX.HTKK.Business.Modules;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities.Core.Commons;
-using TAX.HTKK.Business.TaxHttpWebRequest;
-using TAX.ERP;
 using System.Data.Odbc;
 namespace HTKK
 {

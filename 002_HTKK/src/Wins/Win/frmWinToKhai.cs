@@ -3,14 +3,12 @@ using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Business;
-using TAX.HTKK.Business.Collections;
 
 namespace HTKK
 {
-    public class frmWinToKhai : System.Windows.Forms.Form
+    public partial class frmWinToKhai : System.Windows.Forms.Form
     {
 
-        private FarPoint.Win.Spread.FpSpread winFpSpread;
 
         #region Event method
 

@@ -11,7 +11,6 @@ using FarPoint.Win.Spread.CellType;
 using TAX.HTKK.Business;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
-using TAX.HTKK.Utilities;
 using System.Xml.Linq;
 using System.Management;
 

@@ -1,6 +1,5 @@
 using System;
 using TAX.HTKK.Business;
-using TAX.HTKK.Utilities;
 using TAX.HTKK.Utilities.Core;
 using System.Security.Cryptography;
 using System.Windows.Forms;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities.ControlStyles;
 using TAX.HTKK.Utilities.Entity;
 using System.Text.RegularExpressions;
 using System.Xml;

@@ -10,7 +10,6 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using TAX.HTKK.ComputeHash;
 using TAX.HTKK.Business;
-using TAX.HTKK.Utilities;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
 using FarPoint.Win.Spread;

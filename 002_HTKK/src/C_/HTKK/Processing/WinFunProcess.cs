@@ -8,14 +8,8 @@ using System.Xml;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Model;
 using TAX.HTKK.Business;
-using TAX.HTKK.Business.Htkk_Mssql;
-using TAX.HTKK.Business.Htkk_XML;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
-using TAX.HTKK.Utilities.Mess;
-using TAX.HTKK.Utilities.Utility;
-using TAX.HTKK.Utilities.Core.Services;
-using TAX.HTKK.Utilities.Entity.Service;
 
 namespace HTKK
 {

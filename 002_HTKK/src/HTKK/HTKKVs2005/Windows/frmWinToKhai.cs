@@ -10,15 +10,11 @@ using System.Security.Principal;
 
 using System.Reflection;
 
-using TAX.HTKK.Utilities;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Control;
 using TAX.HTKK.Utilities.Entity;
-using TAX.HTKK.Utilities.Client;
-using TAX.HTKK.Utilities.Service.Proxy_TCTWS;
 
 using TAX.HTKK.Business;
-using TAX.HTKK.Business.Proxy;
 
 using FarPoint.Win;
 using FarPoint.Win.Spread;

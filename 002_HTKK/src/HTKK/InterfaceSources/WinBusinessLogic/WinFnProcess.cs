@@ -4,7 +4,6 @@ using System.Text;
 using System.IO;
 using TAX.HTKK.Utilities.Core;
 using System.Reflection;
-using TAX.HTKK.Business.Common;
 using System.Data.OleDb;
 
 namespace HTKK

@@ -16,7 +16,6 @@ using System.Data;
 
 using TAX.HTKK.Business;
 
-using HTKK.Properties;
 
 namespace HTKK
 {

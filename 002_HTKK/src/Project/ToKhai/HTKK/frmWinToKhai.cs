@@ -9,7 +9,6 @@ namespace HTKK
     using System.Windows.Forms;
     using System.Xml;
     using TAX.HTKK.Business;
-    using TAX.HTKK.Utilities;
     using TAX.HTKK.Utilities.Core;
     using TAX.HTKK.Utilities.Entity;
 

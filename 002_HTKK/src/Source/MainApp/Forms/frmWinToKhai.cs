@@ -10,27 +10,17 @@ using System.Xml.XPath;
 using System.Reflection;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
-using FarPoint.CalcEngine;
 using FarPoint.Excel;
 using HTKK.Forms.Controls;
-using HTKK.Forms.Menu;
-using HTKK.Controller;
-using TAX.HTKK.Utilities;
 using TAX.HTKK.Business;
 using TAX.HTKK.Utilities.Control;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
-using TAX.HTKK.Business.Entity;
-using TAX.HTKK.Business.SQLite;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.CodeDom.Compiler;
 using System.Drawing;
 using Ionic.Zip;
-using HTKK.GlobalData;
-using TAX.HTKK.Business.List;
-using FarPoint.Win.Spread.UndoRedo;
-using TAX.HTKK.Utilities.Schema.XmlPackage;
 
 namespace HTKK
 {

@@ -6,11 +6,8 @@ using System.Windows.Forms;
 using System.Globalization;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
-using HTKK.ICTLib;
-using TAX.HTKK.Core.DataStructure;
 using TAX.HTKK.Utilities.Entity;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Business.BLL;
 
 namespace HTKK
 {
@@ -372,7 +369,7 @@ namespace HTKK
             {
                 // cắt chuỗi cell
                 string[] cellArr = cellIndex.Split('_');
-                return sView.GetText((int.Parse(cellArr[1]) - 1), HTKKFile.ColumnLettersToIndex(cellArr[0]));
+                return sView.GetText((int.Parse(cellArr[1]) - 1), HTKKFile.ColumnLettersToIndex(cellArr[0]) - 1);
             }
             catch (Exception ex)
             {
@@ -569,7 +566,7 @@ namespace HTKK
 
                 StyleInfo stInfor = new StyleInfo();
                 stInfor.BackColor = System.Drawing.Color.White;
-                sView.SetStyleInfo(int.Parse(cellArr[1]), HTKKFile.ColumnLettersToIndex(cellArr[0]), stInfor);
+                sView.SetStyleInfo(int.Parse(cellArr[1]) - 1, HTKKFile.ColumnLettersToIndex(cellArr[0]) - 1, stInfor);
             }
             catch (Exception ex)
             {

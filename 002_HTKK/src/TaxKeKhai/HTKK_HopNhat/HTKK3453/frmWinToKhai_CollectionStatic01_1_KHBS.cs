@@ -10,12 +10,9 @@ namespace HTKK
     using System.Windows.Forms;
     using System.Threading;
     using System.Xml;
-    using TAX.HTKK.Utilities;
     using TAX.HTKK.Utilities.Entity;
     using TAX.HTKK.Utilities.Core;
-    using TAX.HTKK.Utilities.Resource;
     using TAX.HTKK.Business;
-    using TAX.HTKK;
 
 
     public partial class frmWinToKhai : Form

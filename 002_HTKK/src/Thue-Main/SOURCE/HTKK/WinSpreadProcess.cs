@@ -11,15 +11,8 @@ using System.Windows.Forms;
 using System.Xml;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
-using HTKK.FileCXL2;
-using HTKK.FileTHU;
-using HTKK.FileTmk;
-using HTKK.FileTmk.TKTNCTNamKK;
-using HTKK.FileTT105;
-using HTKKCommon;
 using HTKKDanhmuc;
 using HTKKSerializer;
-using HTKK_AzureSign;
 using TAX.HTKK.Business;
 using TAX.HTKK.Utilities.Core;
 

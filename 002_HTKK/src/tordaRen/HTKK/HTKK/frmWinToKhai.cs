@@ -1,6 +1,5 @@
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
-using HTKK.Overrides;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,10 +12,6 @@ using TAX.HTKK.Business;
 using TAX.HTKK.Utilities.Control;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
-using TAX.HTKK.Utilities.HTKKContants;
-using TAX.HTKK.Utilities.Object;
-using TAX.HTKK.Utilities.Report;
-using TAX.HTKK.Utilities.Service;
 
 namespace HTKK
 {

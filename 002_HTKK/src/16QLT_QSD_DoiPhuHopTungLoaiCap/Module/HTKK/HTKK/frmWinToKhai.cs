@@ -6,27 +6,16 @@ using System.Windows.Forms;
 using System.Xml;
 using FarPoint.Excel;
 using FarPoint.Win.Spread;
-using HTKK.Business;
-using HTKK.Utils;
 using Ionic.Zip;
-using TAX.HTKK.Appl.UserControls;
-using TAX.HTKK.Business.SpreadHelper;
-using TAX.HTKK.Utilities;
-using TAX.HTKK.Utilities.ComUtil;
 using TAX.HTKK.Utilities.Entity;
-using TAX.HTKK.Utilities.Spread;
-using TBarCode5Lib;
 using System.IO.Compression;
 using System.Web.Services;
-using TAX.HTKK.Appl.WebService;
-using TAX.HTKK.ComputeHash.ComputeHash;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
 using System.Management;
 using System.Net.NetworkInformation;
 using System.Net.Security;
-using TAX.HTKK.Business.HTKKLog;
 namespace HTKK
 {
     /// <summary>

@@ -10,18 +10,11 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using TAX.HTKK.Business;
-using TAX.HTKK.Business.Clients;
-using TAX.HTKK.Business.CMC;
-using TAX.HTKK.Utilities;
-using Tinh.TongHopKHBS;
 using System.Diagnostics;
 using TAX.HTKK.Utilities.Entity;
 using Ionic.Zip;
 using TAX.HTKK.ComputeHash;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities.Data.HTKKFileManager;
-using TAX.HTKK.Utilities.Data.DbInit;
-using TAX.HTKK.Utilities.Data;
 using System.Linq;
 using TAX.HTKK.Utilities.Control;
 

@@ -7,14 +7,10 @@ using FarPoint.Win.Spread;
 using System.Windows.Forms;
 using System.Xml;
 using FarPoint.Win.Spread.CellType;
-using HTKK.Classes.Config;
-using HTKK.Classes.GeneralFunction;
 using TAX.HTKK.Business;
 using TAX.HTKK.ComputeHash;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities.Data;
 using TAX.HTKK.Utilities.Entity;
-using TAX.HTKK.Utilities.Utility;
 
 namespace HTKK
 {

@@ -1,12 +1,7 @@
 namespace HTKK
 {
-    using HTKK.Core;
-    using HTKKException;
-    using HTKKFileBUS;
     using HTKKDanhmuc;
-    using HTKKStartUp;
     using System;
-    using TAX.HTKK;
     using TAX.HTKK.Business;
     using TAX.HTKK.Utilities.Core;
     using System.Collections.Generic;

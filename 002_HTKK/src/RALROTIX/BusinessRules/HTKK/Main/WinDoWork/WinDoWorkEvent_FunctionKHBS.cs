@@ -1,9 +1,7 @@
 using System;
 using System.Reflection;
 using System.Collections;
-using TAX.HTKK.Utilities;
 using System.Windows.Forms;
-using TAX.HTKK.Utilities.Log;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using System.Xml;
