@@ -14,6 +14,7 @@ namespace FarPoint.Win.Spread
         private SheetView editSheet;
         private int editRow, editCol;
         private string editOriginal;
+        private BaseCellType editType;
         private bool stopping;
 
         /// <summary>The in-place editor while a cell is edited (a GeneralEditor, MaskEditor or FpCombo), else null.</summary>
@@ -79,7 +80,8 @@ namespace FarPoint.Win.Spread
             {
                 GeneralEditor t = new GeneralEditor();
                 TextCellType tt = ct as TextCellType;
-                if (tt != null && tt.Multiline) { t.Multiline = true; t.WordWrap = tt.WordWrap; }
+                GeneralCellType gt = ct as GeneralCellType;
+                if (tt != null && tt.Multiline || gt != null && gt.WordWrap) { t.Multiline = true; t.WordWrap = tt == null || tt.WordWrap; }
                 if (tt != null && tt.MaxLength > 0) t.MaxLength = tt.MaxLength;
                 t.Text = typed ?? text;
                 ed = t;
@@ -92,6 +94,9 @@ namespace FarPoint.Win.Spread
             editRow = r;
             editCol = c;
             editOriginal = text;
+            // CellType.CancelEditing() closes this editor unsaved.
+            editType = ct as BaseCellType;
+            if (editType != null) editType.CancelEditor = () => StopEditing(false);
             ShowCell(r, c);
             PositionEditor();
             Controls.Add(ed);
@@ -151,6 +156,8 @@ namespace FarPoint.Win.Spread
                 if (EditModeOff != null) EditModeOff(this, EventArgs.Empty);
                 editor = null;
                 editSheet = null;
+                if (editType != null) editType.CancelEditor = null;
+                editType = null;
                 Controls.Remove(ed);
                 ed.Dispose();
                 if (hadFocus) Focus();

@@ -66,7 +66,7 @@ namespace FarPoint.Win.Spread
                 PrinterSettings ps = new PrinterSettings();
                 if (ps.IsValid) r = new Rectangle(0, 0, ps.DefaultPageSettings.PaperSize.Width, ps.DefaultPageSettings.PaperSize.Height);
             }
-            catch (Exception) { }
+            catch (Exception) { } // no printer set up: A4
             if (sv.PrintInfo != null && sv.PrintInfo.Orientation == PrintOrientation.Landscape) r = new Rectangle(0, 0, r.Height, r.Width);
             return r;
         }
@@ -107,6 +107,7 @@ namespace FarPoint.Win.Spread
                 PrintMargin m = pi.Margin ?? new PrintMargin();
                 float footer = Math.Max(m.Bottom, FooterHeight() + m.Footer), header = Math.Max(m.Top, HeaderHeight() + m.Header);
                 content = RectangleF.FromLTRB(rect.Left + m.Left, rect.Top + header, rect.Right - m.Right, rect.Bottom - footer);
+                if (content.Width <= 0 || content.Height <= 0) content = rect; // margins wider than the rectangle
 
                 bool showCol = pi.ShowColumnHeader == PrintHeader.Show || pi.ShowColumnHeader == PrintHeader.Inherit && sv.ColumnHeader.Visible;
                 bool showRow = pi.ShowRowHeader == PrintHeader.Show || pi.ShowRowHeader == PrintHeader.Inherit && sv.RowHeader.Visible;
@@ -158,20 +159,8 @@ namespace FarPoint.Win.Spread
                 using (Pen line = new Pen(Color.Black, 0))
                 using (Font f = new Font("Arial", 8f))
                 {
-                    if (colHeaderHeight > 0)
-                        foreach (RowCol c in cols)
-                        {
-                            RectangleF rc = new RectangleF(c.Pos, 0, c.Size, colHeaderHeight);
-                            g.DrawRectangle(line, rc.X, rc.Y, rc.Width, rc.Height);
-                            DrawText(g, ColumnLabel(sv, c.Index), f, Color.Black, rc, CellHorizontalAlignment.Center, CellVerticalAlignment.Center, false);
-                        }
-                    if (rowHeaderWidth > 0)
-                        foreach (RowCol r in rows)
-                        {
-                            RectangleF rc = new RectangleF(0, r.Pos, rowHeaderWidth, r.Size);
-                            g.DrawRectangle(line, rc.X, rc.Y, rc.Width, rc.Height);
-                            DrawText(g, (r.Index + 1).ToString(), f, Color.Black, rc, CellHorizontalAlignment.Center, CellVerticalAlignment.Center, false);
-                        }
+                    if (colHeaderHeight > 0) DrawHeaderCells(g, sv, cols, false, 0, colHeaderHeight, f, line);
+                    if (rowHeaderWidth > 0) DrawHeaderCells(g, sv, rows, true, 0, rowHeaderWidth, f, line);
                     if (pi.ShowBorder) g.DrawRectangle(line, 0, 0, width, y);
                 }
                 g.Restore(st);

@@ -125,20 +125,6 @@ namespace FarPoint.Win.Spread
             return n > 1;
         }
 
-        private float TotalHeight(SheetView sv)
-        {
-            float h = 0;
-            for (int r = 0; r < sv.RowCount; r++) if (RowShown(sv, r)) h += sv.Rows[r].Height;
-            return h;
-        }
-
-        private float TotalWidth(SheetView sv)
-        {
-            float w = 0;
-            for (int c = 0; c < sv.ColumnCount; c++) if (ColumnShown(sv, c)) w += sv.Columns[c].Width;
-            return w;
-        }
-
         /// <summary>Places the scroll bars, the tabs, the headers and the cells in the client area.</summary>
         private void LayoutParts()
         {
@@ -152,7 +138,7 @@ namespace FarPoint.Win.Spread
             bool vbar = VerticalScrollBarPolicy == ScrollBarPolicy.Always, hbar = HorizontalScrollBarPolicy == ScrollBarPolicy.Always;
             if (sv != null)
             {
-                float th = TotalHeight(sv), tw = TotalWidth(sv);
+                float th = Offset(sv, 0, sv.RowCount, true), tw = Offset(sv, 0, sv.ColumnCount, false);
                 for (int pass = 0; pass < 2; pass++)
                 {
                     int h = inner.Height - chh - (hbar || tabs ? sbh : 0), w = inner.Width - rhw - (vbar ? sbw : 0);
@@ -175,31 +161,17 @@ namespace FarPoint.Win.Spread
             HorizontalScrollBar.Visible = hbar;
         }
 
-        /// <summary>Rows of a sheet shown from a row down a given height: index, top and height of each.</summary>
-        private static List<RowCol> RowsFrom(SheetView sv, int first, float top, float height)
+        /// <summary>Rows (columns) of a sheet shown from one on, over a length: index, position and size of each.</summary>
+        private static List<RowCol> Shown(SheetView sv, bool rows, int first, float start, float length)
         {
             List<RowCol> list = new List<RowCol>();
-            float y = top;
-            for (int r = Math.Max(0, first); r < sv.RowCount && y < top + height; r++)
+            float pos = start;
+            for (int i = Math.Max(0, first); i < (rows ? sv.RowCount : sv.ColumnCount) && pos < start + length; i++)
             {
-                if (!RowShown(sv, r)) continue;
-                float h = sv.Rows[r].Height;
-                list.Add(new RowCol(r, y, h));
-                y += h;
-            }
-            return list;
-        }
-
-        private static List<RowCol> ColumnsFrom(SheetView sv, int first, float left, float width)
-        {
-            List<RowCol> list = new List<RowCol>();
-            float x = left;
-            for (int c = Math.Max(0, first); c < sv.ColumnCount && x < left + width; c++)
-            {
-                if (!ColumnShown(sv, c)) continue;
-                float w = sv.Columns[c].Width;
-                list.Add(new RowCol(c, x, w));
-                x += w;
+                if (!(rows ? RowShown(sv, i) : ColumnShown(sv, i))) continue;
+                float size = rows ? sv.Rows[i].Height : sv.Columns[i].Width;
+                list.Add(new RowCol(i, pos, size));
+                pos += size;
             }
             return list;
         }
@@ -218,9 +190,9 @@ namespace FarPoint.Win.Spread
             row = -1; col = -1;
             SheetView sv = ActiveSheet;
             if (sv == null || !cellsRect.Contains(p)) return false;
-            foreach (RowCol r in RowsFrom(sv, TopRow(sv), cellsRect.Y, cellsRect.Height))
+            foreach (RowCol r in Shown(sv, true, TopRow(sv), cellsRect.Y, cellsRect.Height))
                 if (p.Y >= r.Pos && p.Y < r.Pos + r.Size) { row = r.Index; break; }
-            foreach (RowCol c in ColumnsFrom(sv, LeftColumn(sv), cellsRect.X, cellsRect.Width))
+            foreach (RowCol c in Shown(sv, false, LeftColumn(sv), cellsRect.X, cellsRect.Width))
                 if (p.X >= c.Pos && p.X < c.Pos + c.Size) { col = c.Index; break; }
             if (row < 0 || col < 0) { row = -1; col = -1; return false; }
             FarPoint.Win.Spread.Model.CellRange span = sv.GetSpanCell(row, col);
@@ -265,12 +237,12 @@ namespace FarPoint.Win.Spread
             try
             {
                 // Scroll values are row (column) indexes, from 0 to the last top row (left column).
-                int visRows = Math.Max(1, RowsFrom(sv, TopRow(sv), cellsRect.Y, cellsRect.Height).Count - 1);
+                int visRows = Math.Max(1, Shown(sv, true, TopRow(sv), cellsRect.Y, cellsRect.Height).Count - 1);
                 VerticalScrollBar.Value = 0;
                 VerticalScrollBar.LargeChange = visRows;
                 VerticalScrollBar.Maximum = MaxFirst(sv, true) + visRows - 1;
                 VerticalScrollBar.Value = TopRow(sv);
-                int visCols = Math.Max(1, ColumnsFrom(sv, LeftColumn(sv), cellsRect.X, cellsRect.Width).Count - 1);
+                int visCols = Math.Max(1, Shown(sv, false, LeftColumn(sv), cellsRect.X, cellsRect.Width).Count - 1);
                 HorizontalScrollBar.Value = 0;
                 HorizontalScrollBar.LargeChange = visCols;
                 HorizontalScrollBar.Maximum = MaxFirst(sv, false) + visCols - 1;
@@ -363,8 +335,8 @@ namespace FarPoint.Win.Spread
             {
                 Color gray = sv.GrayAreaBackColor.IsEmpty ? SystemColors.ControlDark : sv.GrayAreaBackColor;
                 using (SolidBrush b = new SolidBrush(gray)) g.FillRectangle(b, cellsRect);
-                List<RowCol> rows = RowsFrom(sv, TopRow(sv), cellsRect.Y, cellsRect.Height);
-                List<RowCol> cols = ColumnsFrom(sv, LeftColumn(sv), cellsRect.X, cellsRect.Width);
+                List<RowCol> rows = Shown(sv, true, TopRow(sv), cellsRect.Y, cellsRect.Height);
+                List<RowCol> cols = Shown(sv, false, LeftColumn(sv), cellsRect.X, cellsRect.Width);
                 g.SetClip(cellsRect);
                 try
                 {
@@ -492,6 +464,7 @@ namespace FarPoint.Win.Spread
             bool wrap = false;
             FarPoint.Win.Spread.CellType.TextCellType tt = ct as FarPoint.Win.Spread.CellType.TextCellType;
             if (tt != null) wrap = tt.WordWrap || tt.Multiline;
+            if (gt != null) wrap = gt.WordWrap;
             if (!wrap && AllowCellOverflow && ha == CellHorizontalAlignment.Left && g.MeasureString(text, font).Width > rc.Width)
             {
                 // Run the text on over the empty cells at its right.
@@ -560,34 +533,34 @@ namespace FarPoint.Win.Spread
 
         private void DrawHeaders(Graphics g, SheetView sv, List<RowCol> rows, List<RowCol> cols)
         {
-            Font f = Font;
-            using (SolidBrush back = new SolidBrush(SystemColors.Control))
             using (Pen line = new Pen(SystemColors.ControlDark))
             {
                 if (colHeaderRect.Height > 0)
                 {
-                    g.FillRectangle(back, new Rectangle(rowHeaderRect.X, colHeaderRect.Y, colHeaderRect.Right - rowHeaderRect.X, colHeaderRect.Height));
+                    g.FillRectangle(SystemBrushes.Control, new Rectangle(rowHeaderRect.X, colHeaderRect.Y, colHeaderRect.Right - rowHeaderRect.X, colHeaderRect.Height));
                     g.SetClip(colHeaderRect);
-                    foreach (RowCol c in cols)
-                    {
-                        RectangleF rc = new RectangleF(c.Pos, colHeaderRect.Y, c.Size, colHeaderRect.Height);
-                        g.DrawRectangle(line, rc.X, rc.Y, rc.Width - 1, rc.Height - 1);
-                        DrawText(g, ColumnLabel(sv, c.Index), f, SystemColors.ControlText, rc, CellHorizontalAlignment.Center, CellVerticalAlignment.Center, false);
-                    }
+                    DrawHeaderCells(g, sv, cols, false, colHeaderRect.Y, colHeaderRect.Height, Font, line);
                     g.ResetClip();
                 }
                 if (rowHeaderRect.Width > 0)
                 {
-                    g.FillRectangle(back, rowHeaderRect);
+                    g.FillRectangle(SystemBrushes.Control, rowHeaderRect);
                     g.SetClip(rowHeaderRect);
-                    foreach (RowCol r in rows)
-                    {
-                        RectangleF rc = new RectangleF(rowHeaderRect.X, r.Pos, rowHeaderRect.Width, r.Size);
-                        g.DrawRectangle(line, rc.X, rc.Y, rc.Width - 1, rc.Height - 1);
-                        DrawText(g, (r.Index + 1).ToString(), f, SystemColors.ControlText, rc, CellHorizontalAlignment.Center, CellVerticalAlignment.Center, false);
-                    }
+                    DrawHeaderCells(g, sv, rows, true, rowHeaderRect.X, rowHeaderRect.Width, Font, line);
                     g.ResetClip();
                 }
+            }
+        }
+
+        /// <summary>The header cells along rows (numbers) or columns (labels); 'at' and 'depth' place the strip across.</summary>
+        private static void DrawHeaderCells(Graphics g, SheetView sv, List<RowCol> items, bool rows, float at, float depth, Font f, Pen line)
+        {
+            foreach (RowCol i in items)
+            {
+                RectangleF rc = rows ? new RectangleF(at, i.Pos, depth, i.Size) : new RectangleF(i.Pos, at, i.Size, depth);
+                g.DrawRectangle(line, rc.X, rc.Y, rc.Width - 1, rc.Height - 1);
+                DrawText(g, rows ? (i.Index + 1).ToString() : ColumnLabel(sv, i.Index), f, SystemColors.ControlText, rc,
+                         CellHorizontalAlignment.Center, CellVerticalAlignment.Center, false);
             }
         }
 

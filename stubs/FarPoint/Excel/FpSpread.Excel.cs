@@ -154,7 +154,8 @@ namespace FarPoint.Win.Spread
             NCellType type = cell.CellType;
             if (type == NCellType.Formula)
             {
-                sv.Data(r, c).Formula = cell.CellFormula;
+                try { sv.Data(r, c).Formula = cell.CellFormula; }
+                catch (Exception) { /* a formula NPOI cannot render keeps its saved result only */ }
                 type = cell.CachedFormulaResultType;
             }
             object value = null;

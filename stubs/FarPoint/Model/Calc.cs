@@ -116,7 +116,10 @@ namespace FarPoint.Win.Spread.Model
             lock (calcLock)
             {
                 ICell cell = CellAt(s, row, col, value != null);
-                if (cell != null && cell.CellType != NCellType.Formula) Put(cell, value);
+                if (cell == null || cell.CellType == NCellType.Formula) return;
+                Put(cell, value);
+                // Only the formulas that depend on the cell are evaluated again.
+                evaluator.NotifyUpdateCell(cell);
             }
         }
 
@@ -144,7 +147,6 @@ namespace FarPoint.Win.Spread.Model
 
         private void Evaluate()
         {
-            evaluator.ClearAllCachedResultValues();
             foreach (KeyValuePair<SheetView, ICell> f in formulas)
             {
                 object result;

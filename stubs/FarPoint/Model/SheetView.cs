@@ -72,6 +72,7 @@ namespace FarPoint.Win.Spread
         internal AxisData defaultRow, defaultColumn;
         internal List<CellRange> selections;
         private List<CellRange> spans;
+        private int[] nonEmpty;
         internal bool calcDirty;
         internal CalcMirror mirror;
         private readonly bool isHeader;
@@ -129,6 +130,8 @@ namespace FarPoint.Win.Spread
             ColumnFooterSheetCornerStyle = new StyleInfo();
             FilterBarHeaderStyle = new StyleInfo();
             SheetCornerStyle = new StyleInfo();
+            CalcMirror.StructureChanged();
+            FpSpread?.OnSheetReset(this);
             Changed(true);
         }
 
@@ -238,6 +241,7 @@ namespace FarPoint.Win.Spread
         {
             if (calc) calcDirty = true;
             spans = null;
+            nonEmpty = null;
             FpSpread?.OnModelChanged(this);
         }
 
@@ -258,15 +262,23 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>Index after the last row holding a value, formula or note.</summary>
-        public int NonEmptyRowCount
-        {
-            get { return cells.Where(p => HasData(p.Value)).Select(p => RowOf(p.Key) + 1).DefaultIfEmpty(0).Max(); }
-        }
+        public int NonEmptyRowCount { get { return NonEmpty()[0]; } }
 
         /// <summary>Index after the last column holding a value, formula or note.</summary>
-        public int NonEmptyColumnCount
+        public int NonEmptyColumnCount { get { return NonEmpty()[1]; } }
+
+        private int[] NonEmpty()
         {
-            get { return cells.Where(p => HasData(p.Value)).Select(p => ColOf(p.Key) + 1).DefaultIfEmpty(0).Max(); }
+            int[] n = nonEmpty;
+            if (n != null) return n;
+            n = new int[2];
+            foreach (KeyValuePair<long, CellData> p in cells)
+                if (HasData(p.Value))
+                {
+                    n[0] = Math.Max(n[0], RowOf(p.Key) + 1);
+                    n[1] = Math.Max(n[1], ColOf(p.Key) + 1);
+                }
+            return nonEmpty = n;
         }
 
         private static bool HasData(CellData d)
@@ -526,6 +538,8 @@ namespace FarPoint.Win.Spread
             s.FpSpread = null;
             s.mirror = null;
             s.calcDirty = true;
+            s.spans = null;
+            s.nonEmpty = null;
             s.cells = cells.ToDictionary(p => p.Key, p => p.Value.Clone());
             s.rowData = rowData.ToDictionary(p => p.Key, p => p.Value.Clone());
             s.colData = colData.ToDictionary(p => p.Key, p => p.Value.Clone());

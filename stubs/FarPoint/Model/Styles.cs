@@ -17,25 +17,17 @@ namespace FarPoint.Win.Spread
     {
         public GridLine() : this(GridLineType.Flat, Color.LightGray) { }
         public GridLine(GridLineType type, Color color) : this(type, color, color, color) { }
+        /// <summary>The highlight and shadow colours are those of raised/lowered lines, which this stand-in draws flat.</summary>
         public GridLine(GridLineType type, Color color, Color highlightColor, Color shadowColor)
         {
-            Type = type; Color = color; HighlightColor = highlightColor; ShadowColor = shadowColor;
+            Type = type; Color = color;
         }
         public GridLineType Type { get; }
         public Color Color { get; }
-        public Color HighlightColor { get; }
-        public Color ShadowColor { get; }
     }
 
-    /// <summary>The look a cell is painted with (passed to cell types when painting).</summary>
-    public class Appearance
-    {
-        public Color BackColor { get; set; }
-        public Color ForeColor { get; set; }
-        public Font Font { get; set; }
-        public CellHorizontalAlignment HorizontalAlignment { get; set; }
-        public CellVerticalAlignment VerticalAlignment { get; set; }
-    }
+    /// <summary>The look a cell is painted with (a parameter of BaseCellType.IsReservedLocation).</summary>
+    public class Appearance { }
 
     /// <summary>The style settings of a cell, row, column or sheet; a setting left unset comes from the level below
     /// (cell, then row, then column, then the sheet's DefaultStyle).</summary>

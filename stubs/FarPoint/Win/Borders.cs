@@ -103,32 +103,31 @@ namespace FarPoint.Win
     }
 
     /// <summary>How a background picture is placed in a cell.</summary>
-    public enum RenderStyle { Normal, Centered, Stretch, Tile }
+    public enum RenderStyle { Normal, Centered, Stretch }
 
     /// <summary>A picture drawn as the background of a cell.</summary>
     public class Picture
     {
         public Picture(Image image, RenderStyle style) : this(image, style, Color.Empty) { }
-        public Picture(Image image, RenderStyle style, Color transparencyColor)
+        public Picture(Image image, RenderStyle style, Color backColor)
         {
-            Image = image; Style = style; TransparencyColor = transparencyColor;
+            Image = image; Style = style; BackColor = backColor;
         }
         public Image Image { get; }
         public RenderStyle Style { get; }
-        public Color TransparencyColor { get; }
+        /// <summary>Colour filled behind the picture (Empty: none).</summary>
+        public Color BackColor { get; }
 
         /// <summary>Draws the picture into the cell rectangle as its style says.</summary>
         public void Paint(Graphics g, Rectangle r)
         {
+            if (!BackColor.IsEmpty) using (SolidBrush b = new SolidBrush(BackColor)) g.FillRectangle(b, r);
             if (Image == null) return;
             switch (Style)
             {
                 case RenderStyle.Stretch: g.DrawImage(Image, r); break;
                 case RenderStyle.Centered:
                     g.DrawImage(Image, r.Left + (r.Width - Image.Width) / 2, r.Top + (r.Height - Image.Height) / 2, Image.Width, Image.Height);
-                    break;
-                case RenderStyle.Tile:
-                    using (TextureBrush b = new TextureBrush(Image)) { b.TranslateTransform(r.Left, r.Top); g.FillRectangle(b, r); }
                     break;
                 default: g.DrawImage(Image, r.Left, r.Top, Image.Width, Image.Height); break;
             }
