@@ -1,22 +1,78 @@
+using System;
+using System.Reflection;
+using FarPoint.Win.Spread;
+using TAX.HTKK.Utilities.Core;
+using TAX.HTKK.Utilities.Entity;
+
 namespace TAX.HTKK.Business
 {
     /// <summary>
     /// Nghiệp vụ của tờ khai 01/GTGT (menu 01, Menu@Class="TK_01_GTGT"), tạo bởi WinDoWorkEvent.GetInstance.
-    /// WinDoWorkEvent gọi các hàm nghiệp vụ theo tên (CellChange_i, UpdateFormula_i, ...) và bỏ qua hàm không có,
-    /// nên lớp chỉ cần hàm tạo không tham số; các quy tắc riêng của tờ khai sẽ thêm vào đây.
+    /// WinDoWorkEvent gọi các hàm nghiệp vụ theo tên (AutoBindData_i, UpdateFormula_i, ... với i là chỉ số sheet),
+    /// truyền tham số theo tên (winFpSpread, ToKhaiInfo, PeriodInfo, ...), và bỏ qua hàm không có.
+    /// Sheet 0: tờ khai 01/GTGT; sheet 1: phụ lục 01-5/GTGT (bảng kê số thuế đã nộp, ô Tổng cộng dưới bảng).
     /// </summary>
     public class TK01GTGT
     {
+        /// <summary>Ô [01a] tên hoạt động sản xuất kinh doanh (tiểu mục hạch toán chọn ở màn hình kỳ kê khai) trên tờ khai.</summary>
+        private const string CELL_HOAT_DONG_SXKD = "D_3";
+        /// <summary>Ô Tổng cộng của bảng kê phụ lục 01-5/GTGT.</summary>
+        private const string PATH_TONG_SO_THUE_DA_NOP = "HSoThueDTu/HSoKhaiThue/PLuc/PL01_5_GTGT/tongSoTienThueDaNop";
+
         public TK01GTGT()
         {
+        }
+
+        /// <summary>Sau khi nạp tờ khai: ghi tên hoạt động sản xuất kinh doanh đã chọn ở màn hình kỳ kê khai vào ô [01a].</summary>
+        public void AutoBindData_0(FpSpread winFpSpread, HTKKPeriodInfo PeriodInfo)
+        {
+            try
+            {
+                int[] colRow = GeneralFunctions.ArrayCellId(CELL_HOAT_DONG_SXKD);
+                winFpSpread.Sheets[0].Cells[colRow[1], colRow[0]].Text = PeriodInfo.NganhNgheKinhDoanh ?? "";
+            }
+            catch (Exception ex)
+            {
+                HTKKFile.Log(MethodBase.GetCurrentMethod().Name, ex);
+            }
+        }
+
+        /// <summary>Sau khi nạp phụ lục 01-5/GTGT (các dòng đã lưu được chèn vào bảng): ô Tổng cộng cộng đủ các dòng.</summary>
+        public void AutoBindData_1(FpSpread winFpSpread, HTKKCMCToKhaiInfo ToKhaiInfo)
+        {
+            UpdateFormula_1(winFpSpread, ToKhaiInfo);
+        }
+
+        /// <summary>
+        /// Sau khi thêm/xóa dòng (F5, F6) ở phụ lục 01-5/GTGT: ô Tổng cộng dưới bảng kê cộng lại cột số tiền trên đúng các dòng hiện có.
+        /// </summary>
+        public void UpdateFormula_1(FpSpread winFpSpread, HTKKCMCToKhaiInfo ToKhaiInfo)
+        {
+            try
+            {
+                HTKKCMCSheetInfo sInfo = ToKhaiInfo.SheetInfos[1];
+                if (sInfo == null || sInfo.Tables.Count == 0) return;
+                HTKKCMCTableInfo table = sInfo.Tables[0];
+                HTKKCMCCellInfo total = sInfo.StaticCells.Find(c => c.Path == PATH_TONG_SO_THUE_DA_NOP);
+                HTKKCMCTableCellInfo soTien = table.RowsInfo.Cells.Find(c => c.Path == "soTienThueDaNop");
+                if (total == null || soTien == null || table.RowsValues.Count == 0) return;
+                string col = HTKKFile.ColumnIndexToLetters(soTien.CellTemplate.ColIndex);
+                int first = table.Location.DataLocationTemplateRowStart;
+                int last = first + table.RowsValues.Count - 1;
+                winFpSpread.Sheets[1].Cells[total.CellTemplate.RowIndex - 1, total.CellTemplate.ColIndex - 1].Formula = "SUM(" + col + first + ":" + col + last + ")";
+            }
+            catch (Exception ex)
+            {
+                HTKKFile.Log(MethodBase.GetCurrentMethod().Name, ex);
+            }
         }
     }
 
     /// <summary>
     /// Lớp theo phiên bản mà màn hình chọn kỳ tạo: Class + HTKKConfig.APP_PREFIX + VersionXML bỏ dấu chấm
-    /// ("TK_01_GTGT_210", GetInstance bỏ '_'); dùng chung nghiệp vụ của TK01GTGT.
+    /// ("TK_01_GTGT_250", GetInstance bỏ '_'); dùng chung nghiệp vụ của TK01GTGT.
     /// </summary>
-    public class TK01GTGT210 : TK01GTGT
+    public class TK01GTGT250 : TK01GTGT
     {
     }
 }

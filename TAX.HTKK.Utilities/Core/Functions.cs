@@ -106,15 +106,23 @@ namespace TAX.HTKK.Utilities.Core
             }
         }
 
+        /// <summary>Tên sheet của màn hình thông tin người nộp thuế (Menu.xml, menu 100_1: Validity/Sheet@SheetName).</summary>
+        public const string HEADER_SHEET_NAME = "Thông tin NNT";
+
         /// <summary>
-        /// Làm sạch trước khi mở tờ khai khác: xóa danh sách phụ lục đã khai, đưa các thuộc tính của kỳ kê khai
-        /// và thông tin tờ khai về rỗng ("" với chuỗi, 0/false, danh sách và từ điển được xóa hết phần tử).
+        /// Làm sạch trước khi mở màn hình thông tin người nộp thuế (menu 100_1, màn hình không qua chọn kỳ/phụ lục):
+        /// danh sách sheet được khai chỉ còn sheet thông tin NNT (WinFnProcess.IsWorking, WinDoWorkSave đọc danh sách này),
+        /// các thuộc tính của kỳ kê khai và thông tin tờ khai về rỗng ("" với chuỗi, 0/false, danh sách và từ điển được xóa hết phần tử).
         /// </summary>
         public static void ResetInfo(Dictionary<string, int> dicSheet, HTKKPeriodInfo periodInfo, HTKKCMCToKhaiInfo toKhaiInfo)
         {
             try
             {
-                if (dicSheet != null) dicSheet.Clear();
+                if (dicSheet != null)
+                {
+                    dicSheet.Clear();
+                    dicSheet.Add(HEADER_SHEET_NAME, 1);
+                }
                 ResetObject(periodInfo);
                 ResetObject(toKhaiInfo);
             }

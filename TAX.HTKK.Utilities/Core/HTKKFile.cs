@@ -293,6 +293,23 @@ namespace TAX.HTKK.Utilities.Core
                 Log(System.Reflection.MethodBase.GetCurrentMethod().Name, ex);
             }
         }
+
+        /// <summary>
+        /// Mở tài liệu (xls, doc, chm) bằng chương trình hệ thống gắn với loại tệp, như Process.Start(tệp) trên Windows.
+        /// Trên Linux Mono không mở được tài liệu bằng Process.Start (tìm thấy xdg-open rồi báo "Access denied"), nên
+        /// tệp được giao cho xdg-open, với đường dẫn kiểu Windows đổi sang "/". Lỗi được ném cho nơi gọi như Process.Start.
+        /// </summary>
+        public static void OpenFile(string fileName)
+        {
+            if (Path.DirectorySeparatorChar == '\\')
+            {
+                Process.Start(fileName);
+                return;
+            }
+            ProcessStartInfo info = new ProcessStartInfo("xdg-open", "\"" + Path.GetFullPath(fileName.Replace('\\', '/')) + "\"");
+            info.UseShellExecute = false;
+            using (Process.Start(info)) { }
+        }
         #endregion
 
         #region Thông báo

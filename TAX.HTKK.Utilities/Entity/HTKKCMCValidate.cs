@@ -3,7 +3,8 @@ using System.Drawing;
 namespace TAX.HTKK.Utilities.Entity
 {
     /// <summary>
-    /// Ràng buộc nhập liệu của một ô (thuộc tính MinValue, MaxValue, MaxLen, Bang, LonHon, MessageID của Cell trong file Sections).
+    /// Ràng buộc nhập liệu của một ô (thuộc tính MinValue, MaxValue, MaxLen, Bang, LonHon, MessageID, TypeValidate, Required
+    /// của Cell trong file Sections). TypeValidate: mã luật T001..T012 (WinSettings.DictTypeValidate); Required: ô bắt buộc nhập.
     /// ColorDefault: màu nền gốc của ô, Color.Black = chưa ghi nhận.
     /// </summary>
     public class HTKKCMCValidate
@@ -16,6 +17,8 @@ namespace TAX.HTKK.Utilities.Entity
         public string Bang { get; set; } = "";
         public string LonHon { get; set; } = "";
         public string MessageID { get; set; } = "";
+        public string TypeValidate { get; set; } = "";
+        public bool Required { get; set; }
 
         public HTKKCMCValidate Clone()
         {

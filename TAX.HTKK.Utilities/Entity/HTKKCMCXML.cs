@@ -222,7 +222,9 @@ namespace TAX.HTKK.Utilities.Entity
                 MaxLen = GetAttribute(node, "MaxLen"),
                 Bang = GetAttribute(node, "Bang"),
                 LonHon = GetAttribute(node, "LonHon"),
-                MessageID = GetAttribute(node, "MessageID")
+                MessageID = GetAttribute(node, "MessageID"),
+                TypeValidate = GetAttribute(node, "TypeValidate"),
+                Required = GetAttribute(node, "Required") == "1"
             };
         }
 

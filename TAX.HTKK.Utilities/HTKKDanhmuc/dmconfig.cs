@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Xml.Serialization;
 
 namespace HTKKDanhmuc
 {
@@ -30,11 +31,17 @@ namespace HTKKDanhmuc
         public List<cell> cells { get; set; } = new List<cell>();
     }
 
-    /// <summary>Cột hiển thị: field = tên thuộc tính của item, col = chữ cột, ctltype = kiểu ô ("16" = số).</summary>
+    /// <summary>
+    /// Cột hiển thị: field = tên thuộc tính của item, col = chữ cột, ctltype = kiểu ô ("16" = số).
+    /// Ghi dạng thuộc tính &lt;cell field="" col="" ctltype=""/&gt; (WinFnProcess.ConvertCatalogue_BVMT_CF đọc @field).
+    /// </summary>
     public class cell
     {
+        [XmlAttribute]
         public string field { get; set; } = "";
+        [XmlAttribute]
         public string col { get; set; } = "";
+        [XmlAttribute]
         public string ctltype { get; set; } = "";
     }
 }

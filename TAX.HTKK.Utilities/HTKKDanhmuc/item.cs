@@ -12,6 +12,10 @@ namespace HTKKDanhmuc
         public string dvt { get; set; } = "";
         public string thuesuat { get; set; } = "";
         public string matieumuc { get; set; } = "";
+        /// <summary>Mức thu tối thiểu (danh mục phí BVMT; WinFnProcess.ConvertCatalogue_BVMT_CF tìm cột này).</summary>
+        public string giatoithieu { get; set; } = "";
+        /// <summary>Giá tính thuế (bảng giá tính thuế của địa phương).</summary>
+        public string giatinhthue { get; set; } = "";
         /// <summary>"true" = mục được chọn mặc định.</summary>
         public string check { get; set; } = "";
         /// <summary>"true" = dòng tiêu đề (in đậm).</summary>

@@ -83,7 +83,9 @@ namespace HTKK
 
         /// <summary>
         /// Luật kiểm tra của sheet, lấy từ HTKKCMCValidate của ô tĩnh và ô bảng (dòng đang hiện):
-        /// Bang → T009, LonHon → T010, MinValue/MaxValue → T002 ("min~max"), MaxLen → T005 (ô có dữ liệu).
+        /// Bang → T009, LonHon → T010, MinValue/MaxValue → T002 ("min~max"), MaxLen → T005 (ô có dữ liệu),
+        /// TypeValidate (mã luật; phạm vi MaxLen với T005, "min~max" với luật khác) khi ô có dữ liệu hoặc Required
+        /// (Required không có TypeValidate: T005); ô trống có luật báo 0359 (WinValidateToKhai).
         /// </summary>
         private static List<ValidateInfo> GetListValidate(SheetView sView, HTKKCMCSheetInfo sInfo)
         {
@@ -105,10 +107,17 @@ namespace HTKK
             string bang = Convert.ToString(validate.Bang), lonHon = Convert.ToString(validate.LonHon);
             string min = Convert.ToString(validate.MinValue), max = Convert.ToString(validate.MaxValue), maxLen = Convert.ToString(validate.MaxLen);
 
+            bool coDuLieu = !HTKKFormater.isNullString(sView.Cells[iRow - 1, iCol - 1].Text);
+            string khoang = HTKKFormater.isNullString(min) && HTKKFormater.isNullString(max) ? "" : min + "~" + max;
+            string type = Convert.ToString(validate.TypeValidate);
+            if (HTKKFormater.isNullString(type) && validate.Required) type = "T005";
+            bool theoLoai = !HTKKFormater.isNullString(type) && (coDuLieu || validate.Required);
+
+            if (theoLoai) list.Add(NewValidate(type, cellId, type == "T005" ? maxLen : khoang, messageId));
             if (!HTKKFormater.isNullString(bang)) list.Add(NewValidate("T009", cellId, bang, messageId));
             if (!HTKKFormater.isNullString(lonHon)) list.Add(NewValidate("T010", cellId, lonHon, messageId));
-            if (!HTKKFormater.isNullString(min) || !HTKKFormater.isNullString(max)) list.Add(NewValidate("T002", cellId, min + "~" + max, messageId));
-            if (!HTKKFormater.isNullString(maxLen) && !HTKKFormater.isNullString(sView.Cells[iRow - 1, iCol - 1].Text))
+            if (khoang.Length > 0 && !(theoLoai && type != "T005")) list.Add(NewValidate("T002", cellId, khoang, messageId));
+            if (!HTKKFormater.isNullString(maxLen) && coDuLieu && !(theoLoai && type == "T005"))
                 list.Add(NewValidate("T005", cellId, maxLen, messageId));
         }
 

@@ -344,6 +344,13 @@ namespace FarPoint.Win.Spread
             return IsDialogKeyCode(keyData & Keys.KeyCode) && ActiveSheet != null || base.IsInputKey(keyData);
         }
 
+        /// <summary>The focus leaves the spread (a button of the form is clicked): the edit in progress is committed.</summary>
+        protected override void OnLeave(EventArgs e)
+        {
+            StopEditing(true);
+            base.OnLeave(e);
+        }
+
         protected override void OnKeyDown(KeyEventArgs e)
         {
             base.OnKeyDown(e);

@@ -24,8 +24,9 @@ namespace HTKK.Tests.Start
         [Fact]
         public void NewTaxCodeOpensTheMainWindowAndThoatEndsTheProgram()
         {
-            // The program's runtime layout, laid out by the HTKK build: the exe folder HTKK/bin/Project.
-            Environment.CurrentDirectory = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "HTKK", "bin", "Project"));
+            Support.ProgramRun.NewLayout();
+            WinSettings.myHTKKSystems = null;
+            WinSettings.chuyenMSTKhac = false;
             string folder = Path.Combine("..", "DataFiles", NewMst);
             if (Directory.Exists(folder)) Directory.Delete(folder, true);
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -45,6 +46,14 @@ namespace HTKK.Tests.Support
             {
                 try
                 {
+                    // Mono posts every WindowsFormsSynchronizationContext (BackgroundWorker, ProgressForm) through one
+                    // control made on the process's first UI thread: remake it on this one.
+                    var invoker = new Control();
+                    invoker.CreateControl();
+                    typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, invoker);
+                    // Each run starts as the program does: no main window yet.
+                    WinSettings.myHTKKSystems = null;
+                    WinSettings.chuyenMSTKhac = false;
                     Form form = first();
                     var timer = new System.Windows.Forms.Timer { Interval = 200 };
                     timer.Tick += (s, e) =>

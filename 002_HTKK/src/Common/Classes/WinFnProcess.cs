@@ -34,7 +34,7 @@ namespace HTKK
             try
             {
                 // Lay tên file
-                int posLast = pathDataFileOld.LastIndexOf("\\");
+                int posLast = pathDataFileOld.LastIndexOf(Path.DirectorySeparatorChar);
                 string strfilename = loadFileName.Substring(posLast + 1, pathDataFileOld.Length - posLast - 1).Replace(".xml", "");
                 fileName = strfilename;
 
@@ -141,7 +141,7 @@ namespace HTKK
 
                 Sheets_Validities = strfilename.Replace(DataFileOld + "_", "");
 
-                pathdataFileNew = HTKKConfig.INTERFACE_TEMPLATES + "\\xml\\" + DataFile + "_" + Phu_luc_version + ".xml";
+                pathdataFileNew = HTKKConfig.INTERFACE_TEMPLATES + "\\Xml\\" + DataFile + "_" + Phu_luc_version + ".xml"; // cùng thư mục với GetInterfaceTemplateXml (Linux phân biệt chữ hoa)
 
 
                 XmlDocument xml_temp = new XmlDocument();

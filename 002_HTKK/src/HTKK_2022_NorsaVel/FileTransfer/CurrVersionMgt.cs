@@ -42,17 +42,18 @@ namespace FileTransfer
             string maCQTNoiNop,
             string admin_server_uri, 
             out string lastest_version_code,
-            out DownloadFileInfo[] down_file_info_list)
+            out DownloadFileInfo[] down_file_info_list,
+            out string public_key)
         {            
             lastest_version_code = null;
             down_file_info_list = null;
+            public_key = null;
 
             if (admin_server_uri == null)
             {
                 return -1;
             }
 
-            string public_key;
             CheckLastestVersionClient checker = new CheckLastestVersionClient(admin_server_uri);
             int ret = checker.DoCheck(clientGuid, tax_code, curr_version, tenCQTCapCuc, maCQTCapCuc, tenCQTNoiNop, maCQTNoiNop, out lastest_version_code, out down_file_info_list, out public_key);
             return ret;

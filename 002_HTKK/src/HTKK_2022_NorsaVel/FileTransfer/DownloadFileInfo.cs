@@ -146,15 +146,7 @@ namespace FileTransfer
                 return null;
             }
 
-            string fpath;
-            if (this.dir_path_in_client[this.dir_path_in_client.Length - 1] == '\\')
-            {
-                fpath = root_prog_folder + this.dir_path_in_client + this.file_name;
-            }
-            else
-            {
-                fpath = root_prog_folder + this.dir_path_in_client + "\\" + this.file_name;
-            }
+            string fpath = System.IO.Path.Combine(root_prog_folder, this.dir_path_in_client.Trim('\\').Replace('\\', System.IO.Path.DirectorySeparatorChar), this.file_name);
 
             if (!IsInsideFolder(fpath, root_prog_folder))
             {
@@ -168,7 +160,7 @@ namespace FileTransfer
         {
             try
             {
-                string base_full = System.IO.Path.GetFullPath(root_folder.Length == 0 ? "." : root_folder).TrimEnd('\\') + "\\";
+                string base_full = System.IO.Path.GetFullPath(root_folder.Length == 0 ? "." : root_folder).TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
                 string full = System.IO.Path.GetFullPath(fpath);
                 return full.StartsWith(base_full, StringComparison.OrdinalIgnoreCase);
             }

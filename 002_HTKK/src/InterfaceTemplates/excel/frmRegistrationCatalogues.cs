@@ -195,14 +195,14 @@ namespace HTKK
                                 DateTime.ParseExact(elemList[i].ParentNode.Attributes["StartDate"].Value, "dd/MM/yyyy", CultureInfo.CurrentCulture) >= DateTime.ParseExact("01/10/2019", "dd/MM/yyyy", CultureInfo.CurrentCulture))
                             {
 
-                                filePathSaveCf = @"../DataFiles/" + WinSettings.HTKKHeaderInfo.mst + "/" + elemList[i].ParentNode.Attributes["DataFile"] != null ? elemList[i].ParentNode.Attributes["DataFile"].Value : "";
-                                filePathCf = @"../InterfaceIni/" + WinSettings.HTKKHeaderInfo.mst + "/" + elemList[i].ParentNode.Attributes["DataFile"] != null ? elemList[i].ParentNode.Attributes["DataFile"].Value : "";
+                                filePathSaveCf = @"../DataFiles/" + WinSettings.HTKKHeaderInfo.mst + "/" + (elemList[i].ParentNode.Attributes["DataFile"] != null ? elemList[i].ParentNode.Attributes["DataFile"].Value : "");
+                                filePathCf = @"../InterfaceIni/" + (elemList[i].ParentNode.Attributes["DataFile"] != null ? elemList[i].ParentNode.Attributes["DataFile"].Value : "");
                                 string strIni2 = elemList[i].Attributes["InterfaceIni"] != null ? elemList[i].Attributes["InterfaceIni"].Value : "";
 
                                 if (WinSettings.MenuID == "100_14")
                                 {
                                     strIni2 = strIni2.Replace(".xml", "_" + WinSettings.HTKKHeaderInfo.maCQTCapCuc.Substring(0, 3) + "_" + elemList[i].ParentNode.Attributes["StartDate"].Value.Replace("/", "") + ".xml");
-                                    filePathCf = @"../InterfaceIni/" + WinSettings.HTKKHeaderInfo.mst + "/" + elemList[i].ParentNode.Attributes["DataFile"] != null ? "GIA_TINH/" + elemList[i].ParentNode.Attributes["DataFile"].Value : "";
+                                    filePathCf = @"../InterfaceIni/" + (elemList[i].ParentNode.Attributes["DataFile"] != null ? "GIA_TINH/" + elemList[i].ParentNode.Attributes["DataFile"].Value : "");
                                 }
 
                                 filePathData.Add(strIni2);

@@ -681,6 +681,7 @@ namespace HTKK
             catch (Exception erExc)
             {
                 HTKKFile.Log(System.Reflection.MethodBase.GetCurrentMethod().Name, erExc);
+                throw; // tệp sao lưu hỏng: để ProgressForm/StartForm báo lỗi cho người dùng
             }
         }
         #endregion Backup - Restore XML File

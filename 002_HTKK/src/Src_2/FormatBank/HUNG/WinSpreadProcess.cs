@@ -566,7 +566,7 @@ namespace HTKK
 
                 StyleInfo stInfor = new StyleInfo();
                 stInfor.BackColor = System.Drawing.Color.White;
-                sView.SetStyleInfo(int.Parse(cellArr[1]) - 1, HTKKFile.ColumnLettersToIndex(cellArr[0]) - 1, stInfor);
+                sView.Cells[int.Parse(cellArr[1]) - 1, HTKKFile.ColumnLettersToIndex(cellArr[0]) - 1].BackColor = stInfor.BackColor;
             }
             catch (Exception ex)
             {

@@ -271,7 +271,8 @@ namespace HTKK
                             frm.ShowDialog();
                             if (frm.Yes)
                             {
-                                Process.Start("notepad.exe", strFilePathErr);
+                                if (System.IO.Path.DirectorySeparatorChar == '\\') Process.Start("notepad.exe", strFilePathErr);
+                                else HTKKFile.OpenFile(strFilePathErr); // không có notepad: giao tệp cho trình mở của hệ thống (xdg-open)
                             }
                         }
                         else
