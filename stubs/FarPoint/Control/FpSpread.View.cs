@@ -318,6 +318,9 @@ namespace FarPoint.Win.Spread
         protected override void OnLayout(LayoutEventArgs e)
         {
             base.OnLayout(e);
+            // A child being taken off (Controls.Clear before a template is loaded): the bars come back with the next sheet
+            // shown; put back here, the clearing would never end.
+            if (e.AffectedProperty == "Parent" && e.AffectedControl is Control && !Controls.Contains((Control)e.AffectedControl)) return;
             UpdateScrollBars();
         }
 

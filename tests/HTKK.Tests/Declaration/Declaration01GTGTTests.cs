@@ -56,7 +56,7 @@ namespace HTKK.Tests.Declaration
             RunDeclaration("06/2021", false, (form, spread) =>
             {
                 reopened = new[] { Text(spread, 0, "F_13"), Text(spread, 0, "F_23"), Text(spread, 0, "D_20"), Text(spread, 0, "F_25"), Text(spread, 0, "F_31"),
-                                   Text(spread, 1, "B_9"), Text(spread, 1, "B_10"), Text(spread, 1, "F_11"), spread.Sheets[1].Cells[10, 5].Formula };
+                                   Text(spread, 1, "B_9"), Text(spread, 1, "B_10"), Text(spread, 1, "F_12"), spread.Sheets[1].Cells[11, 5].Formula };
                 return true;
             });
 
@@ -162,9 +162,9 @@ namespace HTKK.Tests.Declaration
                 Type(form, 1, "B_10", "CT002"); Type(form, 1, "F_10", "2500000");
                 Key(form, 1, "B_10", Keys.F5);
                 Type(form, 1, "B_11", "CT003"); Type(form, 1, "F_11", "3000000");
-                afterF5 = new[] { Text(spread, 1, "A_11"), Text(spread, 1, "B_12"), Text(spread, 1, "F_12") };
+                afterF5 = new[] { Text(spread, 1, "A_11"), Text(spread, 1, "B_13"), Text(spread, 1, "F_13") };
                 Key(form, 1, "B_9", Keys.F6);
-                afterF6 = new[] { Text(spread, 1, "A_10"), Text(spread, 1, "B_9"), Text(spread, 1, "B_11"), Text(spread, 1, "F_11") };
+                afterF6 = new[] { Text(spread, 1, "A_10"), Text(spread, 1, "B_9"), Text(spread, 1, "B_12"), Text(spread, 1, "F_12") };
                 return true;
             });
 
