@@ -17,7 +17,7 @@ namespace TAX.HTKK.Business
         /// <summary>Ô [01a] tên hoạt động sản xuất kinh doanh (tiểu mục hạch toán chọn ở màn hình kỳ kê khai) trên tờ khai.</summary>
         private const string CELL_HOAT_DONG_SXKD = "D_3";
         /// <summary>Ô Tổng cộng của bảng kê phụ lục 01-5/GTGT.</summary>
-        private const string PATH_TONG_SO_THUE_DA_NOP = "HSoThueDTu/HSoKhaiThue/PLuc/PL01_5_GTGT/tongSoTienThueDaNop";
+        private const string PATH_TONG_SO_THUE_DA_NOP = "PL01_5_GTGT/tongSoTienThueDaNop";
 
         public TK01GTGT()
         {
@@ -39,6 +39,12 @@ namespace TAX.HTKK.Business
 
         /// <summary>Sau khi nạp phụ lục 01-5/GTGT (các dòng đã lưu được chèn vào bảng): ô Tổng cộng cộng đủ các dòng.</summary>
         public void AutoBindData_1(FpSpread winFpSpread, HTKKCMCToKhaiInfo ToKhaiInfo)
+        {
+            UpdateFormula_1(winFpSpread, ToKhaiInfo);
+        }
+
+        /// <summary>Sau khi tải bảng kê (Tải bảng kê, Tải tờ khai): ô Tổng cộng của phụ lục 01-5/GTGT cộng đủ các dòng đã tải.</summary>
+        public void FinishImportExcel(FpSpread winFpSpread, HTKKCMCToKhaiInfo ToKhaiInfo)
         {
             UpdateFormula_1(winFpSpread, ToKhaiInfo);
         }

@@ -172,6 +172,8 @@ namespace HTKK
                 control.Visible = true;
                 //Thiết lập Form là Top level=false để có thể show Form dưới dạng contronl
                 form.TopLevel = false;
+                //Thiết lập border cho control hiện thị thêm Form kê khai hóa đơn, hàng hóa
+                if (control is Panel) (control as Panel).BorderStyle = BorderStyle.FixedSingle;
                 //Add Form vào control
                 control.Controls.AddRange(new Control[] { form });
                 form.Show();
@@ -179,8 +181,6 @@ namespace HTKK
                 control.Width = form.Width;
                 control.Height = form.Height;
                 form.Dock = DockStyle.Fill;
-                //Thiết lập border cho control hiện thị thêm Form kê khai hóa đơn, hàng hóa
-                if (control is Panel) (control as Panel).BorderStyle = BorderStyle.FixedSingle;
                 ResizeForm(control);
                 EndControlUpdate(control);
             }

@@ -92,7 +92,7 @@ namespace HTKK
 
             FpSpread winFpSpreadBK = new FpSpread();
             ((System.ComponentModel.ISupportInitialize)(winFpSpreadBK)).BeginInit();
-            winFpSpread.Name = "winFpSpreadBK";
+            winFpSpreadBK.Name = "winFpSpreadBK";
             ((System.ComponentModel.ISupportInitialize)(winFpSpreadBK)).EndInit();
             try
             {

@@ -320,7 +320,7 @@ namespace FarPoint.Win.Spread
             base.OnLayout(e);
             // A child being taken off (Controls.Clear before a template is loaded): the bars come back with the next sheet
             // shown; put back here, the clearing would never end.
-            if (e.AffectedProperty == "Parent" && e.AffectedControl is Control && !Controls.Contains((Control)e.AffectedControl)) return;
+            if (e.AffectedProperty == "Parent" && e.AffectedComponent is Control && !Controls.Contains((Control)e.AffectedComponent)) return;
             UpdateScrollBars();
         }
 

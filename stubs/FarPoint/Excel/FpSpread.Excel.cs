@@ -346,6 +346,8 @@ namespace FarPoint.Win.Spread
                     catch (Exception) { /* a formula Excel cannot read is saved as its value */ }
                 }
                 object v = d.Formula != null ? sv.GetValue(r, c) : d.Value;
+                // A drop-down list is written as the item it shows (FarPoint keeps the item's text unless told to keep its ItemData).
+                if (v != null && sv.GetCellType(r, c) is ComboBoxCellType) v = sv.GetCellType(r, c).Format(v);
                 SetValue(cell, v);
                 ICellStyle style = dataOnly ? (v is DateTime ? StyleFor(null, "dd/mm/yyyy") : null) : StyleFor(sv.Composite(r, c), FormatOf(sv.GetCellType(r, c), v));
                 if (style != null) cell.CellStyle = style;

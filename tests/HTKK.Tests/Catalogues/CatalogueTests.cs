@@ -6,12 +6,12 @@ using System.Reflection;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
-using HTKK.Forms;
 using HTKK.Tests.Support;
 using TAX.HTKK.Utilities.Control;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
 using Xunit;
+using static HTKK.Tests.Declaration.Declaration01GTGTTests;
 
 namespace HTKK.Tests.Catalogues
 {
@@ -22,8 +22,6 @@ namespace HTKK.Tests.Catalogues
     /// </summary>
     public class CatalogueTests
     {
-        private const string Mst = "0100109106";
-
         [Theory]
         [InlineData("100_13", "Catalogue_BVMT_092019_CF.xml")] // from 10/2019: the registration is dmcf/active of the config
         [InlineData("100_10", "Catalogue_072016_01.xml")]      // older catalogue: the last flag of each Cell@Value
@@ -45,7 +43,7 @@ namespace HTKK.Tests.Catalogues
                         ClickCell(form, rows[0], 1);
                         ClickCell(form, rows[2], 1);
                         step++; Press(form, "btnGhi"); break;
-                    case 2: if ((message = PressMessage()) != null) step++; break;
+                    case 2: if ((message = PressMessage("btnOK")) != null) step++; break;
                     case 3: step++; Press(form, "btnDong"); break;
                     case 4: if (form == null && main.Visible) { step++; ClickMenu(main, menuId); } break;
                     case 5:
@@ -87,7 +85,7 @@ namespace HTKK.Tests.Catalogues
                         if (form == null) break;
                         before = Ticked(form, true);
                         step++; Press(form, "btnGhi"); break;
-                    case 2: if (PressMessage() != null) step++; break;
+                    case 2: if (PressMessage("btnOK") != null) step++; break;
                     case 3: step++; Press(form, "btnDong"); break;
                     case 4: if (form == null && main.Visible) { step++; ClickMenu(main, "100_13"); } break;
                     case 5:
@@ -107,37 +105,10 @@ namespace HTKK.Tests.Catalogues
             Assert.Equal(new[] { "2", "3" }, WinSpreadProcess.GetDanhMucItem("GetDMKSBVMT", true).Select(i => i.id));
         }
 
-        // frmFormStart with the tax code typed in and "Đồng ý" pressed, then step(main window, open catalogue form or null)
-        // on every tick until it returns true.
+        // The main window (ProgramRun.RunMainWindow); step(main window, open catalogue form or null) on every tick until true.
         private static void RunMainWindow(Func<frmHTKKSystems, frmRegistrationCatalogues, bool> step)
         {
-            WinSettings.myHTKKSystems = null;
-            frmFormStart start = null;
-            ProgramRun.Run(() => start = new frmFormStart(), () =>
-            {
-                if (start.Visible)
-                {
-                    ((ComboBox)start.Controls.Find("cboMST", true)[0]).Text = Mst;
-                    start.BeginInvoke((Action)((Button)start.Controls.Find("btnDongY", true)[0]).PerformClick);
-                    return false;
-                }
-                frmHTKKSystems main = WinSettings.myHTKKSystems;
-                return main != null && step(main, Application.OpenForms.OfType<frmRegistrationCatalogues>().FirstOrDefault(f => f.Visible));
-            });
-        }
-
-        private static void ClickMenu(frmHTKKSystems main, string id)
-        {
-            var menu = (FpSpread)main.Controls.Find("winSpMenu", true)[0];
-            int colId = HTKKFile.ColumnLettersToIndex("F") - 1;
-            int row = Enumerable.Range(0, menu.Sheets[0].RowCount).First(r => menu.Sheets[0].Cells[r, colId].Text == id);
-            MethodInfo click = typeof(frmHTKKSystems).GetMethod("winSpMenu_CellClick", BindingFlags.Instance | BindingFlags.NonPublic);
-            main.BeginInvoke((Action)(() => click.Invoke(main, new object[] { menu, new CellClickEventArgs(row, 3, 0, 0, MouseButtons.Left, false, false) })));
-        }
-
-        private static FpSpread Spread(Form form)
-        {
-            return (FpSpread)form.Controls.Find("winFpSpread", true)[0];
+            ProgramRun.RunMainWindow(Mst, main => step(main, Application.OpenForms.OfType<frmRegistrationCatalogues>().FirstOrDefault(f => f.Visible)));
         }
 
         // The catalogue rows (from row 4) of the first sheet that have a box in column B: those ticked, or all (ticked=false).
@@ -162,21 +133,6 @@ namespace HTKK.Tests.Catalogues
                     return;
                 }
             throw new InvalidOperationException("cell " + row + "," + col + " is not shown");
-        }
-
-        private static void Press(Form form, string button)
-        {
-            form.BeginInvoke((Action)((Button)form.Controls.Find(button, true)[0]).PerformClick);
-        }
-
-        // The open frmMessage: its text, answered with its first button; null while none is open.
-        private static string PressMessage()
-        {
-            frmMessage box = ProgramRun.Dialog<frmMessage>();
-            if (box == null) return null;
-            string text = ProgramRun.AllControls(box).OfType<Label>().First().Text;
-            box.BeginInvoke((Action)ProgramRun.AllControls(box).OfType<Button>().First(b => b.Visible).PerformClick);
-            return text;
         }
     }
 }

@@ -23,7 +23,7 @@ namespace HTKK.Tests.Declaration
     /// </summary>
     public class Declaration01GTGTTests
     {
-        private const string Mst = "0100109106";
+        internal const string Mst = "0100109106";
         private const string MainFile = "01_GTGT_00_062021_250.xml", AppendixFile = "01_5_GTGT_00_062021_250.xml";
 
         [Fact]
@@ -173,7 +173,7 @@ namespace HTKK.Tests.Declaration
         }
 
         // The runtime layout with a complete taxpayer header saved for the tax code (as menu 100_1 saves it).
-        private static string NewLayoutWithHeader()
+        internal static string NewLayoutWithHeader()
         {
             string root = ProgramRun.NewLayout();
             Directory.CreateDirectory(Path.Combine(root, "DataFiles", Mst));
@@ -182,7 +182,7 @@ namespace HTKK.Tests.Declaration
                 new[] { "NNT/tenNNT", "Công ty TNHH Hoa Sen" }, new[] { "NNT/dchiNNT", "Số 12 phố Tràng Tiền" },
                 new[] { "NNT/tenTinhNNT", "Thành phố Hà Nội" }, new[] { "NNT/maTinhNNT", "101" },
                 new[] { "NNT/tenHuyenNNT", "Quận Hoàn Kiếm" }, new[] { "NNT/maHuyenNNT", "10105" },
-                new[] { "CQT/tenCQTCapCuc", "Cục Thuế Thành phố Hà Nội" }, new[] { "CQT/maCQTCapCuc", "10100" },
+                new[] { "CQT/tenCQTCapCuc", "101 - Cục Thuế Thành phố Hà Nội" }, new[] { "CQT/maCQTCapCuc", "10100" },
                 new[] { "CQT/tenCQTNoiNop", "Chi cục Thuế Quận Hoàn Kiếm" }, new[] { "CQT/maCQTNoiNop", "10105" },
                 new[] { "NNT/NgayBatDauNamTaiChinh", "01/01" }
             };
@@ -193,7 +193,7 @@ namespace HTKK.Tests.Declaration
 
         // The period form of menu 01 with the month (MM/yyyy) typed, appendix 01-5/GTGT ticked if asked, "Đồng ý" pressed;
         // then step(period form) on every tick.
-        private static void OpenPeriod(string month, bool appendix, Func<frmHTKKPeriod, bool> step)
+        internal static void OpenPeriod(string month, bool appendix, Func<frmHTKKPeriod, bool> step)
         {
             WinSettings.myWinToKhai = null;
             frmFormStart start = null;
@@ -241,7 +241,7 @@ namespace HTKK.Tests.Declaration
 
         // The editor opened for the month; step(editor, its grid) on every tick until it returns true, then the editor is
         // closed ("Đóng", unsaved changes not saved) if still open: the program's windows end as the user leaves them.
-        private static void RunDeclaration(string month, bool appendix, Func<frmWinToKhai, FpSpread, bool> step)
+        internal static void RunDeclaration(string month, bool appendix, Func<frmWinToKhai, FpSpread, bool> step)
         {
             bool done = false, closing = false;
             OpenPeriod(month, appendix, period =>
@@ -261,7 +261,7 @@ namespace HTKK.Tests.Declaration
         }
 
         // [22], [24] [25] of purchases, [30] [31] and [32] [33] of sales.
-        private static void FillMain(frmWinToKhai form)
+        internal static void FillMain(frmWinToKhai form)
         {
             Type(form, 0, "F_13", "1000000");
             Type(form, 0, "D_16", "50000000"); Type(form, 0, "F_16", "5000000"); Type(form, 0, "F_17", "5000000");
@@ -270,7 +270,7 @@ namespace HTKK.Tests.Declaration
         }
 
         // A cell typed as a user does: its sheet's tab chosen, the cell edited, then the grid's Change event.
-        private static void Type(frmWinToKhai form, int sheet, string cellId, string text)
+        internal static void Type(frmWinToKhai form, int sheet, string cellId, string text)
         {
             FpSpread spread = Spread(form);
             int[] colRow = GeneralFunctions.ArrayCellId(cellId);
@@ -282,7 +282,7 @@ namespace HTKK.Tests.Declaration
         }
 
         // A key (F5, F6) pressed in the cell.
-        private static void Key(frmWinToKhai form, int sheet, string cellId, Keys key)
+        internal static void Key(frmWinToKhai form, int sheet, string cellId, Keys key)
         {
             int[] colRow = GeneralFunctions.ArrayCellId(cellId);
             Tab(form, sheet);
@@ -291,7 +291,7 @@ namespace HTKK.Tests.Declaration
                 .Invoke(form, new object[] { new Message(), key });
         }
 
-        private static void Tab(frmWinToKhai form, int sheet)
+        internal static void Tab(frmWinToKhai form, int sheet)
         {
             FpSpread spread = Spread(form);
             if (spread.ActiveSheetIndex == sheet) return;
@@ -300,28 +300,28 @@ namespace HTKK.Tests.Declaration
                 .Invoke(form, new object[] { spread, new SheetTabClickEventArgs(sheet) });
         }
 
-        private static Cell Cell(FpSpread spread, int sheet, string cellId)
+        internal static Cell Cell(FpSpread spread, int sheet, string cellId)
         {
             int[] colRow = GeneralFunctions.ArrayCellId(cellId);
             return spread.Sheets[sheet].Cells[colRow[1], colRow[0]];
         }
 
-        private static string Text(FpSpread spread, int sheet, string cellId)
+        internal static string Text(FpSpread spread, int sheet, string cellId)
         {
             return Cell(spread, sheet, cellId).Text;
         }
 
-        private static FpSpread Spread(Form form)
+        internal static FpSpread Spread(Form form)
         {
             return (FpSpread)form.Controls.Find("winFpSpread", true)[0];
         }
 
-        private static void Handler(Form form, string name)
+        internal static void Handler(Form form, string name)
         {
             form.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
         }
 
-        private static void ClickMenu(frmHTKKSystems main, string id)
+        internal static void ClickMenu(frmHTKKSystems main, string id)
         {
             var menu = (FpSpread)main.Controls.Find("winSpMenu", true)[0];
             int colId = HTKKFile.ColumnLettersToIndex("F") - 1;
@@ -331,13 +331,13 @@ namespace HTKK.Tests.Declaration
         }
 
         // The button is pressed after the tick returns: it may open a modal dialog.
-        private static void Press(Form form, string button)
+        internal static void Press(Form form, string button)
         {
             form.BeginInvoke((Action)((Button)form.Controls.Find(button, true)[0]).PerformClick);
         }
 
         // The open frmMessage answered with its button (btnOK, btnYes, btnNo); its message, or null when none is open.
-        private static string PressMessage(string button)
+        internal static string PressMessage(string button)
         {
             frmMessage dialog = ProgramRun.Dialog<frmMessage>();
             if (dialog == null) return null;

@@ -5,13 +5,13 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
-using HTKK.Forms;
 using HTKK.Tests.Support;
 using TAX.HTKK.Business;
 using TAX.HTKK.Utilities.Control;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
 using Xunit;
+using static HTKK.Tests.Declaration.Declaration01GTGTTests;
 
 namespace HTKK.Tests.Header
 {
@@ -23,7 +23,7 @@ namespace HTKK.Tests.Header
     /// </summary>
     public class HeaderTests
     {
-        private const string Mst = "0100109106", Name = "Công ty TNHH Hoa Sen";
+        private const string Name = "Công ty TNHH Hoa Sen";
         private const int ColT = 19; // input column T
 
         [Fact]
@@ -98,35 +98,18 @@ namespace HTKK.Tests.Header
         private static void RunHeaderForm(Func<frmHTKKSystems, frmWinToKhai, bool> step)
         {
             WinSettings.myWinToKhai = null;
-            frmFormStart start = null;
             bool clicked = false;
             try
             {
-                ProgramRun.Run(() => start = new frmFormStart(), () =>
+                ProgramRun.RunMainWindow(Mst, main =>
                 {
-                    if (start.Visible && !clicked)
-                    {
-                        ((ComboBox)start.Controls.Find("cboMST", true)[0]).Text = Mst;
-                        start.BeginInvoke((Action)((Button)start.Controls.Find("btnDongY", true)[0]).PerformClick);
-                        return false;
-                    }
-                    frmHTKKSystems main = WinSettings.myHTKKSystems;
-                    if (main == null) return false;
-                    if (!clicked)
-                    {
-                        clicked = true;
-                        ClickMenu(main, "100_1");
-                        return false;
-                    }
-                    frmWinToKhai form = WinSettings.myWinToKhai;
-                    return form != null && step(main, form);
+                    if (!clicked) { clicked = true; ClickMenu(main, "100_1"); return false; }
+                    return WinSettings.myWinToKhai != null && step(main, WinSettings.myWinToKhai);
                 });
             }
             finally
             {
-                // The windows are gone: what runs next starts without a main window, as the program does.
-                WinSettings.myHTKKSystems = null;
-                WinSettings.myWinToKhai = null;
+                WinSettings.myWinToKhai = null; // the windows are gone: what runs next starts without them, as the program does
             }
         }
 
@@ -151,37 +134,6 @@ namespace HTKK.Tests.Header
             spread.ActiveSheet.Cells[row, ColT].Text = item;
             typeof(frmWinToKhai).GetMethod("winFpSpread_ComboCloseUp", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(form, new object[] { spread, new EditorNotifyEventArgs(null, row, ColT) });
-        }
-
-        private static void ClickMenu(frmHTKKSystems main, string id)
-        {
-            var menu = (FpSpread)main.Controls.Find("winSpMenu", true)[0];
-            int colId = HTKKFile.ColumnLettersToIndex("F") - 1;
-            int row = Enumerable.Range(0, menu.Sheets[0].RowCount).First(r => menu.Sheets[0].Cells[r, colId].Text == id);
-            MethodInfo click = typeof(frmHTKKSystems).GetMethod("winSpMenu_CellClick", BindingFlags.Instance | BindingFlags.NonPublic);
-            main.BeginInvoke((Action)(() => click.Invoke(main, new object[] { menu, new CellClickEventArgs(row, 3, 0, 0, MouseButtons.Left, false, false) })));
-        }
-
-        private static FpSpread Spread(Form form)
-        {
-            return (FpSpread)form.Controls.Find("winFpSpread", true)[0];
-        }
-
-        // The button is pressed after the tick returns: it may open a modal dialog.
-        private static void Press(Form form, string button)
-        {
-            form.BeginInvoke((Action)((Button)form.Controls.Find(button, true)[0]).PerformClick);
-        }
-
-        // The open frmMessage answered with its button (btnOK, btnYes, btnNo); its message, or null when none is open.
-        private static string PressMessage(string button)
-        {
-            frmMessage dialog = ProgramRun.Dialog<frmMessage>();
-            if (dialog == null) return null;
-            string text = ProgramRun.AllControls(dialog).OfType<Label>().First().Text;
-            Button b = ProgramRun.AllControls(dialog).OfType<Button>().First(x => x.Name == button);
-            dialog.BeginInvoke((Action)b.PerformClick);
-            return text;
         }
     }
 }

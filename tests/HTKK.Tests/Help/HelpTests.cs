@@ -1,14 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
-using FarPoint.Win.Spread;
 using HTKK.Forms;
 using HTKK.Tests.Support;
 using TAX.HTKK.Utilities.Control;
 using TAX.HTKK.Utilities.Core;
 using Xunit;
+using static HTKK.Tests.Declaration.Declaration01GTGTTests;
 
 namespace HTKK.Tests.Help
 {
@@ -21,7 +20,6 @@ namespace HTKK.Tests.Help
     /// </summary>
     public class HelpTests : IDisposable
     {
-        private const string Mst = "0100109106";
         private readonly string path = Environment.GetEnvironmentVariable("PATH");
         private readonly string bin, opened;
 
@@ -48,7 +46,7 @@ namespace HTKK.Tests.Help
             string copy = Path.Combine(Path.GetTempPath(), "Bang_Ke_05_1_QTT.xls");
             File.Delete(copy);
             bool clicked = false;
-            RunMainWindow(main =>
+            ProgramRun.RunMainWindow(Mst, main =>
             {
                 if (!clicked) { clicked = true; ClickMenu(main, "102_4"); }
                 return Opened().Length > 0;
@@ -65,7 +63,7 @@ namespace HTKK.Tests.Help
             foreach (string template in Templates(root, "Bang_Ke_01NTNN.xls")) File.Delete(template);
             string message = null;
             int step = 0;
-            RunMainWindow(main =>
+            ProgramRun.RunMainWindow(Mst, main =>
             {
                 frmMessage dialog = Application.OpenForms.OfType<frmMessage>().FirstOrDefault(f => f.Visible);
                 switch (step)
@@ -91,7 +89,7 @@ namespace HTKK.Tests.Help
             string[] rows = null;
             bool mainShown = false;
             int step = 0;
-            RunMainWindow(main =>
+            ProgramRun.RunMainWindow(Mst, main =>
             {
                 switch (step)
                 {
@@ -125,42 +123,6 @@ namespace HTKK.Tests.Help
         private string[] Opened()
         {
             return File.Exists(opened) ? File.ReadAllLines(opened) : new string[0];
-        }
-
-        // frmFormStart with the tax code typed in and "Đồng ý" pressed, then step(main window) on each tick until true.
-        private static void RunMainWindow(Func<frmHTKKSystems, bool> step)
-        {
-            frmFormStart start = null;
-            bool started = false;
-            try
-            {
-                ProgramRun.Run(() => start = new frmFormStart(), () =>
-                {
-                    if (!started)
-                    {
-                        started = true;
-                        ((ComboBox)start.Controls.Find("cboMST", true)[0]).Text = Mst;
-                        start.BeginInvoke((Action)((Button)start.Controls.Find("btnDongY", true)[0]).PerformClick);
-                        return false;
-                    }
-                    frmHTKKSystems main = WinSettings.myHTKKSystems;
-                    return main != null && main.Visible && step(main);
-                }, 30);
-            }
-            finally
-            {
-                WinSettings.myHTKKSystems = null; // closed with the loop: the next start must not take it for a running program
-            }
-        }
-
-        // The user clicks the item's row in the menu tree; the handler runs in the message loop (its dialogs are modal).
-        private static void ClickMenu(frmHTKKSystems main, string id)
-        {
-            var menu = (FpSpread)main.Controls.Find("winSpMenu", true)[0];
-            int colId = HTKKFile.ColumnLettersToIndex("F") - 1;
-            int row = Enumerable.Range(0, menu.Sheets[0].RowCount).First(r => menu.Sheets[0].Cells[r, colId].Text == id);
-            MethodInfo click = typeof(frmHTKKSystems).GetMethod("winSpMenu_CellClick", BindingFlags.Instance | BindingFlags.NonPublic);
-            main.BeginInvoke((Action)(() => click.Invoke(main, new object[] { menu, new CellClickEventArgs(row, 3, 0, 0, MouseButtons.Left, false, false) })));
         }
     }
 }

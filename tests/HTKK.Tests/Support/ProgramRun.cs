@@ -4,12 +4,13 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using HTKK.Forms;
 
 namespace HTKK.Tests.Support
 {
     /// <summary>
     /// Runs the program's own windows the way the program does, for tests under Xvfb: a private copy of the runtime
-    /// layout the HTKK build lays out (Project, Pictures, InterfaceIni, InterfaceTemplates), and a UI thread with a
+    /// layout the HTKK build lays out (Project, Pictures, InterfaceIni, InterfaceTemplates, XmlSchema, ReportTemplates), and a UI thread with a
     /// message loop whose timer lets the test act step by step and answer dialogs.
     /// </summary>
     internal static class ProgramRun
@@ -20,7 +21,7 @@ namespace HTKK.Tests.Support
         public static string NewLayout()
         {
             string root = Path.Combine(Path.GetTempPath(), "htkk-run-" + Guid.NewGuid().ToString("N"));
-            foreach (string dir in new[] { "Project", "Pictures", "InterfaceIni", "InterfaceTemplates" })
+            foreach (string dir in new[] { "Project", "Pictures", "InterfaceIni", "InterfaceTemplates", "XmlSchema", "ReportTemplates" })
                 CopyDir(Path.Combine(Built, dir), Path.Combine(root, dir));
             Directory.CreateDirectory(Path.Combine(root, "DataFiles"));
             Environment.CurrentDirectory = Path.Combine(root, "Project");
@@ -79,6 +80,36 @@ namespace HTKK.Tests.Support
             if (error != null) throw new Exception("on the UI thread: " + error.Message, error);
         }
 
+        /// <summary>
+        /// frmFormStart with the tax code typed in and "Đồng ý" pressed; once the main window has shown, <paramref name="step"/>
+        /// (main window) on every tick until it returns true (the main window may be hidden meanwhile, e.g. by the editor).
+        /// </summary>
+        public static void RunMainWindow(string mst, Func<frmHTKKSystems, bool> step)
+        {
+            frmFormStart start = null;
+            bool started = false, shown = false;
+            try
+            {
+                Run(() => start = new frmFormStart(), () =>
+                {
+                    if (!started)
+                    {
+                        started = true;
+                        ((ComboBox)start.Controls.Find("cboMST", true)[0]).Text = mst;
+                        start.BeginInvoke((Action)((Button)start.Controls.Find("btnDongY", true)[0]).PerformClick);
+                        return false;
+                    }
+                    frmHTKKSystems main = WinSettings.myHTKKSystems;
+                    shown |= main != null && main.Visible;
+                    return shown && step(main);
+                });
+            }
+            finally
+            {
+                WinSettings.myHTKKSystems = null; // closed with the loop: the next start must not take it for a running program
+            }
+        }
+
         /// <summary>The visible modal dialog of type T, or null.</summary>
         public static T Dialog<T>() where T : Form
         {
@@ -88,6 +119,19 @@ namespace HTKK.Tests.Support
         public static Control[] AllControls(Control parent)
         {
             return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c))).ToArray();
+        }
+
+        /// <summary>Mono's open/save file dialog, if one is open: the path typed in its file-name box and its Open/Save button
+        /// pressed; the name it proposed is returned (null when no dialog is open).</summary>
+        public static string AnswerFileDialog(string path)
+        {
+            Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm");
+            if (dialog == null) return null;
+            ComboBox name = AllControls(dialog).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
+            string proposed = name.Text;
+            name.Text = path;
+            ((Button)dialog.AcceptButton).PerformClick();
+            return proposed;
         }
 
         /// <summary>Presses the dialog's button whose name or text is given.</summary>

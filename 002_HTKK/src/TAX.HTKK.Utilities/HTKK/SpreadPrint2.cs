@@ -88,10 +88,10 @@ namespace HTKK
                 currentPage = 1;
                 printDoc = _printDoc;
                 printDoc.PrinterSettings.PrinterName = _printerName;
-                LandscapeHeight = printDoc.PrinterSettings.DefaultPageSettings.Bounds.Width;
-                PortraitWidth = printDoc.PrinterSettings.DefaultPageSettings.Bounds.Width;
-                LandscapeWidth = printDoc.PrinterSettings.DefaultPageSettings.Bounds.Height;
-                PortraitHeight = printDoc.PrinterSettings.DefaultPageSettings.Bounds.Height;
+                LandscapeHeight = printDoc.PrinterSettings.DefaultPageSettings.PaperSize.Width;
+                PortraitWidth = printDoc.PrinterSettings.DefaultPageSettings.PaperSize.Width;
+                LandscapeWidth = printDoc.PrinterSettings.DefaultPageSettings.PaperSize.Height;
+                PortraitHeight = printDoc.PrinterSettings.DefaultPageSettings.PaperSize.Height;
 
                 List<int> lstSheetTemp = new List<int>();
 
@@ -202,6 +202,12 @@ namespace HTKK
         {
             try
             {
+                // Trên máy in (không phải xem trước) libgdiplus (Mono) chỉ đặt chữ đúng chỗ khi đơn vị là point: trang đo bằng 1/100 inch vẽ bằng point (x 0,72)
+                if (!printDoc.PrintController.IsPreview)
+                {
+                    e.Graphics.PageUnit = GraphicsUnit.Point;
+                    e.Graphics.Transform = new System.Drawing.Drawing2D.Matrix(0.72f, 0, 0, 0.72f, 0, 0);
+                }
                 Rectangle rectanglePortrait = rectPortrait;
                 Rectangle rectangleLandscape = rectLandscape;
 

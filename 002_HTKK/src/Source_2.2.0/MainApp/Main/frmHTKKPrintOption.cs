@@ -124,11 +124,11 @@ namespace HTKK
                                         winFpSpreadReport.Sheets[index].PrintInfo.Margin.Header,
                                         winFpSpreadReport.Sheets[index].PrintInfo.Margin.Footer);
 
-                                int width = doc.PrinterSettings.DefaultPageSettings.Bounds.Width;
+                                int width = doc.PrinterSettings.DefaultPageSettings.PaperSize.Width;
                                 SpreadPrint2.LandscapeHeight =
                                 SpreadPrint2.PortraitWidth = width;
 
-                                int height = doc.PrinterSettings.DefaultPageSettings.Bounds.Height;
+                                int height = doc.PrinterSettings.DefaultPageSettings.PaperSize.Height;
                                 SpreadPrint2.LandscapeWidth =
                                 SpreadPrint2.PortraitHeight = height;
 
@@ -283,11 +283,11 @@ namespace HTKK
                                     winFpSpreadReport.Sheets[index].PrintInfo.Margin.Header,
                                     winFpSpreadReport.Sheets[index].PrintInfo.Margin.Footer);
 
-                            int width = doc.PrinterSettings.DefaultPageSettings.Bounds.Width;
+                            int width = doc.PrinterSettings.DefaultPageSettings.PaperSize.Width;
                             SpreadPrint2.LandscapeHeight =
                             SpreadPrint2.PortraitWidth = width;
 
-                            int height = doc.PrinterSettings.DefaultPageSettings.Bounds.Height;
+                            int height = doc.PrinterSettings.DefaultPageSettings.PaperSize.Height;
                             SpreadPrint2.LandscapeWidth =
                             SpreadPrint2.PortraitHeight = height;
 

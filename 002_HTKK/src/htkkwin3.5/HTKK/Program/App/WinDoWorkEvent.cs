@@ -458,7 +458,7 @@ namespace HTKK
                             XmlNode chungtu = hsothueList[0];
                             chungtu.Attributes.Append(att);
                             tmpDoc.LoadXml(chungtu.OuterXml);
-                            String sSignedDataBase64 = ms.SignXml(tmpDoc, pCertificate, "CKyDTu");
+                            String sSignedDataBase64 = ms.SignXml(doc, pCertificate, "CKyDTu");
                             XmlDocument chuKyTmpDoc = new XmlDocument();
                             chuKyTmpDoc.LoadXml(sSignedDataBase64);
                             XmlNode chuky = doc.ImportNode(chuKyTmpDoc.GetElementsByTagName("CKyDTu")[0], true);
@@ -470,6 +470,7 @@ namespace HTKK
                             xmlSFD.FileName = fileName + "_signed.xml";
                             if (xmlSFD.ShowDialog() == DialogResult.OK)
                             {
+                                doc.PreserveWhitespace = true;
                                 doc.Save(xmlSFD.FileName);
                                 MessageBox.Show("Ký điện tử thành công.", "Thông báo");
                             }
