@@ -107,33 +107,14 @@ namespace HTKK.Tests.Signing
         // frmFormStart with the tax code, the main window's menu 104_2; then step() on every tick.
         private static void RunMenu104_2(Func<bool> step)
         {
-            frmFormStart start = null;
-            int stage = 0;
-            try
+            bool clicked = false;
+            ProgramRun.RunMainWindow(Mst, main =>
             {
-                ProgramRun.Run(() => start = new frmFormStart(), () =>
-                {
-                    switch (stage)
-                    {
-                        case 0:
-                            stage++;
-                            ((ComboBox)start.Controls.Find("cboMST", true)[0]).Text = Mst;
-                            start.BeginInvoke((Action)((Button)start.Controls.Find("btnDongY", true)[0]).PerformClick);
-                            return false;
-                        case 1:
-                            if (WinSettings.myHTKKSystems == null || !WinSettings.myHTKKSystems.Visible) return false;
-                            stage++;
-                            ClickMenu(WinSettings.myHTKKSystems, "104_2");
-                            return false;
-                        default:
-                            return step();
-                    }
-                });
-            }
-            finally
-            {
-                WinSettings.myHTKKSystems = null;
-            }
+                if (clicked) return step();
+                clicked = true;
+                ClickMenu(main, "104_2");
+                return false;
+            });
         }
 
         // In the open picker, the certificate's row chosen and "Đồng ý" pressed (or "Bỏ qua" for null); false while none is open.
