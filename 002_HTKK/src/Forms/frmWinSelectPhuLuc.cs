@@ -62,6 +62,7 @@ namespace HTKK.Forms.Controls
                     winFpSpread.Sheets[item.Index].Visible = true;
                     WinSettings.DicSheet.Add(item.SheetName, 2);
                     winFpSpread.ActiveSheetIndex = item.Index;
+                    WinSettings.myWinToKhai.winFpSpread_SheetTabClick(winFpSpread, new SheetTabClickEventArgs(item.Index));
                 }
             }
             catch (Exception ex)

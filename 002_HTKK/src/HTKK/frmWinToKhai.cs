@@ -236,7 +236,7 @@ namespace HTKK
             }
         }
 
-        private void winFpSpread_SheetTabClick(object sender, SheetTabClickEventArgs e)
+        internal void winFpSpread_SheetTabClick(object sender, SheetTabClickEventArgs e)
         {
             try
             {

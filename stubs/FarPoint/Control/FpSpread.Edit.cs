@@ -172,8 +172,21 @@ namespace FarPoint.Win.Spread
         {
             Cell cell = sv.Cells[r, c];
             if (AllowUserFormulas && text.StartsWith("=")) { cell.Formula = text.Substring(1); return; }
+            if (!WithinLimits(sv.GetCellType(r, c), text)) return;
             if (cell.Formula.Length > 0) cell.Formula = "";
             cell.Text = text;
+        }
+
+        /// <summary>A number cell takes no typed number below its MinimumValue or above its MaximumValue (the cell keeps its value).</summary>
+        private static bool WithinLimits(ICellType type, string text)
+        {
+            NumberCellType number = type as NumberCellType;
+            CurrencyCellType currency = type as CurrencyCellType;
+            object value = number == null && currency == null ? null : type.Parse(text);
+            if (value == null) return true;
+            double d = Convert.ToDouble(value);
+            return number != null ? d >= number.MinimumValue && d <= number.MaximumValue
+                                  : d >= (double)currency.MinimumValue && d <= (double)currency.MaximumValue;
         }
 
         /// <summary>The program moved the active cell (SetActiveCell) while a cell was edited: the edit ends there.</summary>
@@ -284,7 +297,9 @@ namespace FarPoint.Win.Spread
             Cursor cur = null;
             int r, c;
             SheetView sv = ActiveSheet;
-            if (HitCell(e.Location, out r, out c))
+            bool onCell = HitCell(e.Location, out r, out c);
+            ShowNote(r, c);
+            if (onCell)
             {
                 StyleInfo look;
                 if (!CanEdit(sv, r, c, out look)) cursors.TryGetValue(CursorType.LockedCell, out cur);
@@ -295,6 +310,12 @@ namespace FarPoint.Win.Spread
             else if (rowHeaderRect.Contains(e.Location)) cursors.TryGetValue(CursorType.RowHeader, out cur);
             if (cur == null) cursors.TryGetValue(CursorType.Default, out cur);
             Cursor = cur ?? Cursors.Default;
+        }
+
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            base.OnMouseLeave(e);
+            ShowNote(-1, -1);
         }
 
         /// <summary>A click in the tab strip: the arrows scroll the tabs; a tab raises SheetTabClick, then shows its sheet.</summary>

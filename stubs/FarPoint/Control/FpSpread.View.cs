@@ -1,4 +1,4 @@
-// Stand-in for FarPoint Spread for Windows Forms: the FpSpread view (layout, scrolling, painting of the active sheet).
+// Stand-in for FarPoint Spread for Windows Forms: the FpSpread view (layout, scrolling, painting of the active sheet, cell notes).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -414,6 +414,9 @@ namespace FarPoint.Win.Spread
                 IBorder border = looks[kv.Key].Border;
                 if (border != null) border.Paint(g, Rectangle.Round(kv.Value));
             }
+            if (screen)
+                foreach (KeyValuePair<Point, RectangleF> kv in cells)
+                    if (!string.IsNullOrEmpty(sv.GetData(kv.Key.Y, kv.Key.X)?.Note)) DrawNoteIndicator(g, kv.Value, looks[kv.Key].NoteIndicatorColor);
         }
 
         private void DrawCellContent(Graphics g, SheetView sv, int r, int c, RectangleF rc, StyleInfo l,
@@ -611,6 +614,52 @@ namespace FarPoint.Win.Spread
                 if (active) f.Dispose();
             }
             g.ResetClip();
+        }
+
+        #endregion
+
+        #region Notes
+
+        private const int NoteIndicatorSize = 6;
+        private Label noteTip;
+        private Point noteCell = new Point(-1, -1);
+
+        /// <summary>The mark of a cell with a note: a small triangle in its top right corner (red unless the style names a colour).</summary>
+        private static void DrawNoteIndicator(Graphics g, RectangleF rc, Color color)
+        {
+            float right = rc.Right - 1, top = rc.Top;
+            using (SolidBrush b = new SolidBrush(color.IsEmpty ? Color.Red : color))
+                g.FillPolygon(b, new[] { new PointF(right - NoteIndicatorSize, top), new PointF(right, top), new PointF(right, top + NoteIndicatorSize) });
+        }
+
+        /// <summary>The pointer rests on a cell of the active sheet (row, col; -1 when on none): its note is shown beside it, else none.</summary>
+        private void ShowNote(int row, int col)
+        {
+            SheetView sv = ActiveSheet;
+            string note = row < 0 || sv == null ? null : sv.GetData(row, col)?.Note;
+            if (string.IsNullOrEmpty(note))
+            {
+                noteCell = new Point(-1, -1);
+                if (noteTip != null) noteTip.Visible = false;
+                return;
+            }
+            if (noteCell == new Point(col, row) && noteTip.Visible) return;
+            noteCell = new Point(col, row);
+            if (noteTip == null)
+            {
+                noteTip = new Label { Name = "noteTip", BorderStyle = BorderStyle.FixedSingle, BackColor = SystemColors.Info,
+                                      ForeColor = SystemColors.InfoText, Padding = new Padding(2) };
+                Controls.Add(noteTip);
+            }
+            noteTip.Text = note;
+            Size text = TextRenderer.MeasureText(note, noteTip.Font, new Size(300, 0), TextFormatFlags.WordBreak);
+            noteTip.Size = new Size(text.Width + 8, text.Height + 8);
+            Rectangle rc = CellBounds(sv, row, col);
+            int x = rc.Right + 2;
+            if (x + noteTip.Width > ClientSize.Width) x = Math.Max(0, rc.Left - noteTip.Width - 2);
+            noteTip.Location = new Point(x, Math.Max(0, Math.Min(rc.Top, ClientSize.Height - noteTip.Height)));
+            noteTip.Visible = true;
+            noteTip.BringToFront();
         }
 
         #endregion

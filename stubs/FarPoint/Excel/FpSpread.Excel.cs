@@ -162,7 +162,10 @@ namespace FarPoint.Win.Spread
             switch (type)
             {
                 case NCellType.Numeric:
-                    value = DateUtil.IsCellDateFormatted(cell) ? (object)cell.DateCellValue : cell.NumericCellValue;
+                    // A date comes in as the sheet shows it, in its own format ("12/06/2021" for dd/mm/yyyy).
+                    value = DateUtil.IsCellDateFormatted(cell)
+                        ? (object)new DataFormatter().FormatRawCellContents(cell.NumericCellValue, cell.CellStyle.DataFormat, cell.CellStyle.GetDataFormatString())
+                        : cell.NumericCellValue;
                     break;
                 case NCellType.String: value = cell.StringCellValue; break;
                 case NCellType.Boolean: value = cell.BooleanCellValue; break;

@@ -67,6 +67,8 @@ namespace FarPoint.Win.Spread.Model
             sheets = group;
             names = group.Select(s => s.SheetName).ToList();
             stamp = structureStamp;
+            // A sheet name Excel does not take ("PL 01-5/GTGT") gets a safe one in the mirror, and the formulas follow it.
+            Dictionary<string, string> renamed = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             foreach (SheetView s in group)
             {
                 string name = s.SheetName ?? "";
@@ -74,6 +76,7 @@ namespace FarPoint.Win.Spread.Model
                 catch (ArgumentException) { name = WorkbookUtil.CreateSafeSheetName(name); }
                 if (name.Length == 0 || book.GetSheet(name) != null) name = "Sheet_" + book.NumberOfSheets;
                 map[s] = book.CreateSheet(name);
+                if (name != (s.SheetName ?? "") && !renamed.ContainsKey(s.SheetName ?? "")) renamed[s.SheetName ?? ""] = name;
             }
             foreach (SheetView s in group)
                 foreach (KeyValuePair<long, CellData> p in s.cells)
@@ -90,7 +93,7 @@ namespace FarPoint.Win.Spread.Model
                     if (cell == null) continue;
                     try
                     {
-                        cell.SetCellFormula(p.Value.Formula);
+                        cell.SetCellFormula(FormulaText.RenameSheets(p.Value.Formula, renamed));
                         formulas.Add(new KeyValuePair<SheetView, ICell>(s, cell));
                     }
                     catch (Exception)

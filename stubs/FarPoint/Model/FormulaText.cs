@@ -76,6 +76,18 @@ namespace FarPoint.Win.Spread.Model
             }));
         }
 
+        /// <summary>The formula with its references to the sheets named in names (keys, any case) made to the names given.</summary>
+        internal static string RenameSheets(string formula, System.Collections.Generic.IDictionary<string, string> names)
+        {
+            if (string.IsNullOrEmpty(formula) || names.Count == 0) return formula;
+            return EachOutsideQuotes(formula, part => A1Ref.Replace(part, m =>
+            {
+                string to;
+                if (!m.Groups["sh"].Success || !names.TryGetValue(SheetOf(m.Groups["sh"].Value), out to)) return m.Value;
+                return "'" + to.Replace("'", "''") + "'" + m.Value.Substring(m.Groups["sh"].Length);
+            }));
+        }
+
         private static string EachOutsideQuotes(string formula, Func<string, string> f)
         {
             StringBuilder sb = new StringBuilder();

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using HTKK.Forms;
+using HTKK.Forms.Controls;
 using HTKK.Tests.Support;
 using TAX.HTKK.Business;
 using TAX.HTKK.Utilities.Control;
@@ -42,7 +43,7 @@ namespace HTKK.Tests.Declaration
                         FillMain(form);
                         Type(form, 1, "B_9", "CT001"); Type(form, 1, "C_9", "15/06/2021"); Type(form, 1, "F_9", "1500000");
                         Key(form, 1, "B_9", Keys.F5);
-                        Type(form, 1, "B_10", "CT002"); Type(form, 1, "C_10", "20/06/2021"); Type(form, 1, "F_10", "2500000");
+                        Type(form, 1, "B_10", "CT002"); Type(form, 1, "C_10", "20/06/2021"); Type(form, 1, "F_10", "1000000");
                         Press(form, "cmdKiemTra");
                         break;
                     case 1: if ((checkMessage = PressMessage("btnOK")) != null) step++; break;
@@ -55,8 +56,8 @@ namespace HTKK.Tests.Declaration
             });
             RunDeclaration("06/2021", false, (form, spread) =>
             {
-                reopened = new[] { Text(spread, 0, "F_13"), Text(spread, 0, "F_23"), Text(spread, 0, "D_20"), Text(spread, 0, "F_25"), Text(spread, 0, "F_31"),
-                                   Text(spread, 1, "B_9"), Text(spread, 1, "B_10"), Text(spread, 1, "F_12"), spread.Sheets[1].Cells[11, 5].Formula };
+                reopened = new[] { Text(spread, 0, "F_13"), Text(spread, 0, "F_23"), Text(spread, 0, "D_20"), Text(spread, 0, "F_25"), Text(spread, 0, "F_29"),
+                                   Text(spread, 0, "F_31"), Text(spread, 1, "B_9"), Text(spread, 1, "B_10"), Text(spread, 1, "F_12"), spread.Sheets[1].Cells[11, 5].Formula };
                 return true;
             });
 
@@ -64,15 +65,19 @@ namespace HTKK.Tests.Declaration
             Assert.Equal(HTKKFile.GetMessage("0002"), saveMessage);
             Assert.True(File.Exists(Path.Combine(root, "DataFiles", Mst, MainFile)));
             Assert.True(File.Exists(Path.Combine(root, "DataFiles", Mst, AppendixFile)));
-            // [22], [33], [27] = [29]+[30]+[32], [36] = [35]-[25], [40a]; the two rows and their total.
-            Assert.Equal(new[] { "1.000.000", "8.000.000", "100.000.000", "4.000.000", "3.000.000", "CT001", "CT002", "4.000.000", "SUM(F9:F10)" }, reopened);
+            // [22], [33], [27] = [29]+[30]+[32], [36] = [35]-[25], [39] = the appendix total, [40a] = [36]-[22]-[39]; the two rows and their total.
+            Assert.Equal(new[] { "1.000.000", "8.000.000", "100.000.000", "4.000.000", "2.500.000", "500.000", "CT001", "CT002", "2.500.000", "SUM(F9:F10)" }, reopened);
+            var saved = new System.Xml.XmlDocument();
+            saved.Load(Path.Combine(root, "DataFiles", Mst, MainFile));
+            Assert.Equal(new[] { "2500000", "500000" }, new[] { "F_29", "F_31" }.Select(c => saved.SelectSingleNode("//Cell[@CellID='" + c + "']/@Value").Value));
         }
 
         [Fact]
         public void CheckMarksAWrongEntryWithTheProgramsMessage()
         {
             NewLayoutWithHeader();
-            string checkMessage = null, overNote = null, textNote = null, requiredNote = null;
+            string checkMessage = null, overNote = null, textNote = null, requiredNote = null, overLimit = null;
+            string[] hovered = null;
             Color overColor = Color.Empty;
             int step = 0;
             RunDeclaration("06/2021", true, (form, spread) =>
@@ -86,14 +91,21 @@ namespace HTKK.Tests.Declaration
                         Type(form, 0, "F_17", "năm triệu");  // text in the money cell [25]
                         Type(form, 1, "C_9", "15/06/2021"); // appendix row without its document number
                         Type(form, 1, "F_9", "1500000");
+                        TypeInEditor(form, 0, "D_19", "1234567890123456789"); // [26] above the money cells' limit
+                        overLimit = Text(spread, 0, "D_19");
                         Press(form, "cmdKiemTra");
                         break;
-                    case 1:
-                        if ((checkMessage = PressMessage("btnOK")) == null) break;
+                    case 1: if ((checkMessage = PressMessage("btnOK")) != null) step++; break;
+                    case 2:
+                        if (ProgramRun.Dialog<frmMessage>() != null) break;
                         overColor = Cell(spread, 0, "F_35").BackColor;
                         overNote = Cell(spread, 0, "F_35").Note;
                         textNote = Cell(spread, 0, "F_17").Note;
                         requiredNote = Cell(spread, 1, "B_9").Note;
+                        // The pointer rests on [42], then on its label: the note shows beside the cell, then goes.
+                        Tab(form, 0);
+                        Label tip = Hover(spread, "F_35");
+                        hovered = new[] { tip != null ? tip.Text : null, Hover(spread, "B_35") == null ? "gone" : "still shown" };
                         return true;
                 }
                 return false;
@@ -104,6 +116,8 @@ namespace HTKK.Tests.Declaration
             Assert.Contains(HTKKFile.GetMessage("0701"), overNote);
             Assert.Contains(HTKKFile.GetMessage("0359"), textNote);
             Assert.Contains(HTKKFile.GetMessage("0359"), requiredNote);
+            Assert.Equal("0", overLimit);
+            Assert.Equal(new[] { overNote, "gone" }, hovered);
         }
 
         [Fact]
@@ -151,25 +165,52 @@ namespace HTKK.Tests.Declaration
         }
 
         [Fact]
-        public void F5AndF6AddAndRemoveAppendixRowsWithTheTotalFollowing()
+        public void AnAppendixAddedByThemPhuLucTakesF5AndF6AtOnceWithTheTotalFollowingAndXoaRemovesIt()
         {
             NewLayoutWithHeader();
             string[] afterF5 = null, afterF6 = null;
-            RunDeclaration("06/2021", true, (form, spread) =>
+            string question = null;
+            bool hintAfterXoa = true;
+            int step = 0;
+            RunDeclaration("06/2021", false, (form, spread) =>
             {
-                Type(form, 1, "B_9", "CT001"); Type(form, 1, "F_9", "1500000");
-                Key(form, 1, "B_9", Keys.F5);
-                Type(form, 1, "B_10", "CT002"); Type(form, 1, "F_10", "2500000");
-                Key(form, 1, "B_10", Keys.F5);
-                Type(form, 1, "B_11", "CT003"); Type(form, 1, "F_11", "3000000");
-                afterF5 = new[] { Text(spread, 1, "A_11"), Text(spread, 1, "B_13"), Text(spread, 1, "F_13") };
-                Key(form, 1, "B_9", Keys.F6);
-                afterF6 = new[] { Text(spread, 1, "A_10"), Text(spread, 1, "B_9"), Text(spread, 1, "B_12"), Text(spread, 1, "F_12") };
-                return true;
+                switch (step)
+                {
+                    case 0: step++; Press(form, "btnThemPhuLuc"); break;
+                    case 1:
+                        var choose = Application.OpenForms.OfType<frmWinSelectPhuLuc>().FirstOrDefault();
+                        if (choose == null) break;
+                        step++;
+                        ((CheckedListBox)choose.Controls.Find("lstPhuLuc", true)[0]).SetItemChecked(0, true); // PL 01-5/GTGT
+                        Press(choose, "btnDongY");
+                        break;
+                    case 2:
+                        if (spread.ActiveSheetIndex != 1) break;
+                        step++;
+                        // The new tab is active: no tab click before the keys.
+                        Type(form, 1, "B_9", "CT001"); Type(form, 1, "F_9", "1500000");
+                        Key(form, 1, "B_9", Keys.F5);
+                        Type(form, 1, "B_10", "CT002"); Type(form, 1, "F_10", "2500000");
+                        Key(form, 1, "B_10", Keys.F5);
+                        Type(form, 1, "B_11", "CT003"); Type(form, 1, "F_11", "3000000");
+                        afterF5 = new[] { Text(spread, 1, "A_11"), Text(spread, 1, "B_13"), Text(spread, 1, "F_13"), Text(spread, 0, "F_29") };
+                        Key(form, 1, "B_9", Keys.F6);
+                        afterF6 = new[] { Text(spread, 1, "A_10"), Text(spread, 1, "B_9"), Text(spread, 1, "B_12"), Text(spread, 1, "F_12"), Text(spread, 0, "F_29") };
+                        Press(form, "cmdDelete");
+                        break;
+                    case 3: if ((question = PressMessage("btnYes")) != null) step++; break;
+                    case 4:
+                        if (ProgramRun.Dialog<frmMessage>() != null) break;
+                        hintAfterXoa = form.Controls.Find("pnF5", true)[0].Visible;
+                        return true;
+                }
+                return false;
             });
 
-            Assert.Equal(new[] { "3", "Tổng cộng", "7.000.000" }, afterF5);
-            Assert.Equal(new[] { "2", "CT002", "Tổng cộng", "5.500.000" }, afterF6);
+            Assert.Equal(new[] { "3", "Tổng cộng", "7.000.000", "7.000.000" }, afterF5);
+            Assert.Equal(new[] { "2", "CT002", "Tổng cộng", "5.500.000", "5.500.000" }, afterF6);
+            Assert.Equal(HTKKFile.GetMessage("0032"), question);
+            Assert.False(hintAfterXoa);
         }
 
         // The runtime layout with a complete taxpayer header saved for the tax code (as menu 100_1 saves it).
@@ -187,7 +228,7 @@ namespace HTKK.Tests.Declaration
                 new[] { "NNT/NgayBatDauNamTaiChinh", "01/01" }
             };
             File.WriteAllText(Path.Combine(root, "DataFiles", Mst, "Header.xml"),
-                "<Sections><Section Dynamic=\"0\"><Cells>" + string.Concat(cells.Select(c => "<Cell Path=\"" + c[0] + "\" Value=\"" + c[1] + "\" />")) + "</Cells></Section></Sections>");
+                "<Sections Version=\"5.2.0\"><Section Dynamic=\"0\"><Cells>" + string.Concat(cells.Select(c => "<Cell Path=\"" + c[0] + "\" Value=\"" + c[1] + "\" />")) + "</Cells></Section></Sections>");
             return root;
         }
 
@@ -279,6 +320,30 @@ namespace HTKK.Tests.Declaration
             spread.ActiveSheet.Cells[colRow[1], colRow[0]].Text = text;
             typeof(frmWinToKhai).GetMethod("winFpSpread_CellChange", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(form, new object[] { spread, new ChangeEventArgs(colRow[1], colRow[0]) });
+        }
+
+        // A cell typed in the grid's own editor: the edit begins on the cell, the text is typed, the edit ends.
+        internal static void TypeInEditor(frmWinToKhai form, int sheet, string cellId, string text)
+        {
+            FpSpread spread = Spread(form);
+            int[] colRow = GeneralFunctions.ArrayCellId(cellId);
+            Tab(form, sheet);
+            spread.ActiveSheet.SetActiveCell(colRow[1], colRow[0]);
+            spread.EditMode = true;
+            spread.EditingControl.Text = text;
+            spread.EditMode = false;
+        }
+
+        // The pointer moved onto the cell (its row scrolled to the top of the view); the note shown in the grid then, or null.
+        internal static Label Hover(FpSpread spread, string cellId)
+        {
+            int[] colRow = GeneralFunctions.ArrayCellId(cellId);
+            spread.SetViewportTopRow(0, colRow[1] - 1);
+            int y = Enumerable.Range(0, spread.ClientSize.Height / 3).Select(i => i * 3).First(i => spread.GetCellFromPixel(0, 0, spread.ClientSize.Width / 2, i).Row == colRow[1]);
+            int x = Enumerable.Range(0, spread.ClientSize.Width / 3).Select(i => i * 3).First(i => spread.GetCellFromPixel(0, 0, i, y).Column == colRow[0]);
+            typeof(Control).GetMethod("OnMouseMove", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(spread, new object[] { new MouseEventArgs(MouseButtons.None, 0, x, y, 0) });
+            return spread.Controls.OfType<Label>().FirstOrDefault(l => l.Visible);
         }
 
         // A key (F5, F6) pressed in the cell.

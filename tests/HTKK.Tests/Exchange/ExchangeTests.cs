@@ -43,8 +43,9 @@ namespace HTKK.Tests.Exchange
             using (XmlReader reader = XmlReader.Create(export.File, settings)) doc.Load(reader);
             Assert.Equal(new[] { "0100109106", "06/2021", "C", "01", "2021-06-30", "Nguyễn Văn An" },
                 Values(doc, "TTinChung/TTinTKhaiThue/", "NNT/mst", "TKhaiThue/KyKKhaiThue/kyKKhai", "TKhaiThue/loaiTKhai", "TKhaiThue/maTKhai", "TKhaiThue/ngayKy", "TKhaiThue/nguoiKy"));
-            Assert.Equal(new[] { "1000000", "50000000", "8000000", "3000000" },
-                Values(doc, "CTieuTKhaiChinh/", "ct22", "GiaTriVaThueGTGTHHDVMuaVao/ct23", "HHDVBRaChiuTSuat10/ct33", "ct40a"));
+            // [39] is the appendix total (4.000.000): [40a] = [36] - [22] - [39] is not above 0.
+            Assert.Equal(new[] { "1000000", "50000000", "8000000", "4000000", "0" },
+                Values(doc, "CTieuTKhaiChinh/", "ct22", "GiaTriVaThueGTGTHHDVMuaVao/ct23", "HHDVBRaChiuTSuat10/ct33", "ct39", "ct40a"));
             Assert.Equal(new[] { "CT001", "2021-06-15", "0013", "KBNN Quận Hoàn Kiếm", "1500000", "CT002", "2500000", "4000000" },
                 Values(doc, "PLuc/PL01_5_GTGT/BangKeThueDaNop/", "ChiTiet[1]/soChungTu", "ChiTiet[1]/ngayNopThue", "ChiTiet[1]/maNoiNopThue", "ChiTiet[1]/noiNopThue",
                     "ChiTiet[1]/soTienThueDaNop", "ChiTiet[2]/soChungTu", "ChiTiet[2]/soTienThueDaNop", "../tongSoTienThueDaNop"));
@@ -60,10 +61,10 @@ namespace HTKK.Tests.Exchange
             string message = null;
             string[] shown = null;
             RunDeclaration("06/2021", false, Steps(Import(export.File, m => message = m),
-                Do(s => shown = Texts(s, 0, "F_13", "F_23", "F_31", "D_39", "D_40").Concat(Texts(s, 1, "B_9", "C_9", "D_9", "G_9", "F_9", "B_10", "F_10", "B_12", "F_12")).ToArray())));
+                Do(s => shown = Texts(s, 0, "F_13", "F_23", "F_29", "D_39", "D_40").Concat(Texts(s, 1, "B_9", "C_9", "D_9", "G_9", "F_9", "B_10", "F_10", "B_12", "F_12")).ToArray())));
 
             Assert.Equal(HTKKFile.GetMessage("0291"), message);
-            Assert.Equal(new[] { "1.000.000", "8.000.000", "3.000.000", "30/06/2021", "Nguyễn Văn An",
+            Assert.Equal(new[] { "1.000.000", "8.000.000", "4.000.000", "30/06/2021", "Nguyễn Văn An",
                                  "CT001", "15/06/2021", "KBNN Quận Hoàn Kiếm", "0013", "1.500.000", "CT002", "2.500.000", "Tổng cộng", "4.000.000" }, shown);
         }
 
@@ -80,7 +81,7 @@ namespace HTKK.Tests.Exchange
             Assert.Equal("01_GTGT_2021", xlsx.Proposed);
             foreach (IWorkbook book in new IWorkbook[] { new XSSFWorkbook(xlsx.File), new HSSFWorkbook(File.OpenRead(xls.File)) })
             {
-                Assert.Equal(new object[] { 1000000.0, 8000000.0, 3000000.0, "30/06/2021", "Nguyễn Văn An", null }, Cells(book.GetSheetAt(0), "F13", "F23", "F31", "D39", "D40", "F12"));
+                Assert.Equal(new object[] { 1000000.0, 8000000.0, 4000000.0, "30/06/2021", "Nguyễn Văn An", null }, Cells(book.GetSheetAt(0), "F13", "F23", "F29", "D39", "D40", "F12"));
                 Assert.Equal(new object[] { "CT001", "15/06/2021", "KBNN Quận Hoàn Kiếm", "0013", 1500000.0, "CT002", 2500000.0, 4000000.0 },
                     Cells(book.GetSheetAt(1), "B9", "C9", "D9", "G9", "F9", "B10", "F10", "F12"));
             }
@@ -93,7 +94,7 @@ namespace HTKK.Tests.Exchange
         {
             string root = NewLayoutWithHeader();
             string schedule = Schedule(root, "bk.xls", new object[] { "CT101", "10/06/2021", "KBNN Quận Ba Đình", "Chi cục Thuế Quận Ba Đình", 1200000, "0012" },
-                                                       new object[] { "CT102", "12/06/2021", "KBNN Quận Đống Đa", "", 800000, "9999" });
+                                                       new object[] { "CT102", new DateTime(2021, 6, 12), "KBNN Quận Đống Đa", "", 800000, "9999" });
             // The amount typed as text with thousands separators.
             string wrong = Schedule(root, "sai.xls", new object[] { "CT103", "10/06/2021", "", "", "1.200.000", "" });
             string[] replaced = null, appended = null, kept = null;
@@ -101,13 +102,13 @@ namespace HTKK.Tests.Exchange
             RunDeclaration("06/2021", true, Steps(
                 Do((s, f) => { Type(f, 1, "B_9", "CT001"); Type(f, 1, "F_9", "1500000"); }),
                 LoadSchedule(schedule, false),
-                Do(s => { replaced = Texts(s, 1, "B_9", "C_9", "D_9", "G_9", "F_9", "B_10", "D_10", "G_10", "B_12", "F_12"); formula = s.Sheets[1].Cells[11, 5].Formula; }),
+                Do(s => { replaced = Texts(s, 1, "B_9", "C_9", "D_9", "G_9", "F_9", "B_10", "C_10", "D_10", "G_10", "B_12", "F_12"); formula = s.Sheets[1].Cells[11, 5].Formula; }),
                 LoadSchedule(schedule, true),
                 Do(s => appended = Texts(s, 1, "B_11", "B_12", "A_12", "B_14", "F_14")),
                 LoadSchedule(wrong, false, m => refused = m),
                 Do(s => kept = Texts(s, 1, "B_9", "F_14"))));
 
-            Assert.Equal(new[] { "CT101", "10/06/2021", "KBNN Quận Ba Đình", "0012", "1.200.000", "CT102", "", "", "Tổng cộng", "2.000.000" }, replaced);
+            Assert.Equal(new[] { "CT101", "10/06/2021", "KBNN Quận Ba Đình", "0012", "1.200.000", "CT102", "12/06/2021", "", "", "Tổng cộng", "2.000.000" }, replaced);
             Assert.Equal("SUM(F9:F10)", formula);
             Assert.Equal(new[] { "CT101", "CT102", "4", "Tổng cộng", "4.000.000" }, appended);
             Assert.Equal("Dữ liệu bảng kê không đúng định dạng tại cell F9", refused);
@@ -158,14 +159,14 @@ namespace HTKK.Tests.Exchange
         }
 
         // The actions run one after another, each on the timer's ticks until it returns true.
-        private static Step Steps(params Step[] steps)
+        internal static Step Steps(params Step[] steps)
         {
             int i = 0;
             return (form, spread) => steps[i](form, spread) && ++i == steps.Length;
         }
 
         // An action done in one tick.
-        private static Step Do(Action<FpSpread> act)
+        internal static Step Do(Action<FpSpread> act)
         {
             return (form, spread) => { act(spread); return true; };
         }
@@ -232,7 +233,7 @@ namespace HTKK.Tests.Exchange
         }
 
         // "Nhập từ XML", the file named in the open dialog, the message read and handed on.
-        private static Step Import(string file, Action<string> answered)
+        internal static Step Import(string file, Action<string> answered)
         {
             int step = 0;
             return (form, spread) =>
@@ -280,7 +281,8 @@ namespace HTKK.Tests.Exchange
             };
         }
 
-        // A schedule laid out as the appendix sheet: its rows from row 9, columns B..G (a number where given as int).
+        // A schedule laid out as the appendix sheet: its rows from row 9, columns B..G (a number where given as int, a date cell
+        // shown as dd/mm/yyyy where given as DateTime).
         private static string Schedule(string root, string name, params object[][] rows)
         {
             string file = Path.Combine(root, "Temp", name);
@@ -295,6 +297,13 @@ namespace HTKK.Tests.Exchange
                 for (int c = 0; c < rows[r].Length; c++)
                 {
                     if (rows[r][c] is int) row.CreateCell(c + 1).SetCellValue((int)rows[r][c]);
+                    else if (rows[r][c] is DateTime)
+                    {
+                        ICell date = row.CreateCell(c + 1);
+                        date.SetCellValue((DateTime)rows[r][c]);
+                        date.CellStyle = book.CreateCellStyle();
+                        date.CellStyle.DataFormat = book.CreateDataFormat().GetFormat("dd/mm/yyyy");
+                    }
                     else row.CreateCell(c + 1).SetCellValue((string)rows[r][c]);
                 }
             }

@@ -28,6 +28,7 @@ namespace HTKK.Tests.LookUp
             Save(folder, "bs1_01_GTGT_00_052021_250.xml", "F_33=9000000");
             string[] all = null, june = null, afterDelete = null;
             string question = null;
+            int drawnBefore = 0, drawnTicked = 0;
             int step = 0;
             RunLookUp((form, grid) =>
             {
@@ -38,9 +39,11 @@ namespace HTKK.Tests.LookUp
                     case 2: step++; june = Rows(grid); Search(form, "05/2021", "06/2021"); break;
                     case 3:
                         step++;
-                        // The user ticks the June row, then "Xóa".
+                        // The user ticks the June row (its box then shows the tick), then "Xóa".
+                        drawnBefore = Drawn(grid, 2);
                         typeof(frmTraCuuToKhai).GetMethod("grv_listTable_CellContentClick", BindingFlags.Instance | BindingFlags.NonPublic)
                             .Invoke(form, new object[] { grid, new DataGridViewCellEventArgs(1, 2) });
+                        drawnTicked = Drawn(grid, 2);
                         Press(form, "btnDelete");
                         break;
                     case 4: if ((question = PressMessage("btnYes")) != null) step++; break;
@@ -54,6 +57,7 @@ namespace HTKK.Tests.LookUp
 
             Assert.Equal(new[] { "05/2021||8.000.000", "05/2021|1|9.000.000", "06/2021||0" }, all);
             Assert.Equal(new[] { "06/2021||0" }, june);
+            Assert.True(drawnTicked > drawnBefore, "the tick is not drawn");
             Assert.Equal(HTKKFile.GetMessage("0094"), question);
             Assert.False(File.Exists(Path.Combine(folder, "01_GTGT_00_062021_250.xml")));
             Assert.True(File.Exists(Path.Combine(folder, "01_GTGT_00_052021_250.xml")));
@@ -66,7 +70,7 @@ namespace HTKK.Tests.LookUp
             string folder = Path.Combine(NewLayoutWithHeader(), "DataFiles", Mst);
             Save(folder, "01_GTGT_00_052021_250.xml", "F_23=8000000", "F_33=8000000");
             Save(folder, "01_GTGT_00_062021_250.xml", "F_23=2000000", "F_33=2000000");
-            string shown = null;
+            string shown = null, activity = null;
             frmWinToKhai editor = null;
             int step = 0;
             RunLookUp((form, grid) =>
@@ -83,6 +87,7 @@ namespace HTKK.Tests.LookUp
                         if ((editor = WinSettings.myWinToKhai) == null || !editor.Visible) break;
                         step++;
                         shown = Text(Spread(editor), 0, "F_23");
+                        activity = Text(Spread(editor), 0, "D_3");
                         Press(editor, "cmdExit");
                         break;
                     case 3:
@@ -94,6 +99,7 @@ namespace HTKK.Tests.LookUp
             });
 
             Assert.Equal("2.000.000", shown); // [33] of June
+            Assert.Equal("Hoạt động sản xuất kinh doanh thông thường", activity); // [01a]: the name of activity 00 of the file name
         }
 
         [Fact]
@@ -128,6 +134,7 @@ namespace HTKK.Tests.LookUp
         {
             var doc = new System.Xml.XmlDocument();
             doc.Load(Path.Combine(folder, "..", "..", "InterfaceTemplates", "Xml", "01_GTGT_250.xml"));
+            doc.DocumentElement.SetAttribute("Version", "5.2.0"); // as the program saves it
             foreach (string[] cell in cells.Select(c => c.Split('=')))
                 ((System.Xml.XmlElement)doc.SelectSingleNode("//Cell[@CellID='" + cell[0] + "']")).SetAttribute("Value", cell[1]);
             doc.Save(Path.Combine(folder, name));
@@ -166,6 +173,21 @@ namespace HTKK.Tests.LookUp
         private static string[] Rows(DataGridView grid)
         {
             return grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Column1"].FormattedValue + "|" + r.Cells["lanBS"].FormattedValue + "|" + r.Cells["Column4"].FormattedValue).ToArray();
+        }
+
+        // The dark pixels the grid draws in the tick box of the row (a ticked box has more than an empty one).
+        private static int Drawn(DataGridView grid, int row)
+        {
+            System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(1, row, false);
+            using (var shot = new System.Drawing.Bitmap(grid.Width, grid.Height))
+            {
+                grid.DrawToBitmap(shot, new System.Drawing.Rectangle(0, 0, grid.Width, grid.Height));
+                int dark = 0;
+                for (int x = cell.Left; x < cell.Right; x++)
+                    for (int y = cell.Top; y < cell.Bottom; y++)
+                        if (shot.GetPixel(x, y).GetBrightness() < 0.5f) dark++;
+                return dark;
+            }
         }
 
         private static Control Find(Control parent, string name)

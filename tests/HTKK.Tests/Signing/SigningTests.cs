@@ -17,8 +17,8 @@ namespace HTKK.Tests.Signing
     /// <summary>
     /// Tra cứu → Ký điện tử tệp XML (menu 104_2, WinDoWorkEvent.WinDoWorkSignXml) as a user runs it from the main window: a
     /// certificate of the user's CurrentUser\My store picked in the picker, the XML exported from 01/GTGT chosen in the open
-    /// dialog, "&lt;name&gt;_signed.xml" saved. The test's certificates are in the store for the run only. Dialogs are
-    /// answered by the test's timer.
+    /// dialog, "&lt;name&gt;_signed.xml" saved, then read back by "Nhập từ XML". The test's certificates are in the store for
+    /// the run only. Dialogs are answered by the test's timer.
     /// </summary>
     public class SigningTests
     {
@@ -53,6 +53,13 @@ namespace HTKK.Tests.Signing
             SignedXml signature = new SignedXml(doc);
             signature.LoadXml((XmlElement)doc.SelectSingleNode("/*/*[local-name()='CKyDTu']/*[local-name()='Signature']"));
             Assert.True(signature.CheckSignature(certificate, true));
+
+            // The signed file read back by "Nhập từ XML" as the unsigned one.
+            string imported = null, shown = null;
+            RunDeclaration("06/2021", false, Exchange.ExchangeTests.Steps(Exchange.ExchangeTests.Import(signed, m => imported = m),
+                Exchange.ExchangeTests.Do(s => shown = Text(s, 0, "F_23"))));
+            Assert.Equal(TAX.HTKK.Utilities.Core.HTKKFile.GetMessage("0291"), imported);
+            Assert.Equal("8.000.000", shown);
         }
 
         [Fact]

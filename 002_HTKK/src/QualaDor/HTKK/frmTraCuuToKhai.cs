@@ -1181,6 +1181,15 @@ namespace HTKK
             }
             
         }
+        // Cột chọn giữ chuỗi "True"/"false": ô check box của Mono chỉ vẽ dấu tích cho giá trị bool hoặc CheckState.
+        private void grv_listTable_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
+        {
+            if (e.ColumnIndex != 1 || e.RowIndex < 0 || !(e.Value is string)) return;
+            e.Paint(e.ClipBounds, e.PaintParts & ~DataGridViewPaintParts.ContentForeground);
+            CheckBoxRenderer.DrawCheckBox(e.Graphics, new Point(e.CellBounds.X + (e.CellBounds.Width - 13) / 2, e.CellBounds.Y + (e.CellBounds.Height - 13) / 2),
+                e.Value.ToString() == "True" ? System.Windows.Forms.VisualStyles.CheckBoxState.CheckedNormal : System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedNormal);
+            e.Handled = true;
+        }
         private void chkAll_Click(object sender, EventArgs e)
         {
             if (isEventContent) return;
@@ -1662,6 +1671,7 @@ namespace HTKK
             this.grv_listTable.TabIndex = 20;
             this.grv_listTable.CellClick += new DataGridViewCellEventHandler(this.grv_listTable_CellClick);
             this.grv_listTable.CellContentClick += new DataGridViewCellEventHandler(this.grv_listTable_CellContentClick);
+            this.grv_listTable.CellPainting += new DataGridViewCellPaintingEventHandler(this.grv_listTable_CellPainting);
             // 
             // Column8
             // 

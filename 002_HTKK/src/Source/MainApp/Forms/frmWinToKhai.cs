@@ -220,6 +220,7 @@ namespace HTKK
                     else
                     {
                         winFpSpread.ActiveSheetIndex = 0;
+                        winFpSpread_SheetTabClick(winFpSpread, new SheetTabClickEventArgs(0));
                         for (int j = 1; j < winFpSpread.Sheets.Count; j++)
                         {
                             try
