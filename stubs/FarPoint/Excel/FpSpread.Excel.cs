@@ -162,9 +162,11 @@ namespace FarPoint.Win.Spread
             switch (type)
             {
                 case NCellType.Numeric:
-                    // A date comes in as the sheet shows it, in its own format ("12/06/2021" for dd/mm/yyyy).
+                    // A date comes in as the sheet shows it, in its own format ("12/06/2021" for dd/mm/yyyy); Excel's built-in
+                    // short date (format 14) in the system's order, day first where this program is used.
                     value = DateUtil.IsCellDateFormatted(cell)
-                        ? (object)new DataFormatter().FormatRawCellContents(cell.NumericCellValue, cell.CellStyle.DataFormat, cell.CellStyle.GetDataFormatString())
+                        ? (object)new DataFormatter().FormatRawCellContents(cell.NumericCellValue, cell.CellStyle.DataFormat,
+                            cell.CellStyle.DataFormat == 14 ? "dd/mm/yyyy" : cell.CellStyle.GetDataFormatString())
                         : cell.NumericCellValue;
                     break;
                 case NCellType.String: value = cell.StringCellValue; break;

@@ -93,8 +93,9 @@ namespace HTKK.Tests.Exchange
         public void TaiBangKeReplacesOrAppendsTheAppendixRowsClearsTreasuriesNotInTheCatalogueAndRefusesAScheduleInTheWrongLayout()
         {
             string root = NewLayoutWithHeader();
-            string schedule = Schedule(root, "bk.xls", new object[] { "CT101", "10/06/2021", "KBNN Quận Ba Đình", "Chi cục Thuế Quận Ba Đình", 1200000, "0012" },
-                                                       new object[] { "CT102", new DateTime(2021, 6, 12), "KBNN Quận Đống Đa", "", 800000, "9999" });
+            string schedule = Schedule(root, "bk.xlsx", new object[] { "CT101", "10/06/2021", "KBNN Quận Ba Đình", "Chi cục Thuế Quận Ba Đình", 1200000, "0012" },
+                                                        new object[] { "CT102", new DateTime(2021, 6, 12), "KBNN Quận Đống Đa", "", 800000, "9999" },
+                                                        new object[] { "CT104", new DateTime(2021, 7, 3).ToOADate(), "", "", 500000, "" });
             // The amount typed as text with thousands separators.
             string wrong = Schedule(root, "sai.xls", new object[] { "CT103", "10/06/2021", "", "", "1.200.000", "" });
             string[] replaced = null, appended = null, kept = null;
@@ -102,17 +103,17 @@ namespace HTKK.Tests.Exchange
             RunDeclaration("06/2021", true, Steps(
                 Do((s, f) => { Type(f, 1, "B_9", "CT001"); Type(f, 1, "F_9", "1500000"); }),
                 LoadSchedule(schedule, false),
-                Do(s => { replaced = Texts(s, 1, "B_9", "C_9", "D_9", "G_9", "F_9", "B_10", "C_10", "D_10", "G_10", "B_12", "F_12"); formula = s.Sheets[1].Cells[11, 5].Formula; }),
+                Do(s => { replaced = Texts(s, 1, "B_9", "C_9", "D_9", "G_9", "F_9", "B_10", "C_10", "D_10", "G_10", "C_11", "B_13", "F_13"); formula = s.Sheets[1].Cells[12, 5].Formula; }),
                 LoadSchedule(schedule, true),
-                Do(s => appended = Texts(s, 1, "B_11", "B_12", "A_12", "B_14", "F_14")),
+                Do(s => appended = Texts(s, 1, "B_12", "B_13", "A_14", "B_16", "F_16")),
                 LoadSchedule(wrong, false, m => refused = m),
-                Do(s => kept = Texts(s, 1, "B_9", "F_14"))));
+                Do(s => kept = Texts(s, 1, "B_9", "F_16"))));
 
-            Assert.Equal(new[] { "CT101", "10/06/2021", "KBNN Quận Ba Đình", "0012", "1.200.000", "CT102", "12/06/2021", "", "", "Tổng cộng", "2.000.000" }, replaced);
-            Assert.Equal("SUM(F9:F10)", formula);
-            Assert.Equal(new[] { "CT101", "CT102", "4", "Tổng cộng", "4.000.000" }, appended);
+            Assert.Equal(new[] { "CT101", "10/06/2021", "KBNN Quận Ba Đình", "0012", "1.200.000", "CT102", "12/06/2021", "", "", "03/07/2021", "Tổng cộng", "2.500.000" }, replaced);
+            Assert.Equal("SUM(F9:F11)", formula);
+            Assert.Equal(new[] { "CT101", "CT102", "6", "Tổng cộng", "5.000.000" }, appended);
             Assert.Equal("Dữ liệu bảng kê không đúng định dạng tại cell F9", refused);
-            Assert.Equal(new[] { "CT101", "4.000.000" }, kept);
+            Assert.Equal(new[] { "CT101", "5.000.000" }, kept);
         }
 
         [Fact]
@@ -281,13 +282,14 @@ namespace HTKK.Tests.Exchange
             };
         }
 
-        // A schedule laid out as the appendix sheet: its rows from row 9, columns B..G (a number where given as int, a date cell
-        // shown as dd/mm/yyyy where given as DateTime).
+        // A schedule (.xls or .xlsx) laid out as the appendix sheet: its rows from row 9, columns B..G (a number where given as
+        // int, a date cell shown as dd/mm/yyyy where given as DateTime, in Excel's built-in short date (format 14) where given
+        // as double).
         private static string Schedule(string root, string name, params object[][] rows)
         {
             string file = Path.Combine(root, "Temp", name);
             Directory.CreateDirectory(Path.GetDirectoryName(file));
-            HSSFWorkbook book = new HSSFWorkbook();
+            IWorkbook book = name.EndsWith(".xlsx") ? (IWorkbook)new XSSFWorkbook() : new HSSFWorkbook();
             ISheet sheet = book.CreateSheet("01-5_GTGT");
             sheet.CreateRow(6).CreateCell(1).SetCellValue("Số chứng từ nộp thuế");
             for (int r = 0; r < rows.Length; r++)
@@ -303,6 +305,13 @@ namespace HTKK.Tests.Exchange
                         date.SetCellValue((DateTime)rows[r][c]);
                         date.CellStyle = book.CreateCellStyle();
                         date.CellStyle.DataFormat = book.CreateDataFormat().GetFormat("dd/mm/yyyy");
+                    }
+                    else if (rows[r][c] is double)
+                    {
+                        ICell date = row.CreateCell(c + 1);
+                        date.SetCellValue((double)rows[r][c]);
+                        date.CellStyle = book.CreateCellStyle();
+                        date.CellStyle.DataFormat = 14;
                     }
                     else row.CreateCell(c + 1).SetCellValue((string)rows[r][c]);
                 }

@@ -28,7 +28,7 @@ namespace HTKK.Tests.LookUp
             Save(folder, "bs1_01_GTGT_00_052021_250.xml", "F_33=9000000");
             string[] all = null, june = null, afterDelete = null;
             string question = null;
-            int drawnBefore = 0, drawnTicked = 0;
+            int drawnBefore = 0, drawnTicked = 0, drawnUnticked = 0;
             int step = 0;
             RunLookUp((form, grid) =>
             {
@@ -39,11 +39,14 @@ namespace HTKK.Tests.LookUp
                     case 2: step++; june = Rows(grid); Search(form, "05/2021", "06/2021"); break;
                     case 3:
                         step++;
-                        // The user ticks the June row (its box then shows the tick), then "Xóa".
+                        // The user ticks the first row and the name cell, unticks it and the name cell again, ticks the June row
+                        // (its box then shows the tick) and the name cell, then "Xóa": only the June row is deleted.
+                        int name = grid.Columns["Column2"].Index;
                         drawnBefore = Drawn(grid, 2);
-                        typeof(frmTraCuuToKhai).GetMethod("grv_listTable_CellContentClick", BindingFlags.Instance | BindingFlags.NonPublic)
-                            .Invoke(form, new object[] { grid, new DataGridViewCellEventArgs(1, 2) });
+                        foreach (int[] cell in new[] { new[] { 1, 0 }, new[] { name, 0 }, new[] { 1, 0 }, new[] { name, 0 }, new[] { 1, 2 }, new[] { name, 2 } })
+                            Click(grid, cell[0], cell[1]);
                         drawnTicked = Drawn(grid, 2);
+                        drawnUnticked = Drawn(grid, 0);
                         Press(form, "btnDelete");
                         break;
                     case 4: if ((question = PressMessage("btnYes")) != null) step++; break;
@@ -58,6 +61,7 @@ namespace HTKK.Tests.LookUp
             Assert.Equal(new[] { "05/2021||8.000.000", "05/2021|1|9.000.000", "06/2021||0" }, all);
             Assert.Equal(new[] { "06/2021||0" }, june);
             Assert.True(drawnTicked > drawnBefore, "the tick is not drawn");
+            Assert.Equal(drawnBefore, drawnUnticked);
             Assert.Equal(HTKKFile.GetMessage("0094"), question);
             Assert.False(File.Exists(Path.Combine(folder, "01_GTGT_00_062021_250.xml")));
             Assert.True(File.Exists(Path.Combine(folder, "01_GTGT_00_052021_250.xml")));
@@ -188,6 +192,15 @@ namespace HTKK.Tests.LookUp
                         if (shot.GetPixel(x, y).GetBrightness() < 0.5f) dark++;
                 return dark;
             }
+        }
+
+        // A click of the user on the cell through the grid's own mouse handling (the check box sits in the cell's middle).
+        private static void Click(DataGridView grid, int column, int row)
+        {
+            System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(column, row, false);
+            var args = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+                typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { args });
         }
 
         private static Control Find(Control parent, string name)

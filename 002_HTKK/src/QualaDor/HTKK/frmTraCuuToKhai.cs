@@ -1687,6 +1687,7 @@ namespace HTKK
             this.Column5.DataPropertyName = "CheckValue";
             this.Column5.HeaderText = "";
             this.Column5.Name = "Column5";
+            this.Column5.ReadOnly = true; // chỉ grv_listTable_CellContentClick đổi dấu chọn: ô check box của Mono giữ giá trị sửa riêng và ghi nó đè lên khi rời ô
             this.Column5.Width = 50;
             // 
             // Column7
