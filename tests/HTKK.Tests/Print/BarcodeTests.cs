@@ -22,7 +22,7 @@ namespace HTKK.Tests.Print
             return "aa525010100109106   0120240010011" + body.ToString(0, bodyLength) + "#";
         }
 
-        private static Bitmap Draw(string text)
+        internal static Bitmap Draw(string text)
         {
             Bitmap page = new Bitmap(Place.Right + 150, Place.Bottom + 50);
             using (Graphics g = Graphics.FromImage(page))

@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using HTKK.Tests.Support;
 using TAX.HTKK.Utilities.Control;
 using TAX.HTKK.Utilities.Core;
-using TBARCODE5Lib;
 using Xunit;
 using ZXing;
 using ZXing.Common;
@@ -226,19 +225,8 @@ namespace HTKK.Tests.Print
         // A symbol drawn by the TBarCode stand-in on a page at SpreadPrint2's place, then read with ZXing.
         private static string DrawAndRead(string text)
         {
-            using (Bitmap page = new Bitmap(1300, 520))
+            using (Bitmap page = BarcodeTests.Draw(text))
             {
-                using (Graphics g = Graphics.FromImage(page))
-                {
-                    g.Clear(Color.White);
-                    TBarCode5Class barcode = new TBarCode5Class();
-                    barcode.BarCode = tag_BarCType.eBC_PDF417;
-                    barcode.LicenseMe("YOUR_LICENSEE_NAME", tag_licKind.eLicKindDeveloper, 10000, "YOUR_LICENSE_KEY", tag_licProduct.eLicProd2D);
-                    barcode.Text = text;
-                    IntPtr hDc = g.GetHdc();
-                    barcode.BCDraw(hDc, 150, 50, 1000, 420);
-                    g.ReleaseHdc(hDc);
-                }
                 BarcodeReader reader = new BarcodeReader
                 {
                     Options = new DecodingOptions { PossibleFormats = new[] { BarcodeFormat.PDF_417 }, TryHarder = true, CharacterSet = "ISO-8859-1" }
