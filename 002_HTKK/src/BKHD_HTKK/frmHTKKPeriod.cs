@@ -965,8 +965,8 @@ namespace HTKK
                             if (periodInfo.menuID == "46")
                             {
                                 if (periodInfo.Nam == "0") periodInfo.Nam = DateTime.Now.Year.ToString();
-                                periodInfo.TuNgay = ConvertHelpers.GetNgayDauQuy(ConvertHelpers.ConvertToInt(this.cbbQuy.SelectedItem, 0), ConvertHelpers.ConvertToInt(this.mskYear.Text.Trim(), 0), 01, 01).ToString("dd/MM/yyyy");
-                                periodInfo.DenNgay = ConvertHelpers.GetNgayCuoiQuy(ConvertHelpers.ConvertToInt(this.cbbQuy.SelectedItem, 0), ConvertHelpers.ConvertToInt(this.mskYear.Text.Trim(), 0), 01, 01).ToString("dd/MM/yyyy");
+                                periodInfo.TuNgay = ConvertHelpers.GetNgayDauQuy(ConvertHelpers.ConvertToInt(this.cbbQuy.SelectedItem, 0), ConvertHelpers.ConvertToInt(periodInfo.Nam, 0), 01, 01).ToString("dd/MM/yyyy");
+                                periodInfo.DenNgay = ConvertHelpers.GetNgayCuoiQuy(ConvertHelpers.ConvertToInt(this.cbbQuy.SelectedItem, 0), ConvertHelpers.ConvertToInt(periodInfo.Nam, 0), 01, 01).ToString("dd/MM/yyyy");
 
                             }
                         }
