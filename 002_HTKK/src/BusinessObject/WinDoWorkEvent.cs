@@ -233,7 +233,7 @@ namespace HTKK
 
         private static bool IsChecked(FpSpread spread, int row)
         {
-            return (bool)spread.Sheets[0].Cells[row, 0].Value;
+            return spread.Sheets[0].Cells[row, 0].Value as bool? == true;
         }
 
         private static bool AnyChecked(FpSpread spread, params int[] rows)
