@@ -7,6 +7,7 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
+using System.Linq;
 
 using TAX.HTKK.Utilities.Core;
 
@@ -158,7 +159,7 @@ namespace HTKK
                 int so_tb_ltt = 0;
 
 
-                foreach (XmlNode NewSection in NewSections)
+                foreach (XmlNode NewSection in NewSections.Cast<XmlNode>().ToList())
                 {
 
                     if (NewSection.Attributes["Dynamic"].Value == "0")//chỉ copy dữ liệu những phụ lục có Dynamic là 0
@@ -397,6 +398,7 @@ namespace HTKK
                                         {
 
                                             STT++;
+                                            if (node_header != null)
                                             foreach (XmlNode cell in row.ChildNodes)
                                             {
                                                 string cell_id_new = "";
@@ -502,7 +504,7 @@ namespace HTKK
                                                 // Sửa bug Mẫu 01-4/KK-TNCN bỏ qua những dòng cuối cùng nếu loại dòng là có ND55
                                                 dnh = "";
                                                 string firt_cell2 = row.FirstChild.Attributes["CellID"].Value.Split('_')[1];
-                                                string firt_cell1 = node_header.FirstChild.Attributes["CellID"].Value.Split('_')[1];
+                                                string firt_cell1 = node_header != null ? node_header.FirstChild.Attributes["CellID"].Value.Split('_')[1] : "";
                                                 foreach (XmlNode cell in row.ChildNodes)
                                                 {
                                                     string new_value = (cell.Attributes["Value"].Value);
