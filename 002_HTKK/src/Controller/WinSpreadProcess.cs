@@ -447,8 +447,8 @@ namespace HTKK
                         return;
                     }
 
-                    if (maSoThue.Length == 13)
-                        (maSoThue).Replace("-", "");
+                    if (maSoThue.Length == 14)
+                        maSoThue = maSoThue.Replace("-", "");
                     if (maSoThue != WinSettings.TTinChung.mst)
                     {
                         TAX.HTKK.Utilities.Control.frmMessage fImport = new TAX.HTKK.Utilities.Control.frmMessage("0141", "3", "1", "Thông báo");
@@ -603,10 +603,12 @@ namespace HTKK
                                     fpSpReindexingTableTemplate(sView, sInfo.Tables[iTable]);
                                     iRow--;
                                 }
-                                if (sInfo.Tables[iTable].TableID != "1")
+                                else if (sInfo.Tables[iTable].TableID != "1")
                                 {
                                     RemoveTable(sView, iTable, sInfo);
                                     fpSpReindexingSheetTemplate(sView, sInfo);
+                                    iTable--;
+                                    break;
                                 }
                             }
                         }
