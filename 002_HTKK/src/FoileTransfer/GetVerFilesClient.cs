@@ -691,7 +691,7 @@ namespace FileTransfer
                 }
                 catch
                 {
-                    ret_val = RET_OK;
+                    ret_val = EN_ERROR;
                 }
             }
             return ret_val;
