@@ -274,6 +274,7 @@ namespace HTKK
 
                 if (!HTKKFormater.isNullString(status))
                 {
+                    winFpSpread.ActiveSheet.AutoCalculation = true;
                     winFpSpread.ResumeLayout();
                     var messages_a = "Dữ liệu bảng kê không đúng định dạng tại cell " + status;
                     TAX.HTKK.Utilities.Control.frmMessage messages_ = new TAX.HTKK.Utilities.Control.frmMessage("", "" + messages_a + "", "3", "1", "Thông báo");
@@ -283,6 +284,7 @@ namespace HTKK
 
                 if (rowsValues == null || rowsValues.Count == 0)
                 {
+                    winFpSpread.ActiveSheet.AutoCalculation = true;
                     return;
                 }
                 if (WinSettings.ToKhaiInfo.MenuID == "B1" && rowsValues.Count >= 90000)
@@ -291,6 +293,7 @@ namespace HTKK
                     messages_new.ShowDialog();
                     if (messages_new.Cancel)
                     {
+                        winFpSpread.ActiveSheet.AutoCalculation = true;
                         winFpSpread.ResumeLayout();
                         return;
                     }
