@@ -251,7 +251,7 @@ namespace HTKK
                 else
                     strBSFileName = WinDoWorkEvent.GetFileNameLoadKhbs(WinSettings.TTPeriodInfo, strBSDataFile, HTKKConfig.DATAFILES + "\\" + WinSettings.HTKKHeaderInfo.mst + "\\", true);
 
-                if (periodInfo.LoaiToKhai == "B" && WinSettings.xmlMenuNode.Attributes["KieuKHBS"].Value != "3") //Tờ Khai Bổ Sung
+                if (periodInfo.LoaiToKhai == "B" && (WinSettings.xmlMenuNode.Attributes["KieuKHBS"] == null || WinSettings.xmlMenuNode.Attributes["KieuKHBS"].Value != "3")) //Tờ Khai Bổ Sung
                 {
                     if (WinSettings.xmlMenuNode.Attributes["KieuKHBS"] != null)
                         if (!WinSettings.xmlMenuNode.Attributes["KieuKHBS"].Value.Equals(""))
@@ -395,8 +395,8 @@ namespace HTKK
                             DateTime ngaycuoiky = GeneralFunctions.GetNgayCuoiKyKeKhai(WinSettings.TTinChung, WinSettings.TTPeriodInfo);
 
                             string tuNgay = !string.IsNullOrEmpty(WinSettings.TTinChung.kyKKhaiTuThang) ? "01/" + SecurityElement.Escape(WinSettings.TTinChung.kyKKhaiTuThang) : SecurityElement.Escape(ngaydauky.ToString("dd/MM/yyyy"));
-                            DateTime denNgayNoEdit = DateTime.ParseExact("01/" + WinSettings.TTinChung.kyKKhaiDenThang, "dd/MM/yyyy", CultureInfo.CurrentCulture);
-                            DateTime denNgay = denNgayNoEdit.AddMonths(1).AddDays(-1);
+                            DateTime denNgayNoEdit = (string.IsNullOrEmpty(WinSettings.TTinChung.kyKKhaiDenThang) ? DateTime.MinValue : DateTime.ParseExact("01/" + WinSettings.TTinChung.kyKKhaiDenThang, "dd/MM/yyyy", CultureInfo.CurrentCulture));
+                            DateTime denNgay = (string.IsNullOrEmpty(WinSettings.TTinChung.kyKKhaiDenThang) ? DateTime.MinValue : denNgayNoEdit.AddMonths(1).AddDays(-1));
 
                             string denNgayformat = !string.IsNullOrEmpty(WinSettings.TTinChung.kyKKhaiDenThang) ? denNgay.ToString("dd/MM/yyyy") : SecurityElement.Escape(ngaycuoiky.ToString("dd/MM/yyyy"));
                           
