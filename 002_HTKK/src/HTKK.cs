@@ -130,7 +130,7 @@ namespace HTKK
                 if (WinSettings.ToKhaiInfo.KieuKHBS != "3")
                 {
 
-                    if ((lstNode == null || lstNode.Count <= 2 || (OptBosung.Checked &&!HTKKFormater.isNullString(WinSettings.ToKhaiInfo.KieuKHBS))) && (WinSettings.MenuID != "33" || WinSettings.MenuID != "37") && !"30,I5,K9,K1,M7,K6,K8,73,55,71,31".Contains(menuID))
+                    if ((lstNode == null || lstNode.Count <= 2 || (OptBosung.Checked &&!HTKKFormater.isNullString(WinSettings.ToKhaiInfo.KieuKHBS))) && (WinSettings.MenuID != "33" && WinSettings.MenuID != "37") && !"30,I5,K9,K1,M7,K6,K8,73,55,71,31".Contains(menuID))
                         this.pnVT2_PhuLucKeKhai.Visible = false;
                     else if((WinSettings.MenuID =="79" && WinSettings.TTPeriodInfo.KieuKy =="D") || WinSettings.MenuID=="N7")
                     {
@@ -596,7 +596,7 @@ namespace HTKK
             {
                 var x = dataCboCQTCapCuc.FindIndex(delegate(KeyValuePair<string, string> item) { return item.Value == WinSettings.HTKKHeaderInfo.maCQTCapCuc; });
                 if (x >= 0)
-                    cboCQTCuc.SelectedIndex = x;
+                    cboCQTCuc.SelectedIndex = cboTinh.Visible ? x + 1 : x;
             }
 
         }
