@@ -383,6 +383,7 @@ namespace HTKK
 
         private void frmWinToKhai_KeyPress(object sender, KeyPressEventArgs e)
         {
+            this.KeyDown -= new KeyEventHandler(frmWinToKhai_KeyDown);
             this.KeyDown += new KeyEventHandler(frmWinToKhai_KeyDown);
         }
 
@@ -490,7 +491,7 @@ namespace HTKK
             {
                 return dic;
             }
-            for (int i = RowStart; i < nRow; i++)
+            for (int i = RowStart; i <= nRow; i++)
             {
 
 
