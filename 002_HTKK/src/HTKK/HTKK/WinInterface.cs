@@ -101,6 +101,12 @@ namespace HTKK
             catch (Exception rec)
             {
                 HTKKFile.Log("CheckFormatMMyyyy", rec);
+                frmMessage frmMessage = new frmMessage("0451", "3", "1", "Thông báo");
+                frmMessage.ShowDialog();
+                e.Cancel = true;
+                winFpSpread.Sheets[activeSheet].SetActiveCell(e.Row, e.Column);
+                WinSettings.ToKhaiInfo.SheetInfos[activeSheet].isValidData = false;
+                levelWarning[activeSheet] = 2;
             }
             return ds;
         }
