@@ -379,10 +379,10 @@ namespace HTKK
 
                         if (select.Count > 0 && versionConvert > 0)
                         {
-                            versionXml = select[0].Attributes["Version"].Value;
+                            string versionFile = select[0].Attributes["Version"].Value;
 
-                            versionXml = versionXml.Replace(".", "");
-                            if (Convert.ToInt32(versionXml) > versionConvert)
+                            versionFile = versionFile.Replace(".", "");
+                            if (Convert.ToInt32(versionFile) > versionConvert)
                             {
                                 continue;
                             }
