@@ -85,7 +85,7 @@ namespace HTKK
                             if (!string.IsNullOrEmpty(mskTuNgay.Text))
                             {
                                 DateTime dt = DateTime.ParseExact(mskTuNgay.Text, "dd/MM/yyyy", CultureInfo.CurrentCulture);
-                                mskDenNgay.Text = dt.AddMonths(11).ToString("dd/MM/yyyy");
+                                mskDenNgay.Text = dt.AddMonths(12).AddDays(-1).ToString("dd/MM/yyyy");
                             }
                         }
                         if (mskDenThang.Visible)
@@ -255,7 +255,7 @@ namespace HTKK
                 {
                     XmlDataDocument objXmlDocument = new XmlDataDocument();
                     objXmlDocument.XmlResolver = null;
-                    FileStream fsReadXml = new FileStream(fileDADT, FileMode.Open, FileAccess.Read);
+                    using (FileStream fsReadXml = new FileStream(fileDADT, FileMode.Open, FileAccess.Read))
                     objXmlDocument.Load(fsReadXml);
                     XmlNodeList nodes = objXmlDocument.GetElementsByTagName("RowData");
                     foreach (XmlNode node in nodes)
@@ -293,7 +293,7 @@ namespace HTKK
                 {
                     XmlDataDocument objXmlDocument = new XmlDataDocument();
                     objXmlDocument.XmlResolver = null;
-                    FileStream fsReadXml = new FileStream(fileDADT, FileMode.Open, FileAccess.Read);
+                    using (FileStream fsReadXml = new FileStream(fileDADT, FileMode.Open, FileAccess.Read))
                     objXmlDocument.Load(fsReadXml);
                     XmlNodeList nodes = objXmlDocument.GetElementsByTagName("RowData");
                     foreach (XmlNode node in nodes)
