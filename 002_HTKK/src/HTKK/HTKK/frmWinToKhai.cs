@@ -118,10 +118,11 @@ namespace HTKK
 
                             if (cStatic.Controltype == "5")
                             {
-                                message = HTKKWinDictionaryDiaDanh.dicTinhTP[winFpSpread.ActiveSheet.Cells[e.Row, e.Column].Text];
+                                if (!HTKKWinDictionaryDiaDanh.dicTinhTP.TryGetValue(winFpSpread.ActiveSheet.Cells[e.Row, e.Column].Text, out message)) message = string.Empty;
                                 if (cStatic.ChildCell != null)
                                 {
-                                    WinSpreadProcess.WinInsertCombox(winFpSpread.ActiveSheet, cStatic.ChildCell.RowIndex, cStatic.ChildCell.ColIndex, HTKKWinDictionaryDiaDanh.dicQuanHuyenByTinhTP[message]);
+                                    if (!String.IsNullOrEmpty(message))
+                                        WinSpreadProcess.WinInsertCombox(winFpSpread.ActiveSheet, cStatic.ChildCell.RowIndex, cStatic.ChildCell.ColIndex, HTKKWinDictionaryDiaDanh.dicQuanHuyenByTinhTP[message]);
                                     winFpSpread.ActiveSheet.Cells[cStatic.ChildCell.RowIndex - 1, cStatic.ChildCell.ColIndex - 1].Text = "";
                                     HTKKCMCCellInfo Child = WinFnProcess.GetStaticCell(cStatic.ChildCell.RowIndex - 1, cStatic.ChildCell.ColIndex, WinSettings.ToKhaiInfo.SheetInfos[winFpSpread.ActiveSheetIndex].StaticCells);
                                     if (Child != null)
@@ -223,7 +224,7 @@ namespace HTKK
                             }
 
                             HTKKCMCTableCellInfo cTemp = WinSettings.ToKhaiInfo.SheetInfos[winFpSpread.ActiveSheetIndex].GetTableCellInfo(e.Row + 1, e.Column + 1);
-                            if (e.Row + 1 >= tblInfo.Location.DataLocationTemplateRowStart & e.Row + 1 <= tblInfo.Location.DataLocationTemplateRowStart + tblInfo.RowsValues.Count)
+                            if (e.Row + 1 >= tblInfo.Location.DataLocationTemplateRowStart & e.Row + 1 < tblInfo.Location.DataLocationTemplateRowStart + tblInfo.RowsValues.Count)
                             {
                                 for (int i = 0; i < tblInfo.RowsInfo.Cells.Count; i++)
                                 {
