@@ -491,7 +491,7 @@ namespace HTKK {
                     || (((Double)dtPeriod.Year == (Double)dateStartTemp.Year) && ((Double)dtPeriod.Month >= (Double)dateStartTemp.Month) && (dateEndTemp >= dateStartTemp))) // tháng từ 10/2019 trở lên
                     return true;
             } else if (WinSettings.TTPeriodInfo.KieuKy == Constants.KyKeKhai.Quy) {
-                DateTime dtePeriodStart = DateTime.ParseExact(WinSettings.TTPeriodInfo.TuNgay, HTKKConfig.FORMAT_DATE_DDMMYYYY, CultureInfo.CurrentCulture);
+                DateTime dtePeriodStart = HTKKFormater.isNullString(WinSettings.TTPeriodInfo.TuNgay) ? dtPeriod : DateTime.ParseExact(WinSettings.TTPeriodInfo.TuNgay, HTKKConfig.FORMAT_DATE_DDMMYYYY, CultureInfo.CurrentCulture);
                 if ((dtePeriodStart <= dateStartTemp && dateEndTemp >= dateStartTemp) || (dtePeriodStart > dateStartTemp)) // quý 4 năm 2019
                     return true;
             } else {
