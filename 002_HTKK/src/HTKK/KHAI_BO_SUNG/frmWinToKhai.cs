@@ -131,7 +131,7 @@ namespace HTKK
 
                     if (index == totalRow && winFpSpread.ActiveSheet.Cells[index, iColumn].Text.Contains(txtTimKiem.Text))
                     {
-                        index = 21;
+                        continue;
                     }
                     else if (index == totalRow &&
                              !winFpSpread.ActiveSheet.Cells[index, iColumn].Text.Contains(txtTimKiem.Text))
