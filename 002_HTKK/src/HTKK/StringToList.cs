@@ -101,6 +101,8 @@ namespace HTKK
         {
             int totalpages = _totalPage;
             string[] trang = pages.Trim().Split(',', '-');
+            int parsed;
+            if (trang.Any(s => !int.TryParse(s, out parsed))) return true;
             int[] convertedIntoIntegArray = Array.ConvertAll<string, int>(trang, s => int.Parse(s));
             bool invalid = false;
             foreach (int i in convertedIntoIntegArray)
