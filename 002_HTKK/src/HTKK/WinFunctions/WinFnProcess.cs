@@ -144,7 +144,7 @@ namespace HTKK
                         {
                             lstValueAddPath[indexMaCQTCapChiCuc] = maCQTCapChiCuc;//04400
                             var tenCqtCc = HTKKWinDictionaryDiaDanh.CoQuanThueQuanLy[maCQTCapChiCuc];//Chi cục thuế Quân Hoàn Kiếm 
-                            lstValueAddPath[indexTenCQTCapChiCuc] = tenCqtCc;
+                            if (indexTenCQTCapChiCuc >= 0) lstValueAddPath[indexTenCQTCapChiCuc] = tenCqtCc;
                             isHaveUpdateData = true;
                         }
                         rowDataNode.InnerText = GeneralFunctions.ListToString(lstValueAddPath, "###");
@@ -317,6 +317,10 @@ namespace HTKK
                     //xac dinh index
                     var indexMaHangHoa = rowInfoNode.ChildNodes.Cast<XmlNode>().ToList().FindIndex(x => x.Attributes.GetNamedItem("Path") != null && x.Attributes.GetNamedItem("Path").InnerText == maHangHoaPath);
                     var indexMaTieuMucPath = rowInfoNode.ChildNodes.Cast<XmlNode>().ToList().FindIndex(x => x.Attributes.GetNamedItem("Path") != null && x.Attributes.GetNamedItem("Path").InnerText == maTieuMucPath);
+                    if (indexMaHangHoa < 0)
+                    {
+                        continue;
+                    }
 
                     foreach (var rowDataNode in rowDataNodes)
                     {
@@ -384,7 +388,7 @@ namespace HTKK
                     {
                         var lstValueAddPath = GeneralFunctions.SplitString2(rowDataNode.InnerText, "###");
 
-                        var value = lstValueAddPath[indexMaCQTCapCuc];
+                        var value = indexMaCQTCapCuc >= 0 ? lstValueAddPath[indexMaCQTCapCuc] : "";
                         if (indexMaCQTCapCuc >= 0 && lstValueAddPath[indexMaCQTCapCuc] != valueStatic)
                         {
                             lstValueAddPath[indexMaCQTCapCuc] = valueStatic;
