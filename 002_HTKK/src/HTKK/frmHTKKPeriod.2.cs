@@ -215,8 +215,9 @@ namespace HTKK
                     string parentID = WinSettings.xmlMenuNode.Attributes["ParentID"] == null ? "" : WinSettings.xmlMenuNode.Attributes["ParentID"].Value;
                     if (parentID == "101_6")
                     {
-                        int ngayBatDau = ConvertHelpers.ConvertToInt(WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh.Split('/')[1], 0);
-                        int thangBatDau = ConvertHelpers.ConvertToInt(WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh.Split('/')[0], 0);
+                        string ngayBatDauNamTaiChinh = string.IsNullOrEmpty(WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh) ? "01/01" : WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh;
+                        int ngayBatDau = ConvertHelpers.ConvertToInt(ngayBatDauNamTaiChinh.Split('/')[1], 0);
+                        int thangBatDau = ConvertHelpers.ConvertToInt(ngayBatDauNamTaiChinh.Split('/')[0], 0);
                         int thangKy = DateTime.Now.Month - 3;
                         if (thangKy <= 0)
                         {
@@ -225,7 +226,7 @@ namespace HTKK
                         }
                         cbbQuy.SelectedIndex = 1;
                         mskYear.Text = defaultYear.ToString();
-                        List<string> lstValues = GeneralFunctions.GetQuyByNamTC(thangKy, defaultYear, WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh);
+                        List<string> lstValues = GeneralFunctions.GetQuyByNamTC(thangKy, defaultYear, ngayBatDauNamTaiChinh);
                         if (lstValues.Count > 0)
                         {
                             cbbQuy.Text = lstValues[0];
