@@ -119,17 +119,18 @@ namespace HTKK
                             WinDoWorkEvent.SetFPSpreadExpExcelAfterExport(winFpSpread, winFpSpread, WinSettings.ToKhaiInfo.SheetInfos);
                             HTKKFile.LogRun("Export Excel", "End");
                             winFpSpread.ResumeLayout();
+                            frmMessage frm = new frmMessage("0153",
+                                                           "3",
+                                                           "1",
+                                                           "Thông báo");
+                            frm.ShowDialog();
                         }
                         catch (Exception ex)
                         {
                             winFpSpread.ResumeLayout();
                             HTKKFile.Log(MethodBase.GetCurrentMethod().Name, ex);
+                            WinDoWorkEvent.SetFPSpreadExpExcelAfterExport(winFpSpread, winFpSpread, WinSettings.ToKhaiInfo.SheetInfos);
                         }
-                        frmMessage frm = new frmMessage("0153",
-                                                       "3",
-                                                       "1",
-                                                       "Thông báo");
-                        frm.ShowDialog();
                     }  
                     saveSpreadSheet.Dispose();
                     saveSpreadSheet = null;
