@@ -27,6 +27,7 @@ namespace HTKK
 
         private void cmdPrint_Click(object sender, EventArgs e)
         {
+            string acc = winFpSpread.AccessibleDefaultActionDescription;
             try
             {
                 WinSettings.isActionPrint = true;
@@ -68,7 +69,6 @@ namespace HTKK
                 }
 
                 //Neu bao cao dau ra bi thay doi ty bang tay thi chay ham tinh toan
-                string acc = winFpSpread.AccessibleDefaultActionDescription;
                 winFpSpread.AccessibleDefaultActionDescription = "NotCheck";
                 if (!isDataValid || isDataChanged || isSpecial)
                 {
@@ -214,6 +214,11 @@ namespace HTKK
             {
                 WinSettings.isActionPrint = false;
                 HTKKFile.Log(MethodInfo.GetCurrentMethod().Name, ex);
+            }
+            finally
+            {
+                winFpSpread.AccessibleDefaultActionDescription = acc;
+                WinSettings.isActionPrint = false;
             }
         }
 
