@@ -598,6 +598,7 @@ namespace HTKK
                         if (!string.IsNullOrEmpty(cell.indexColumnSelectedValue) || !string.IsNullOrEmpty(cell.ChildValue))
                         {
                             arrIndex = new int[3];
+                            arrIndex[1] = arrIndex[2] = -1;
                             if (cell.Controltype != null && cell.Controltype.Length >= 3 && cell.Controltype.Substring(0, 3) == "DC_")
                             {
                                 arrIndex[0] = Convert.ToInt32(cell.Controltype.Replace("DC_", ""));
