@@ -38,7 +38,8 @@ namespace FileTransfer
         public string SerializeToString(char delimiter)
         {
             string str = this.block_len.ToString()
-                          + delimiter + this.num_blocks.ToString();
+                          + delimiter + this.num_blocks.ToString()
+                          + delimiter + this.file_size.ToString();
             return str;
         }
 
