@@ -96,7 +96,7 @@ namespace HTKK
                                     if (tableInfo.Header.StaticCells[j].CellTemplate != null)
                                     {
                                         string xPath = tableInfo.Header.StaticCells[j].Path;
-                                        var xNode = nodes[iNode].SelectSingleNode(xPath);
+                                        var xNode = nodes[iNode] != null ? nodes[iNode].SelectSingleNode(xPath) : null;
                                         if (xNode != null)
                                         {
                                             if (tableInfo.Header.StaticCells[j].Controltype != null)
@@ -107,12 +107,13 @@ namespace HTKK
                                         {
                                             tableInfo.Header.StaticCells[j].Value =
                                                 (iNode + 1).ToString();
-                                            tableInfo.CellTableSTT.Value = (iNode + 1).ToString();
+                                            if (tableInfo.CellTableSTT != null)
+                                                tableInfo.CellTableSTT.Value = (iNode + 1).ToString();
                                         }
                                         else if (WinSettings.MenuID == "N8" && sInfo.SheetID == "03-3D")
                                         {
                                             var spNode = "congNghe_sanPham/ten";
-                                            if (xPath.Contains(spNode))
+                                            if (xPath.Contains(spNode) && nodes[iNode] != null)
                                             {
                                                 var spxNode = nodes[iNode].SelectNodes(spNode)[ConvertHelpers.ConvertToInt(xPath.Substring(xPath.Length - 1, 1), 0)];
                                                 if (spxNode != null)
@@ -251,7 +252,7 @@ namespace HTKK
                                     if (tableInfo.Footer.StaticCells[j].CellTemplate != null)
                                     {
                                         string xPath = tableInfo.Footer.StaticCells[j].Path;
-                                        var xNode = nodes[iNode].SelectSingleNode(xPath);
+                                        var xNode = nodes[iNode] != null ? nodes[iNode].SelectSingleNode(xPath) : null;
                                         if (xNode != null)
                                         {
                                             if (tableInfo.Footer.StaticCells[j].Controltype != null)
