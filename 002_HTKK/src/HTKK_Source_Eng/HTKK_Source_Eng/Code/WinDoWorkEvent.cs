@@ -571,7 +571,7 @@ namespace HTKK
 
                     case "6":
                         code = code.Length >= 3 ? code.Substring(0, 3) : string.Empty;
-                        name = HTKKWinDictionaryDiaDanh.dicTinhTP.FirstOrDefault(k => k.Key == code).Key;
+                        name = HTKKWinDictionaryDiaDanh.dicTinhTP.FirstOrDefault(k => k.Value == code).Key;
                         if (!string.IsNullOrEmpty(name))
                         {
                             if (string.IsNullOrEmpty(cellinfo.Value)) cellinfo.Value = name;
@@ -630,7 +630,7 @@ namespace HTKK
                 if (strControltype == "6")
                 {
                     parentCode = parentCode.Length >= 3 ? parentCode.Substring(0, 3) : string.Empty;
-                    name = HTKKWinDictionaryDiaDanh.dicTinhTP.FirstOrDefault(k => k.Key == parentCode).Key;
+                    name = HTKKWinDictionaryDiaDanh.dicTinhTP.FirstOrDefault(k => k.Value == parentCode).Key;
                     if (!string.IsNullOrEmpty(name))
                     {
                         tableCellRowValue.RowValue[idxValue] = name;
