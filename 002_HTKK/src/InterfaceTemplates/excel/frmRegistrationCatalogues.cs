@@ -782,8 +782,8 @@ namespace HTKK
                             for (int i = firstrow + 1; i < rowCount; i++)
                             {
                                 // Co nhieu hon 2 row checkbox nen phai kiem tra trc khi ghi
-                                if (ConvertHelpers.ToStringOrDefault(winFpSpread.Sheets[winFpSpread.ActiveSheetIndex].Cells[i - 1, ColumnLettersToIndex("B") - 1].CellType, "") == "CheckBoxCellType")
-                                    winFpSpread.Sheets[winFpSpread.ActiveSheetIndex].Cells[i - 1, ColumnLettersToIndex("B") - 1].Value = irowCheck;
+                                if (ConvertHelpers.ToStringOrDefault(winFpSpread.Sheets[winFpSpread.ActiveSheetIndex].Cells[i, ColumnLettersToIndex("B") - 1].CellType, "") == "CheckBoxCellType")
+                                    winFpSpread.Sheets[winFpSpread.ActiveSheetIndex].Cells[i, ColumnLettersToIndex("B") - 1].Value = irowCheck;
                             }
 
                         }
@@ -1230,7 +1230,7 @@ namespace HTKK
                 if (f.Yes)
                 {
                     btnGhi_Click(sender, e);
-                    isDataChanged = false;
+                    e.Cancel = isDataChanged;
                 }
                 else
                 {
