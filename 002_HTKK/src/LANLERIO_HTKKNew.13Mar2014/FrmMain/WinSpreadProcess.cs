@@ -186,8 +186,10 @@ namespace HTKK
                                             string BangKeValueColTen, int ToKhaiRow, int toKhaiColMa, int toKhaiColTen)
         {
             int ToKhaiTableHeaderRow = sInfo.Tables[tableIndex].Location.DataLocationTemplateRowStart - 1;
-            ToKhaisView.Cells[ToKhaiTableHeaderRow - 1, toKhaiColMa - 1].Value = BangKeValueColMa;
-            ToKhaisView.Cells[ToKhaiTableHeaderRow - 1, toKhaiColTen - 1].Value = BangKeValueColTen;
+            if (toKhaiColMa > 0)
+                ToKhaisView.Cells[ToKhaiTableHeaderRow - 1, toKhaiColMa - 1].Value = BangKeValueColMa;
+            if (toKhaiColTen > 0)
+                ToKhaisView.Cells[ToKhaiTableHeaderRow - 1, toKhaiColTen - 1].Value = BangKeValueColTen;
         }
 
         public static int GetCountTables(HTKKCMCSheetInfo sInfo, bool haveRow)
@@ -228,7 +230,7 @@ namespace HTKK
                     #region ControlType.CtrDouble
                     object fldValue = BangKesView.Cells[BangKeRow, rowInfo.Cells[BangKeCol].CellBangKe.ColIndex - 1].Value;
                     string result = (fldValue != null && fldValue != (object)"") ? fldValue.ToString() : "0";
-                    if (result.LastIndexOf(".0") > -1)
+                    if (result.EndsWith(".0"))
                     {
                         result = result.Substring(0, result.LastIndexOf(".0"));
                     }
