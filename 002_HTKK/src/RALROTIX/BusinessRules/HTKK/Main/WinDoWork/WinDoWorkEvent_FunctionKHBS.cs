@@ -20,11 +20,16 @@ namespace HTKK
             using (XmlReader reader = XmlReader.Create(uri))
             {
                 reader.MoveToContent();
-                while (reader.Read())
+                reader.Read();
+                while (!reader.EOF)
                 {
                     if (reader.NodeType == XmlNodeType.Element)
                     {
                         yield return XNode.ReadFrom(reader) as XElement;
+                    }
+                    else
+                    {
+                        reader.Read();
                     }
                 }
             }
