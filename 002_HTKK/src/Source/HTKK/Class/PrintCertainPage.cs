@@ -128,6 +128,7 @@ namespace HTKK
         {
             PrintPreviewDialog pDialog = new PrintPreviewDialog();
 
+            printDoc.BeginPrint += new PrintEventHandler(printDoc_BeginPrint);
             printDoc.PrintPage += new PrintPageEventHandler(printDoc_PrintPage);
             printDoc.QueryPageSettings += new QueryPageSettingsEventHandler(printDoc_QueryPageSettings);
 
@@ -200,6 +201,19 @@ namespace HTKK
                 }
             }
             else e.HasMorePages = false;
+        }
+        private void printDoc_BeginPrint(object sender, PrintEventArgs e)
+        {
+            number = 1;
+            currentNumber = 1;
+            totalPrint = 0;
+            count = 0;
+            pagePrint = 0;
+            pageCheck = 1;
+            pageCount = 0;
+            pageQueryCount = 0;
+            numberOfSheet = 0;
+            currentSheet = 0;
         }
         private void printDoc_QueryPageSettings(object sender, QueryPageSettingsEventArgs e)
         {
