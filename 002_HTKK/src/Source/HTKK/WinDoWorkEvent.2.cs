@@ -55,7 +55,7 @@ namespace HTKK
                         }
                         else
                         {
-                            sDataFileNameLoad = sFolder + "bs" + solanbanxuchu + "_" + sDataFile + "_" + sTieuMucHachToan + "_" + periodInfor.Thang + periodInfor.Nam + "_" + tempVersion + ".xml";
+                            sDataFileNameLoad = sFolder + "bs" + solanbanxuchu + "_" + sDataFile + (!String.IsNullOrEmpty(periodInfor.DonViTinhMa) ? "_" + periodInfor.DonViTinhMa : "") + "_" + sTieuMucHachToan + "_" + periodInfor.Thang + periodInfor.Nam + "_" + tempVersion + ".xml";
                         }
                     }
                     else
@@ -224,7 +224,7 @@ namespace HTKK
                                 if (File.Exists(sDataFileNameTheoTinhQuy) && isLoadSavedFile)
                                     sDataFileNameLoad = sDataFileNameTheoTinhQuy;
                                 else
-                                    sDataFileNameLoad = sFolder + "bs" + solanbanxuchu + "_" + sDataFile + "_Q0" + periodInfor.TuThang.Replace("/", "") + "_0" + periodInfor.DenThang.Replace("/", "") + "_" + tempVersion + ".xml";
+                                    sDataFileNameLoad = sFolder + "bs" + solanbanxuchu + "_" + sDataFile + (!periodInfor.MaHSDuAnDT.Equals("") ? "_" + periodInfor.MaHSDuAnDT : "") + "_Q0" + periodInfor.TuThang.Replace("/", "") + "_0" + periodInfor.DenThang.Replace("/", "") + "_" + tempVersion + ".xml";
                             }
                         }
                         else
@@ -272,7 +272,7 @@ namespace HTKK
                     else if (periodInfor.menuID == "30")
                     {
                         sDataFileNameTheoTinh = sFolder + "bs" + periodInfor.SoLan + "_" + sDataFile + "_" + periodInfor.TuNgay.Replace("/", "") + "_" + periodInfor.DenNgay.Replace("/", "") + "_" + tempVersion + ".xml";
-                        if (periodInfor.SoLan == "1" && isLoadSavedFile)
+                        if (periodInfor.SoLan == "1")
                         {
                             if (File.Exists(sDataFileNameTheoTinh) && isLoadSavedFile) sDataFileNameLoad = sDataFileNameTheoTinh;
                             else
