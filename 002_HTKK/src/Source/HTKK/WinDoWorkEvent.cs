@@ -457,8 +457,12 @@ namespace HTKK{
 
                     if (dngayKyHDDLyThue.Length >= 8)
                     {
-                        ngayKyHDDLyThue.InnerText = dngayKyHDDLyThue.Substring(6, 4) + "-"
-                            + dngayKyHDDLyThue.Substring(3, 2).PadLeft(2, '0') + "-" + dngayKyHDDLyThue.Substring(0, 2).PadLeft(2, '0');
+                        string[] dParts = dngayKyHDDLyThue.Split('/');
+                        if (dParts.Length == 3)
+                        {
+                            ngayKyHDDLyThue.InnerText = dParts[2] + "-"
+                                + dParts[1].PadLeft(2, '0') + "-" + dParts[0].PadLeft(2, '0');
+                        }
                     }
                     if (string.IsNullOrEmpty(dngayKyHDDLyThue))
                     {
