@@ -744,7 +744,7 @@ namespace HTKK
                                             string sss = winFpSpread.ActiveSheet.Cells[i, (rowInfo.Cells[j].CellBangKe.ColIndex - 1)].Value.ToString();
                                             if (sss.LastIndexOf(".0") > -1)
                                             {
-                                                sss = sss.Substring(0, sss.LastIndexOf(".0") - 1);
+                                                sss = sss.Substring(0, sss.LastIndexOf(".0"));
                                             }
                                             rowValue.RowValue.Add(sss);
 
