@@ -1129,8 +1129,8 @@ namespace HTKK
                                 string cnam = a[a.Length - 3].Substring(2, 4);
                                 string hday = a[a.Length - 2].Substring(0, 2);
                                 string hnam = a[a.Length - 2].Substring(2, 4);
-                                if (ConvertHelpers.ConvertToInt(tunam + tuThang, 0) <= ConvertHelpers.ConvertToInt(hnam + (ConvertHelpers.ConvertToInt(hday, 0) * 3 - 2), 0) &&
-                                    ConvertHelpers.ConvertToInt(denNam + denThang, 0) >= ConvertHelpers.ConvertToInt(cnam + (ConvertHelpers.ConvertToInt(hday, 0) * 3), 0))
+                                if (ConvertHelpers.ConvertToInt(tunam + tuThang, 0) <= ConvertHelpers.ConvertToInt(hnam + (ConvertHelpers.ConvertToInt(hday, 0) * 3).ToString().PadLeft(2, '0'), 0) &&
+                                    ConvertHelpers.ConvertToInt(denNam + denThang, 0) >= ConvertHelpers.ConvertToInt(cnam + (ConvertHelpers.ConvertToInt(cday, 0) * 3 - 2).ToString().PadLeft(2, '0'), 0))
                                 {
                                     ktra = false;
                                     frmMessage frm = new frmMessage("0467", "3", "1", "Thông báo");
