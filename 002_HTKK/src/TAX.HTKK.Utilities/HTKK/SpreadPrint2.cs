@@ -349,7 +349,7 @@ namespace HTKK
                         currentPageOfSheet++;
                     }
                     currentPage++;
-                    if (currentSheet >= winFpSpread.Sheets.Count - 1)
+                    if (currentSheet >= winFpSpread.Sheets.Count - 1 || (lstPagePrint != null && lstPagePrint.Count > 0 && !lstPagePrint.Exists(p => p >= currentPage)))
                         e.HasMorePages = false;
                     else e.HasMorePages = true;
 
@@ -367,10 +367,11 @@ namespace HTKK
                     }
                     currentPage++;
 
-                    if (currentSheet >= winFpSpread.Sheets.Count - 1)
+                    if (currentSheet >= winFpSpread.Sheets.Count - 1 || (lstPagePrint != null && lstPagePrint.Count > 0 && !lstPagePrint.Exists(p => p >= currentPage)))
                         e.HasMorePages = false;
                     else e.HasMorePages = true;
-                    e.Cancel = true;
+                    if (e.HasMorePages)
+                        printDoc_PrintPage(sender, e);
                 }
             }
             catch (Exception ex)
