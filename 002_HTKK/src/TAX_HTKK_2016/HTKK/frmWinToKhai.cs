@@ -182,6 +182,11 @@ namespace HTKK
             return null;
         }
 
+        private static string TrimTrailingZeroDecimal(string s)
+        {
+            return s.EndsWith(".0") ? s.Substring(0, s.Length - 2) : s;
+        }
+
         public string FormatValueDieuChinh(HTKKCMCTableCellInfo cellInfo, object value)
         {
             try
@@ -197,7 +202,7 @@ namespace HTKK
                         if (value == null || string.IsNullOrEmpty(value.ToString().Trim()) || Convert.ToDouble(value) == 0)
                             text = "0";
                         else
-                            text = cellInfo.DefaultValue != null && cellInfo.DefaultValue.IndexOf(",") < 0 ? value.ToString().Trim().Replace(".0", "") : Convert.ToDouble(value).ToString().Trim();
+                            text = cellInfo.DefaultValue != null && cellInfo.DefaultValue.IndexOf(",") < 0 ? TrimTrailingZeroDecimal(value.ToString().Trim()) : Convert.ToDouble(value).ToString().Trim();
                     }
                 }
                 else
@@ -241,7 +246,7 @@ namespace HTKK
                         if (value == null || string.IsNullOrEmpty(value.ToString().Trim()) || Convert.ToDouble(value) == 0)
                             text = "0";
                         else
-                            text = cellInfo.DefaultValue != null && cellInfo.DefaultValue.IndexOf(",") < 0 ? value.ToString().Trim().Replace(".0", "") : Convert.ToDouble(value).ToString().Trim();
+                            text = cellInfo.DefaultValue != null && cellInfo.DefaultValue.IndexOf(",") < 0 ? TrimTrailingZeroDecimal(value.ToString().Trim()) : Convert.ToDouble(value).ToString().Trim();
                     }
                 }
                 else
