@@ -312,7 +312,7 @@ namespace HTKK
 									int num40 = item3;
 									string text11 = ((num40 < 0) ? "" : rowsValue.RowValue[num40]);
 									text11 = text11.Trim();
-									if (hTKKCMCTableInfo4 != null && num35 >= 0)
+									if (hTKKCMCTableInfo4 != null && item3 >= 0)
 									{
 										text11 = FormatValueLanTruoc(hTKKCMCTableInfo4.RowsInfo.Cells[item3], text11);
 									}
