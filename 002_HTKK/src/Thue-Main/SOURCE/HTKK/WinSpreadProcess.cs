@@ -587,7 +587,7 @@ namespace HTKK
                     string[] parts = Regex.Split(nodeValue, "###");
                     var id = parts[1];
                     var ten = parts[4];
-                    if (!parts[parts.Length - 1].Equals("0000")) dmPhiLephi.Add(id, ten);
+                    if (!parts[parts.Length - 2].Equals("0000")) dmPhiLephi.Add(id, ten);
                 }
 
                 return dmPhiLephi;
