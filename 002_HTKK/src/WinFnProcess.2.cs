@@ -443,7 +443,7 @@ namespace HTKK
                                             XmlNode dataFileCell = datafilelist.Item(k);
                                             if (dataFileCell.Attributes["Path"] != null)
                                             {
-                                                if ((interfaceTemplateCell.Attributes["Path"].Value == "C_17") && (dataFileCell.Attributes["Path"].Value == "B_17"))
+                                                if (dataFileCell.Attributes["Path"].Value == (interfaceTemplateCell.Attributes["Path"].Value == "C_17" ? "B_17" : interfaceTemplateCell.Attributes["Path"].Value))
                                                 {
                                                     interfaceTemplateCell.Attributes["Value"].Value = dataFileCell.Attributes["Value"].Value;
                                                     break;
@@ -645,6 +645,7 @@ namespace HTKK
                                 writer.Formatting = System.Xml.Formatting.Indented;
                                 dataFileXml.Save(writer);
                             }
+                            Directory.Move(path, dataFile_Backup);
                             #endregion
                         }
                     }
