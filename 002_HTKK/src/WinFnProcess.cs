@@ -287,7 +287,7 @@ namespace HTKK
                     if (periodInfo.LoaiToKhai == "B")
                     {
                         SheetInfo.IsReadDataFile = false;
-                        if (WinSettings.xmlMenuNode.Attributes["KieuKHBS"].Value != "3")
+                        if ((WinSettings.xmlMenuNode.Attributes["KieuKHBS"] == null ? "" : WinSettings.xmlMenuNode.Attributes["KieuKHBS"].Value) != "3")
                         {
                             if (i == 0)
                                 SheetInfo = new HTKKCMCSheetInfo(WinSettings.KHBS_LanTruoc);
