@@ -272,7 +272,7 @@ namespace HTKK
                     else
                     {
                         DateTime limitDate = ConvertHelpers.ConvertToDateTime("01/04/2016", "dd/MM/yyyy");
-                        if (limitDate.CompareTo(new DateTime(ConvertHelpers.ConvertToInt(iYear), ConvertHelpers.ConvertToInt(strQuy), 01)) > 0)
+                        if (limitDate.CompareTo(new DateTime(ConvertHelpers.ConvertToInt(iYear), (ConvertHelpers.ConvertToInt(strQuy) - 1) * 3 + 1, 01)) > 0)
                         {
                             frmMessage errorMessage = new frmMessage("0426", "3", "3");
                             errorMessage.ShowDialog();
