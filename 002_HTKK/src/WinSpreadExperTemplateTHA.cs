@@ -166,7 +166,7 @@ namespace HTKK
                     GC.WaitForPendingFinalizers();
                 }
 
-                sView.SetArray(sInfo.Tables[i].Location.DataLocationReportRowStart - 1, 0, arrValue);
+                sView.SetArray(sInfo.Tables[i].Location.DataLocationReportRowStart + rowsOffset - 1, 0, arrValue);
                 arrValue = null;
 
                 HTKKFile.LogRun("DevUserA", "Out loop");
@@ -181,6 +181,7 @@ namespace HTKK
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
                 sView.AutoCalculation = true;
+                sView.FpSpread.ResumeLayout();
             }
         }
 
@@ -321,6 +322,7 @@ namespace HTKK
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
                 sView.AutoCalculation = true;
+                sView.FpSpread.ResumeLayout();
             }
         }
 
