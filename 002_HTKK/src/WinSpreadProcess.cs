@@ -76,7 +76,7 @@ namespace HTKK
                             {
                                 WinDoWorkEvent.SetUpDataKhbs(winFpSpread, WinSettings.TTPeriodInfo, true, null);
                             }
-                            else if (WinSettings.ToKhaiInfo.SheetInfos[winFpSpread.Sheets.Count - 2].IsReadDataFile)
+                            else if (WinSettings.ToKhaiInfo.SheetInfos[winFpSpread.Sheets.Count - 2] != null && WinSettings.ToKhaiInfo.SheetInfos[winFpSpread.Sheets.Count - 2].IsReadDataFile)
                             {
                                 int tmpSoNgayNopCham = GeneralFunctions.SoNgayNopCham(WinSettings.TTPeriodInfo);
                                 winFpSpread.Sheets[winFpSpread.Sheets.Count - 2].Cells[4, HTKKFile.ColumnLettersToIndex("BD") - 1].Value = tmpSoNgayNopCham.ToString();
