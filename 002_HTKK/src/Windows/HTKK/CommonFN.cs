@@ -47,7 +47,7 @@ namespace HTKK
                     FileInfo[] Files = d.GetFiles("*" + df + "*.xml");
                     foreach (FileInfo file in Files)
                     {
-                        if (!file.Name.EndsWith(versionXmlOld + ".xml"))
+                        if (!file.Name.EndsWith(versionXmlOld + ".xml") && !(file.Name.Contains("KHBS") && !string.IsNullOrEmpty(versionXmlKHBSOld) && file.Name.EndsWith(versionXmlKHBSOld + ".xml")))
                         {
                             continue;
                         }
@@ -466,7 +466,7 @@ namespace HTKK
                                                                      toKhaiSelectedSection.ChildNodes[2].Name ==
                                                                      "DataLocationTemplateRowStart"
                                                                      &&
-                                                                     xnSentions[positionOfCurrentNode - 1].ChildNodes[0].Attributes["CellID"] !=
+                                                                     xnSentions[positionOfCurrentNode - 1].ChildNodes[0].ChildNodes[0].Attributes["CellID"] !=
                                                                      null
                                                                      &&
                                                                      xnSentions[positionOfCurrentNode - 1].ChildNodes[0].ChildNodes[0].Attributes["CellID"].Value
