@@ -117,7 +117,12 @@ namespace HTKK
 
 					if (WinSettings.TTPeriodInfo.menuID == "35" && isSheetPupWarning == true)
 					{
-						WinDoWorkEvent.WinDoWorkSave(winFpSpread);
+						if (!WinDoWorkEvent.WinDoWorkSave(winFpSpread))
+						{
+							frmMessage formMsgErr = new frmMessage("0003", "3", "1", "Thông báo");
+							formMsgErr.ShowDialog();
+							return;
+						}
 						frmMessage formMsg = new frmMessage("0002", "3", "1", "Thông báo");
 						formMsg.ShowDialog();
 						isDataChanged = false;
@@ -236,7 +241,12 @@ namespace HTKK
 
                     else
                     {
-                        WinDoWorkEvent.WinDoWorkSave(winFpSpread);
+                        if (!WinDoWorkEvent.WinDoWorkSave(winFpSpread))
+                        {
+                            frmMessage formMsgErr = new frmMessage("0003", "3", "1", "Thông báo");
+                            formMsgErr.ShowDialog();
+                            return;
+                        }
                         if (WinSettings.MenuID.Equals("100_1"))
                         {
                             IHTKKHeader htkkHeaderBUS = HTKKFactory.GetInstanceHTKKHeader();
@@ -265,6 +275,7 @@ namespace HTKK
 
 		private void cmdExport_Click(Object eventSender, EventArgs eventArgs)
 		{
+			String eventCancel = (String)winFpSpread.AccessibleDefaultActionDescription;
 			try
 			{
 				WinDoWorkEvent.CellChangeBeforClickTab(winFpSpread, winFpSpread.ActiveSheetIndex, cellActiveWhileTab.Row.Index + 1, cellActiveWhileTab.Column.Index + 1);
@@ -300,7 +311,7 @@ namespace HTKK
 					}
 				}
 				
-				var eventCancel = (String)winFpSpread.AccessibleDefaultActionDescription;
+				eventCancel = (String)winFpSpread.AccessibleDefaultActionDescription;
 				winFpSpread.AccessibleDefaultActionDescription = "NotCheck";
 
 				winFpSpread.SuspendLayout();
@@ -439,6 +450,10 @@ namespace HTKK
 			catch (Exception ex)
 			{
 				HTKKFile.Log(MethodInfo.GetCurrentMethod().Name, ex);
+			}
+			finally
+			{
+				winFpSpread.AccessibleDefaultActionDescription = eventCancel;
 			}
 		}
 
