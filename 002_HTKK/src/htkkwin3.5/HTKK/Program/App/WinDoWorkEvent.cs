@@ -376,8 +376,8 @@ namespace HTKK
                             string cellpath = myCellList[i].Attributes["Path"] != null ? myCellList[i].Attributes["Path"].Value : "";
                             if (!string.IsNullOrEmpty(cellpath))
                             {
-                                HTKKCMCTableCellInfo cellInfo = tableInfo.RowsInfo.Cells.Find(x => x.Path == cellpath);
-                                sCellValue = GeneralFunctions.GetValueCustom(sView, cellInfo.CellTemplate.ColIndex, cellInfo.CellTemplate.ColIndex, cellInfo.Controltype) + "~";
+                                HTKKCMCCellInfo cellInfo = tableInfo.Footer.StaticCells.Find(x => x.Path == cellpath);
+                                sCellValue = GeneralFunctions.GetValueCustom(sView, cellInfo.CellTemplate.RowIndex, cellInfo.CellTemplate.ColIndex, cellInfo.Controltype) + "~";
                             }
                             result += sCellValue;
                         }
