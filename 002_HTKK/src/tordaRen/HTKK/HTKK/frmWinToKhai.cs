@@ -205,7 +205,7 @@ namespace HTKK
                         for (int j = dataLocationTemplateRowStart; j <= num; j++)
                         {
                             text2 = sheetView.Cells[j - 1, e.Column].Text;
-                            if (text2.Equals(text) && j - 1 != e.Row && e.Row >= dataLocationTemplateRowStart && e.Row <= num)
+                            if (text2.Equals(text) && j - 1 != e.Row && e.Row + 1 >= dataLocationTemplateRowStart && e.Row + 1 <= num)
                             {
                                 sheetView.Cells[e.Row, e.Column].Text = "";
                                 sheetView.Cells[e.Row, HTKKFile.ColumnLettersToIndex(tableCellInfo.indexColumnSelectedValue) - 1].Text = "";
@@ -282,7 +282,7 @@ namespace HTKK
                         for (int j = dataLocationTemplateRowStart; j <= num; j++)
                         {
                             text2 = sheetView.Cells[j - 1, e.Column].Text;
-                            if (text2.Equals(text) && j - 1 != e.Row && e.Row >= dataLocationTemplateRowStart && e.Row <= num)
+                            if (text2.Equals(text) && j - 1 != e.Row && e.Row + 1 >= dataLocationTemplateRowStart && e.Row + 1 <= num)
                             {
                                 new frmMessage("0261", "3", "1", "Thông báo").ShowDialog();
                                 sheetView.Cells[e.Row, e.Column].Text = "";
