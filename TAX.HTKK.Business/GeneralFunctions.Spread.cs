@@ -33,7 +33,8 @@ namespace TAX.HTKK.Business
                 }
                 sInfo.IncrementStaticCell(frRow, rowCount * -1);
                 List<HTKKCMCRowValue> rows = sInfo.Tables[tableIndex].RowsValues;
-                for (int i = 0; i < rowCount && rows.Count > 0; i++) rows.RemoveAt(rows.Count - 1);
+                int idx = frRow - sInfo.Tables[tableIndex].Location.DataLocationTemplateRowStart + 1;
+                for (int i = 0; i < rowCount && idx >= 0 && idx < rows.Count; i++) rows.RemoveAt(idx);
             }
             catch (Exception ex)
             {
