@@ -61,6 +61,7 @@ namespace TAX.HTKK.Business
                 if (fromTable == null || toTable == null) return;
                 if (xoaDich) XoaDuLieuBang(toView, toSheetInfo, toTable, null);
                 List<string> khoaDaCo = new List<string>();
+                int dongDau = xoaDich ? 0 : toTable.RowsValues.Count;
                 for (int r = 0; r < fromTable.RowsValues.Count; r++)
                 {
                     int row = fromTable.Location.DataLocationTemplateRowStart + r;
@@ -73,13 +74,13 @@ namespace TAX.HTKK.Business
                     {
                         idx = khoaDaCo.Count;
                         khoaDaCo.Add(khoa);
-                        int dongMoi = DongCuaBang(toView, toSheetInfo, toTable, idx);
+                        int dongMoi = DongCuaBang(toView, toSheetInfo, toTable, dongDau + idx);
                         int k = 0;
                         foreach (KeyValuePair<int, int> map in columnMap) toView.Cells[dongMoi - 1, map.Value - 1].Value = giaTriKhoa[k++];
                         toView.Cells[dongMoi - 1, toSum1 - 1].Value = 0;
                         toView.Cells[dongMoi - 1, toSum2 - 1].Value = 0;
                     }
-                    int dong = toTable.Location.DataLocationTemplateRowStart + idx;
+                    int dong = toTable.Location.DataLocationTemplateRowStart + dongDau + idx;
                     toView.Cells[dong - 1, toSum1 - 1].Value = SoTrongO(toView, dong, toSum1) + SoTrongO(fromView, row, fromSum1);
                     toView.Cells[dong - 1, toSum2 - 1].Value = SoTrongO(toView, dong, toSum2) + SoTrongO(fromView, row, fromSum2);
                 }
