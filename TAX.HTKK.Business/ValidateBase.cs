@@ -75,7 +75,7 @@ namespace TAX.HTKK.Business
                 string giaTri = d.ToString("R", CultureInfo.InvariantCulture);
                 if (op.Success)
                 {
-                    string phai = bieuThuc.Substring(op.Length);
+                    string phai = op.Value == "==" ? bieuThuc : bieuThuc.Substring(op.Length);
                     string phep = op.Value == "!=" ? "<>" : op.Value == "==" ? "=" : op.Value;
                     return Convert.ToBoolean(new DataTable().Compute(giaTri + phep + "(" + phai + ")", null));
                 }
