@@ -31,7 +31,7 @@ namespace TAX.HTKK.Utilities.Core
         {
             if (isNullString(str)) return "";
             str = str.Trim();
-            if (str.Length != 8) return str;
+            if (str.Length != 8 || str.IndexOf('/') >= 0) return str;
             return str.Substring(0, 2) + "/" + str.Substring(2, 2) + "/" + str.Substring(4, 4);
         }
 
