@@ -208,7 +208,7 @@ namespace HTKK
         {
             try
             {
-                String ngBatDauCK = WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh;
+                String ngBatDauCK = string.IsNullOrEmpty(WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh) ? "01/01" : WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh;
                 int ngayBDCK = ConvertHelpers.ConvertToInt(ngBatDauCK.Split('/')[0], 0);
                 int thangBDCK = ConvertHelpers.ConvertToInt(ngBatDauCK.Split('/')[1], 0);
                 DateTime ngayDauQuy = GeneralFunctions.GetNgayDauQuy(quy, nam, ngayBDCK, thangBDCK);

@@ -37,7 +37,7 @@ namespace HTKK
                             {
                                 if ("N8,C6,C7,T5,H4".Contains(menuID))
                                 {
-                                    String ngayThangNamTC = WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh;
+                                    String ngayThangNamTC = string.IsNullOrEmpty(WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh) ? "01/01" : WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh;
                                     String[] str = ngayThangNamTC.Split('/');
                                     mskTuNgay.Text = ngayThangNamTC + "/" + mskYear.Text;
                                     DateUtils dateUtil = new DateUtils();

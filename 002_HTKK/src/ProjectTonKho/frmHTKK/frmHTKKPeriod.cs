@@ -434,8 +434,9 @@ namespace HTKK
                     {
                         if ("A1,H1,A3,H3,A8,H8,A9,H9,B5".Contains(menuID))
                         {
-                            int ngayBBatDauNamTC = WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh.Split('/')[0].ConvertToInt(0);
-                            int thangBDNamTC = WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh.Split('/')[1].ConvertToInt(0);
+                            string ngayBatDauNamTaiChinh = string.IsNullOrEmpty(WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh) ? "01/01" : WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh;
+                            int ngayBBatDauNamTC = ngayBatDauNamTaiChinh.Split('/')[0].ConvertToInt(0);
+                            int thangBDNamTC = ngayBatDauNamTaiChinh.Split('/')[1].ConvertToInt(0);
 
                             DateTime ngayBatDauQuyTu = TAX.HTKK.Business.GeneralFunctions.GetNgayDauQuy(quy.ConvertToInt(0), nam.ConvertToInt(0), ngayBBatDauNamTC, thangBDNamTC);
                             DateTime ngayBatDauQuyDenNgay = TAX.HTKK.Business.GeneralFunctions.GetNgayCuoiQuy(quy.ConvertToInt(0), nam.ConvertToInt(0), ngayBBatDauNamTC, thangBDNamTC);
