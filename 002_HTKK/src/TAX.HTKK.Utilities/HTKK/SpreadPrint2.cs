@@ -163,6 +163,7 @@ namespace HTKK
             try
             {
                 printDoc.QueryPageSettings += printDoc_QueryPageSettings;
+                printDoc.BeginPrint += printDoc_BeginPrint;
                 printDoc.PrintPage += printDoc_PrintPage;
                 if (isPrint)
                     printDoc.Print();
@@ -178,6 +179,13 @@ namespace HTKK
             {
                 HTKKFile.Log(System.Reflection.MethodBase.GetCurrentMethod().Name, e);
             }
+        }
+        private void printDoc_BeginPrint(object sender, PrintEventArgs e)
+        {
+            currentSheet = 0;
+            currentPageOfSheet = 1;
+            currentPage = 1;
+            currentIdxBarcode = 0;
         }
         public void printDoc_QueryPageSettings(object sender, QueryPageSettingsEventArgs e)
         {
