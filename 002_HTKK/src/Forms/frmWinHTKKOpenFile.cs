@@ -846,6 +846,7 @@ namespace HTKK
                 form.Argument = false;
                 form.DoWork += new ProgressForm.DoWorkEventHandler(form_DoWorkTaiBangKe);
                 WinSpreadProcess.StartForm(form);
+                this.winFpSpread.ActiveSheet.AutoCalculation = true;
                 Dictionary<int, int> tableFilterHTKK = new Dictionary<int, int>();
                 WinDoWorkEvent.UpdateObjectValue(winFpSpread, tableFilterHTKK);
                 winFpSpread.ResumeLayout();
