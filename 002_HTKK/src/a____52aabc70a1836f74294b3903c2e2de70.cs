@@ -211,7 +211,12 @@ namespace HTKK
                             }
                             else
                             {
-                                WinDoWorkEvent.WinDoWorkSave(winFpSpread);
+                                if (!WinDoWorkEvent.WinDoWorkSave(winFpSpread))
+                                {
+                                    frmMessage formMsgErr = new frmMessage("0003", "3", "1", "Thông báo");
+                                    formMsgErr.ShowDialog();
+                                    return;
+                                }
                                 if (WinSettings.MenuID.Equals("100_1"))
                                 {
                                     IHTKKHeader htkkHeaderBUS = HTKKFactory.GetInstanceHTKKHeader();
@@ -225,7 +230,12 @@ namespace HTKK
                         }
                         else
                         {
-                            WinDoWorkEvent.WinDoWorkSave(winFpSpread);
+                            if (!WinDoWorkEvent.WinDoWorkSave(winFpSpread))
+                            {
+                                frmMessage formMsgErr = new frmMessage("0003", "3", "1", "Thông báo");
+                                formMsgErr.ShowDialog();
+                                return;
+                            }
                             if (WinSettings.MenuID.Equals("100_1"))
                             {
                                 IHTKKHeader htkkHeaderBUS = HTKKFactory.GetInstanceHTKKHeader();
