@@ -52,6 +52,29 @@ namespace HTKK.Tests.Print
         }
 
         [Fact]
+        public void APageListPrintsOnlyTheChosenPage()
+        {
+            NewLayoutWithHeader();
+            DateTime before = DateTime.Now.AddSeconds(-1);
+            bool pressed = false;
+            RunPrintOption(option =>
+            {
+                if (pressed || option.IsDisposed) return option.IsDisposed;
+                pressed = true;
+                option.Controls.Find("txtTrangIn", true)[0].Text = "2";
+                Press(option, "btnIn");
+                return false;
+            });
+
+            string pdf = WaitForPdf(before);
+            Assert.True(pdf != null, "no PDF came out of the printer in " + PdfFolder());
+            string text = Run("pdftotext", "-layout \"" + pdf + "\" -");
+            Assert.Contains("Trang 2/2", text);
+            Assert.DoesNotContain("Trang 1/2", text);
+            Assert.Equal("1", Run("pdfinfo", "\"" + pdf + "\"").Split('\n').First(l => l.StartsWith("Pages:")).Substring(6).Trim());
+        }
+
+        [Fact]
         public void TheBarcodeHoldsTheDeclarationAndReadsBackFromItsSymbols()
         {
             NewLayoutWithHeader();
