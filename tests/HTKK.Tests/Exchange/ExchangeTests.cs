@@ -107,13 +107,14 @@ namespace HTKK.Tests.Exchange
                 LoadSchedule(schedule, true),
                 Do(s => appended = Texts(s, 1, "B_12", "B_13", "A_14", "B_16", "F_16")),
                 LoadSchedule(wrong, false, m => refused = m),
+                Do((s, f) => Type(f, 1, "F_9", "2000000")), // the appendix still adds up after the refusal
                 Do(s => kept = Texts(s, 1, "B_9", "F_16"))));
 
             Assert.Equal(new[] { "CT101", "10/06/2021", "KBNN Quận Ba Đình", "0012", "1.200.000", "CT102", "12/06/2021", "", "", "03/07/2021", "Tổng cộng", "2.500.000" }, replaced);
             Assert.Equal("SUM(F9:F11)", formula);
             Assert.Equal(new[] { "CT101", "CT102", "6", "Tổng cộng", "5.000.000" }, appended);
             Assert.Equal("Dữ liệu bảng kê không đúng định dạng tại cell F9", refused);
-            Assert.Equal(new[] { "CT101", "5.000.000" }, kept);
+            Assert.Equal(new[] { "CT101", "5.800.000" }, kept);
         }
 
         [Fact]
