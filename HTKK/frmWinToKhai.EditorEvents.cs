@@ -20,7 +20,7 @@ namespace HTKK
         private void winFpSpread_editchange(object sender, EditorNotifyEventArgs e)
         {
             winFpSpread.ActiveSheet.Cells[e.Row, e.Column].Formula = "";
-            string text = winFpSpread.ActiveSheet.Cells[e.Row, e.Column].Text;
+            string cellText = winFpSpread.ActiveSheet.Cells[e.Row, e.Column].Text;
             isDataChanged = true;
             HTKKCMCCellInfo staticCell = WinFnProcess.GetStaticCell(e.Row, e.Column, WinSettings.ToKhaiInfo.SheetInfos[winFpSpread.ActiveSheetIndex].StaticCells);
             if (winFpSpread.ActiveSheetIndex != winFpSpread.Sheets.Count - 2 && winFpSpread.ActiveSheetIndex != winFpSpread.Sheets.Count - 3)
@@ -38,12 +38,10 @@ namespace HTKK
                 }
                 else if (staticCell.Controltype == "14")
                 {
-                    text = text.Replace("//", "");
-                    string str = (text.Count((char f) => f == '/') == 2) ? (text.Split('/')[2] + text.Split('/')[1] + text.Split('/')[0]) : "";
-                    string str2 = str;
-                    str = str2;
-                    str = str.Replace(".", "");
-                    if (ConvertHelpers.ConvertToInt(str) == 0 && !str.Equals("0"))
+                    cellText = cellText.Replace("//", "");
+                    string reversedDate = (cellText.Count((char f) => f == '/') == 2) ? (cellText.Split('/')[2] + cellText.Split('/')[1] + cellText.Split('/')[0]) : "";
+                    reversedDate = reversedDate.Replace(".", "");
+                    if (ConvertHelpers.ConvertToInt(reversedDate) == 0 && !reversedDate.Equals("0"))
                     {
                         winFpSpread.ActiveSheet.Cells[e.Row, e.Column].Value = "";
                     }
@@ -54,7 +52,7 @@ namespace HTKK
                 int tableIndex = WinSettings.ToKhaiInfo.SheetInfos[winFpSpread.ActiveSheetIndex].GetTableIndex(winFpSpread.ActiveSheet.ActiveRow.Index + 1, winFpSpread.ActiveSheet.ActiveColumn.Index + 1);
                 if (tableIndex >= 0)
                 {
-                    HTKKCMCTableInfo hTKKCMCTableInfo = WinSettings.ToKhaiInfo.SheetInfos[winFpSpread.ActiveSheetIndex].Tables[tableIndex];
+                    HTKKCMCTableInfo tableInfo = WinSettings.ToKhaiInfo.SheetInfos[winFpSpread.ActiveSheetIndex].Tables[tableIndex];
                     staticCell = WinFnProcess.GetStaticCell(e.Row, e.Column, WinSettings.ToKhaiInfo.SheetInfos[winFpSpread.ActiveSheetIndex].Tables[tableIndex].Header.StaticCells);
                     if (staticCell != null)
                     {
@@ -67,11 +65,9 @@ namespace HTKK
                         }
                         else if (staticCell.Controltype == "14")
                         {
-                            string str = (text.Count((char f) => f == '/') == 2) ? (text.Split('/')[2] + text.Split('/')[1] + text.Split('/')[0]) : "";
-                            string str3 = str;
-                            str = str3;
-                            str = str.Replace(".", "");
-                            if (ConvertHelpers.ConvertToInt(str) == 0 && !str.Equals("0"))
+                            string reversedDate = (cellText.Count((char f) => f == '/') == 2) ? (cellText.Split('/')[2] + cellText.Split('/')[1] + cellText.Split('/')[0]) : "";
+                            reversedDate = reversedDate.Replace(".", "");
+                            if (ConvertHelpers.ConvertToInt(reversedDate) == 0 && !reversedDate.Equals("0"))
                             {
                                 winFpSpread.ActiveSheet.Cells[e.Row, e.Column].Value = "";
                             }
@@ -91,38 +87,34 @@ namespace HTKK
                             }
                             else if (staticCell.Controltype == "14")
                             {
-                                string str = (text.Count((char f) => f == '/') == 2) ? (text.Split('/')[2] + text.Split('/')[1] + text.Split('/')[0]) : "";
-                                string str4 = str;
-                                str = str4;
-                                str = str.Replace(".", "");
-                                if (ConvertHelpers.ConvertToInt(str) == 0 && !str.Equals("0"))
+                                string reversedDate = (cellText.Count((char f) => f == '/') == 2) ? (cellText.Split('/')[2] + cellText.Split('/')[1] + cellText.Split('/')[0]) : "";
+                                reversedDate = reversedDate.Replace(".", "");
+                                if (ConvertHelpers.ConvertToInt(reversedDate) == 0 && !reversedDate.Equals("0"))
                                 {
                                     winFpSpread.ActiveSheet.Cells[e.Row, e.Column].Value = "";
                                 }
                             }
                         }
-                        if (e.Row + 1 >= hTKKCMCTableInfo.Location.DataLocationTemplateRowStart && e.Row + 1 <= hTKKCMCTableInfo.Location.DataLocationTemplateRowStart + hTKKCMCTableInfo.RowsValues.Count)
+                        if (e.Row + 1 >= tableInfo.Location.DataLocationTemplateRowStart && e.Row + 1 <= tableInfo.Location.DataLocationTemplateRowStart + tableInfo.RowsValues.Count)
                         {
-                            for (int i = 0; i < hTKKCMCTableInfo.RowsInfo.Cells.Count; i++)
+                            for (int i = 0; i < tableInfo.RowsInfo.Cells.Count; i++)
                             {
-                                if (hTKKCMCTableInfo.RowsInfo.Cells[i].CellTemplate.ColIndex != e.Column + 1)
+                                if (tableInfo.RowsInfo.Cells[i].CellTemplate.ColIndex != e.Column + 1)
                                 {
                                     continue;
                                 }
-                                if (hTKKCMCTableInfo.RowsInfo.Cells[i].Controltype == "16")
+                                if (tableInfo.RowsInfo.Cells[i].Controltype == "16")
                                 {
                                     if (string.IsNullOrEmpty(ConvertHelpers.ConvertToString(winFpSpread.ActiveSheet.Cells[e.Row, e.Column].Value)))
                                     {
-                                        winFpSpread.ActiveSheet.Cells[e.Row, e.Column].Value = ((!string.IsNullOrEmpty(hTKKCMCTableInfo.RowsInfo.Cells[i].DefaultValue)) ? hTKKCMCTableInfo.RowsInfo.Cells[i].DefaultValue : "0");
+                                        winFpSpread.ActiveSheet.Cells[e.Row, e.Column].Value = ((!string.IsNullOrEmpty(tableInfo.RowsInfo.Cells[i].DefaultValue)) ? tableInfo.RowsInfo.Cells[i].DefaultValue : "0");
                                     }
                                 }
-                                else if (hTKKCMCTableInfo.RowsInfo.Cells[i].Controltype == "14")
+                                else if (tableInfo.RowsInfo.Cells[i].Controltype == "14")
                                 {
-                                    string str = (text.Count((char f) => f == '/') == 2) ? (text.Split('/')[2] + text.Split('/')[1] + text.Split('/')[0]) : "";
-                                    string str5 = str;
-                                    str = str5;
-                                    str = str.Replace(".", "");
-                                    if (ConvertHelpers.ConvertToInt(str) == 0 && !str.Equals("0"))
+                                    string reversedDate = (cellText.Count((char f) => f == '/') == 2) ? (cellText.Split('/')[2] + cellText.Split('/')[1] + cellText.Split('/')[0]) : "";
+                                    reversedDate = reversedDate.Replace(".", "");
+                                    if (ConvertHelpers.ConvertToInt(reversedDate) == 0 && !reversedDate.Equals("0"))
                                     {
                                         winFpSpread.ActiveSheet.Cells[e.Row, e.Column].Value = "";
                                     }
@@ -164,9 +156,9 @@ namespace HTKK
             }
             try
             {
-                string value = "";
-                selectValueOld.TryGetValue(e.Row + e.Column.ToString(), out value);
-                if (value == winFpSpread.ActiveSheet.Cells[e.Row, e.Column].Text && WinSettings.TTPeriodInfo.menuID != "91" && WinSettings.TTPeriodInfo.menuID != "79")
+                string oldSelectedValue = "";
+                selectValueOld.TryGetValue(e.Row + e.Column.ToString(), out oldSelectedValue);
+                if (oldSelectedValue == winFpSpread.ActiveSheet.Cells[e.Row, e.Column].Text && WinSettings.TTPeriodInfo.menuID != "91" && WinSettings.TTPeriodInfo.menuID != "79")
                 {
                     return;
                 }
@@ -179,8 +171,8 @@ namespace HTKK
                 if (tableCellInfo.Controltype == "39")
                 {
                     SheetView sheetView = winFpSpread.Sheets[0];
-                    string text = sheetView.Cells[e.Row, e.Column].Value.ToString();
-                    string[] array = new string[4]
+                    string selectedValue = sheetView.Cells[e.Row, e.Column].Value.ToString();
+                    string[] tableNames = new string[4]
                     {
                         "01_TTDB_I",
                         "01_TTDB_III_A",
@@ -192,20 +184,20 @@ namespace HTKK
                     {
                         sheetView.Cells[e.Row, HTKKFile.ColumnLettersToIndex("AD") - 1].Text = "0";
                     }
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < tableNames.Length; i++)
                     {
-                        string tableName = array[i];
+                        string tableName = tableNames[i];
                         HTKKCMCToKhaiInfo toKhaiInfo = WinSettings.ToKhaiInfo;
-                        HTKKCMCSheetInfo hTKKCMCSheetInfo = toKhaiInfo.SheetInfos[0];
-                        List<HTKKCMCTableInfo> tables = hTKKCMCSheetInfo.Tables;
-                        HTKKCMCTableInfo hTKKCMCTableInfo = tables.Find((HTKKCMCTableInfo f) => f.iTableName == tableName);
-                        int dataLocationTemplateRowStart = hTKKCMCTableInfo.Location.DataLocationTemplateRowStart;
-                        int num = dataLocationTemplateRowStart + hTKKCMCTableInfo.RowsValues.Count - 1;
-                        string text2 = string.Empty;
-                        for (int j = dataLocationTemplateRowStart; j <= num; j++)
+                        HTKKCMCSheetInfo sheetInfo = toKhaiInfo.SheetInfos[0];
+                        List<HTKKCMCTableInfo> tables = sheetInfo.Tables;
+                        HTKKCMCTableInfo tableInfo = tables.Find((HTKKCMCTableInfo f) => f.iTableName == tableName);
+                        int dataLocationTemplateRowStart = tableInfo.Location.DataLocationTemplateRowStart;
+                        int dataRowEnd = dataLocationTemplateRowStart + tableInfo.RowsValues.Count - 1;
+                        string rowValue = string.Empty;
+                        for (int rowNumber = dataLocationTemplateRowStart; rowNumber <= dataRowEnd; rowNumber++)
                         {
-                            text2 = sheetView.Cells[j - 1, e.Column].Text;
-                            if (text2.Equals(text) && j - 1 != e.Row && e.Row + 1 >= dataLocationTemplateRowStart && e.Row + 1 <= num)
+                            rowValue = sheetView.Cells[rowNumber - 1, e.Column].Text;
+                            if (rowValue.Equals(selectedValue) && rowNumber - 1 != e.Row && e.Row + 1 >= dataLocationTemplateRowStart && e.Row + 1 <= dataRowEnd)
                             {
                                 sheetView.Cells[e.Row, e.Column].Text = "";
                                 sheetView.Cells[e.Row, HTKKFile.ColumnLettersToIndex(tableCellInfo.indexColumnSelectedValue) - 1].Text = "";
@@ -219,16 +211,16 @@ namespace HTKK
                 {
                     HTKKCMCToKhaiInfo toKhaiInfo = WinSettings.ToKhaiInfo;
                     SheetView sheetView = winFpSpread.Sheets[0];
-                    string text = sheetView.Cells[e.Row, e.Column].Value.ToString();
-                    HTKKCMCSheetInfo hTKKCMCSheetInfo = toKhaiInfo.SheetInfos[0];
-                    HTKKCMCTableInfo hTKKCMCTableInfo = hTKKCMCSheetInfo.Tables[0];
-                    int dataLocationTemplateRowStart = hTKKCMCTableInfo.Location.DataLocationTemplateRowStart;
-                    int num = dataLocationTemplateRowStart + hTKKCMCTableInfo.RowsValues.Count - 1;
-                    string b = string.Empty;
-                    for (int k = dataLocationTemplateRowStart; k <= num; k++)
+                    string selectedValue = sheetView.Cells[e.Row, e.Column].Value.ToString();
+                    HTKKCMCSheetInfo sheetInfo = toKhaiInfo.SheetInfos[0];
+                    HTKKCMCTableInfo tableInfo = sheetInfo.Tables[0];
+                    int dataLocationTemplateRowStart = tableInfo.Location.DataLocationTemplateRowStart;
+                    int dataRowEnd = dataLocationTemplateRowStart + tableInfo.RowsValues.Count - 1;
+                    string rowValue = string.Empty;
+                    for (int rowNumber = dataLocationTemplateRowStart; rowNumber <= dataRowEnd; rowNumber++)
                     {
-                        b = sheetView.Cells[k - 1, e.Column].Text;
-                        if (b.Equals(text) && k - 1 != e.Row)
+                        rowValue = sheetView.Cells[rowNumber - 1, e.Column].Text;
+                        if (rowValue.Equals(selectedValue) && rowNumber - 1 != e.Row)
                         {
                             new frmMessage("0445", "3", "1", "Thông báo").ShowDialog();
                             sheetView.Cells[e.Row, e.Column].Text = "";
@@ -242,16 +234,16 @@ namespace HTKK
                 {
                     HTKKCMCToKhaiInfo toKhaiInfo = WinSettings.ToKhaiInfo;
                     SheetView sheetView = winFpSpread.Sheets[0];
-                    string text = sheetView.Cells[e.Row, e.Column].Value.ToString();
-                    HTKKCMCSheetInfo hTKKCMCSheetInfo = toKhaiInfo.SheetInfos[0];
-                    HTKKCMCTableInfo hTKKCMCTableInfo = hTKKCMCSheetInfo.Tables[0];
-                    int dataLocationTemplateRowStart = hTKKCMCTableInfo.Location.DataLocationTemplateRowStart;
-                    int num = dataLocationTemplateRowStart + hTKKCMCTableInfo.RowsValues.Count - 1;
-                    string b = string.Empty;
-                    for (int l = dataLocationTemplateRowStart; l <= num; l++)
+                    string selectedValue = sheetView.Cells[e.Row, e.Column].Value.ToString();
+                    HTKKCMCSheetInfo sheetInfo = toKhaiInfo.SheetInfos[0];
+                    HTKKCMCTableInfo tableInfo = sheetInfo.Tables[0];
+                    int dataLocationTemplateRowStart = tableInfo.Location.DataLocationTemplateRowStart;
+                    int dataRowEnd = dataLocationTemplateRowStart + tableInfo.RowsValues.Count - 1;
+                    string rowValue = string.Empty;
+                    for (int rowNumber = dataLocationTemplateRowStart; rowNumber <= dataRowEnd; rowNumber++)
                     {
-                        b = sheetView.Cells[l - 1, e.Column].Text;
-                        if (b.Equals(text) && l - 1 != e.Row)
+                        rowValue = sheetView.Cells[rowNumber - 1, e.Column].Text;
+                        if (rowValue.Equals(selectedValue) && rowNumber - 1 != e.Row)
                         {
                             new frmMessage("0445", "3", "1", "Thông báo").ShowDialog();
                             sheetView.Cells[e.Row, e.Column].Text = "";
@@ -264,25 +256,25 @@ namespace HTKK
                 if (tableCellInfo.Controltype == "42")
                 {
                     SheetView sheetView = winFpSpread.Sheets[0];
-                    string text = sheetView.Cells[e.Row, e.Column].Value.ToString();
-                    string[] array = new string[1]
+                    string selectedValue = sheetView.Cells[e.Row, e.Column].Value.ToString();
+                    string[] tableNames = new string[1]
                     {
                         "01_TTDB_II"
                     };
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < tableNames.Length; i++)
                     {
-                        string tableName = array[i];
+                        string tableName = tableNames[i];
                         HTKKCMCToKhaiInfo toKhaiInfo = WinSettings.ToKhaiInfo;
-                        HTKKCMCSheetInfo hTKKCMCSheetInfo = toKhaiInfo.SheetInfos[0];
-                        List<HTKKCMCTableInfo> tables = hTKKCMCSheetInfo.Tables;
-                        HTKKCMCTableInfo hTKKCMCTableInfo = tables.Find((HTKKCMCTableInfo f) => f.iTableName == tableName);
-                        int dataLocationTemplateRowStart = hTKKCMCTableInfo.Location.DataLocationTemplateRowStart;
-                        int num = dataLocationTemplateRowStart + hTKKCMCTableInfo.RowsValues.Count - 1;
-                        string text2 = string.Empty;
-                        for (int j = dataLocationTemplateRowStart; j <= num; j++)
+                        HTKKCMCSheetInfo sheetInfo = toKhaiInfo.SheetInfos[0];
+                        List<HTKKCMCTableInfo> tables = sheetInfo.Tables;
+                        HTKKCMCTableInfo tableInfo = tables.Find((HTKKCMCTableInfo f) => f.iTableName == tableName);
+                        int dataLocationTemplateRowStart = tableInfo.Location.DataLocationTemplateRowStart;
+                        int dataRowEnd = dataLocationTemplateRowStart + tableInfo.RowsValues.Count - 1;
+                        string rowValue = string.Empty;
+                        for (int rowNumber = dataLocationTemplateRowStart; rowNumber <= dataRowEnd; rowNumber++)
                         {
-                            text2 = sheetView.Cells[j - 1, e.Column].Text;
-                            if (text2.Equals(text) && j - 1 != e.Row && e.Row + 1 >= dataLocationTemplateRowStart && e.Row + 1 <= num)
+                            rowValue = sheetView.Cells[rowNumber - 1, e.Column].Text;
+                            if (rowValue.Equals(selectedValue) && rowNumber - 1 != e.Row && e.Row + 1 >= dataLocationTemplateRowStart && e.Row + 1 <= dataRowEnd)
                             {
                                 new frmMessage("0261", "3", "1", "Thông báo").ShowDialog();
                                 sheetView.Cells[e.Row, e.Column].Text = "";
@@ -307,7 +299,7 @@ namespace HTKK
         {
             ButtonCellType buttonCellType = new ButtonCellType();
             CheckBoxCellType checkBoxCellType = new CheckBoxCellType();
-            if (((object)winFpSpread.ActiveSheet.Cells[e.Row, e.Column].CellType).GetType() == ((object)buttonCellType).GetType() || ((object)winFpSpread.ActiveSheet.Cells[e.Row, e.Column].CellType).GetType() == ((object)checkBoxCellType).GetType())
+            if (winFpSpread.ActiveSheet.Cells[e.Row, e.Column].CellType.GetType() == buttonCellType.GetType() || winFpSpread.ActiveSheet.Cells[e.Row, e.Column].CellType.GetType() == checkBoxCellType.GetType())
             {
                 WinDoWorkEvent.ButtonClick(winFpSpread, e.Row, e.Column);
             }
@@ -317,76 +309,76 @@ namespace HTKK
         {
             if (WinSettings.MenuID.Equals("G2"))
             {
-                string text = "";
-                string text2 = "";
-                string text3 = "";
-                string text4 = "";
-                int num = 0;
+                string maCQTCuc = "";
+                string maCQTChiCuc = "";
+                string searchColumnText = "";
+                string searchText = "";
+                int rowCount = 0;
                 int activeSheetIndex = winFpSpread.ActiveSheetIndex;
-                num = WinSettings.ToKhaiInfo.SheetInfos[activeSheetIndex].Tables[0].RowsValues.Count;
-                totalRow = startRowTimKiemDADT + num;
-                text = cbbCQTCuc.SelectedValue.ToString();
-                if (!text.Equals(""))
+                rowCount = WinSettings.ToKhaiInfo.SheetInfos[activeSheetIndex].Tables[0].RowsValues.Count;
+                totalRow = startRowTimKiemDADT + rowCount;
+                maCQTCuc = cbbCQTCuc.SelectedValue.ToString();
+                if (!maCQTCuc.Equals(""))
                 {
-                    text2 = cbbCQTChiCuc.SelectedValue.ToString();
+                    maCQTChiCuc = cbbCQTChiCuc.SelectedValue.ToString();
                 }
-                text4 = txtTimKiem.Text.Trim();
-                for (int i = 0; i < num; i++)
+                searchText = txtTimKiem.Text.Trim();
+                for (int i = 0; i < rowCount; i++)
                 {
                     winFpSpread.Sheets[activeSheetIndex].Rows[startRowTimKiemDADT + i].Visible = true;
                 }
-                if (!text.Equals("") && !text2.Equals(""))
+                if (!maCQTCuc.Equals("") && !maCQTChiCuc.Equals(""))
                 {
-                    for (int j = 0; j < num; j++)
+                    for (int j = 0; j < rowCount; j++)
                     {
-                        string text5 = "";
-                        string text6 = "";
-                        text5 = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, HTKKFile.ColumnLettersToIndex("W") - 1].Text;
-                        text6 = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, HTKKFile.ColumnLettersToIndex("X") - 1].Text;
-                        text3 = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, dicTimKiemValue[cbbTimKiem.Text] - 1].Text;
-                        if (!text.Equals(text5) || !text2.Equals(text6))
+                        string rowMaCQTCuc = "";
+                        string rowMaCQTChiCuc = "";
+                        rowMaCQTCuc = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, HTKKFile.ColumnLettersToIndex("W") - 1].Text;
+                        rowMaCQTChiCuc = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, HTKKFile.ColumnLettersToIndex("X") - 1].Text;
+                        searchColumnText = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, dicTimKiemValue[cbbTimKiem.Text] - 1].Text;
+                        if (!maCQTCuc.Equals(rowMaCQTCuc) || !maCQTChiCuc.Equals(rowMaCQTChiCuc))
                         {
                             winFpSpread.Sheets[activeSheetIndex].Rows[startRowTimKiemDADT + j].Visible = false;
                         }
-                        else if (!text4.Equals("") && !text3.Contains(text4))
+                        else if (!searchText.Equals("") && !searchColumnText.Contains(searchText))
                         {
                             winFpSpread.Sheets[activeSheetIndex].Rows[startRowTimKiemDADT + j].Visible = false;
                         }
                     }
                 }
-                else if (!text.Equals(""))
+                else if (!maCQTCuc.Equals(""))
                 {
-                    for (int j = 0; j < num; j++)
+                    for (int j = 0; j < rowCount; j++)
                     {
-                        string text5 = "";
-                        string text6 = "";
-                        text5 = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, HTKKFile.ColumnLettersToIndex("W") - 1].Text;
-                        text6 = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, HTKKFile.ColumnLettersToIndex("X") - 1].Text;
-                        text3 = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, dicTimKiemValue[cbbTimKiem.Text] - 1].Text;
-                        if (!text.Equals(text5))
+                        string rowMaCQTCuc = "";
+                        string rowMaCQTChiCuc = "";
+                        rowMaCQTCuc = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, HTKKFile.ColumnLettersToIndex("W") - 1].Text;
+                        rowMaCQTChiCuc = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, HTKKFile.ColumnLettersToIndex("X") - 1].Text;
+                        searchColumnText = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, dicTimKiemValue[cbbTimKiem.Text] - 1].Text;
+                        if (!maCQTCuc.Equals(rowMaCQTCuc))
                         {
                             winFpSpread.Sheets[activeSheetIndex].Rows[startRowTimKiemDADT + j].Visible = false;
                         }
-                        else if (!text4.Equals("") && !text3.Contains(text4))
+                        else if (!searchText.Equals("") && !searchColumnText.Contains(searchText))
                         {
                             winFpSpread.Sheets[activeSheetIndex].Rows[startRowTimKiemDADT + j].Visible = false;
                         }
                     }
                 }
-                else if (!text2.Equals(""))
+                else if (!maCQTChiCuc.Equals(""))
                 {
-                    for (int j = 0; j < num; j++)
+                    for (int j = 0; j < rowCount; j++)
                     {
-                        string text5 = "";
-                        string text6 = "";
-                        text5 = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, HTKKFile.ColumnLettersToIndex("W") - 1].Text;
-                        text6 = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, HTKKFile.ColumnLettersToIndex("X") - 1].Text;
-                        text3 = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, dicTimKiemValue[cbbTimKiem.Text] - 1].Text;
-                        if (!text2.Equals(text6))
+                        string rowMaCQTCuc = "";
+                        string rowMaCQTChiCuc = "";
+                        rowMaCQTCuc = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, HTKKFile.ColumnLettersToIndex("W") - 1].Text;
+                        rowMaCQTChiCuc = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, HTKKFile.ColumnLettersToIndex("X") - 1].Text;
+                        searchColumnText = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, dicTimKiemValue[cbbTimKiem.Text] - 1].Text;
+                        if (!maCQTChiCuc.Equals(rowMaCQTChiCuc))
                         {
                             winFpSpread.Sheets[activeSheetIndex].Rows[startRowTimKiemDADT + j].Visible = false;
                         }
-                        else if (!text4.Equals("") && !text3.Contains(text4))
+                        else if (!searchText.Equals("") && !searchColumnText.Contains(searchText))
                         {
                             winFpSpread.Sheets[activeSheetIndex].Rows[startRowTimKiemDADT + j].Visible = false;
                         }
@@ -394,10 +386,10 @@ namespace HTKK
                 }
                 else
                 {
-                    for (int j = 0; j < num; j++)
+                    for (int j = 0; j < rowCount; j++)
                     {
-                        text3 = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, dicTimKiemValue[cbbTimKiem.Text] - 1].Text;
-                        if (!text4.Equals("") && !text3.Contains(text4))
+                        searchColumnText = winFpSpread.Sheets[activeSheetIndex].Cells[startRowTimKiemDADT + j, dicTimKiemValue[cbbTimKiem.Text] - 1].Text;
+                        if (!searchText.Equals("") && !searchColumnText.Contains(searchText))
                         {
                             winFpSpread.Sheets[activeSheetIndex].Rows[startRowTimKiemDADT + j].Visible = false;
                         }
@@ -410,10 +402,10 @@ namespace HTKK
             }
             else
             {
-                int num = 0;
+                int rowCount = 0;
                 int activeSheetIndex = winFpSpread.ActiveSheetIndex;
-                num = WinSettings.ToKhaiInfo.SheetInfos[activeSheetIndex].Tables[0].RowsValues.Count;
-                totalRow = startRowTimKiem + num;
+                rowCount = WinSettings.ToKhaiInfo.SheetInfos[activeSheetIndex].Tables[0].RowsValues.Count;
+                totalRow = startRowTimKiem + rowCount;
                 int row = 0;
                 int column = 0;
                 string result = "";
@@ -454,15 +446,15 @@ namespace HTKK
                 xmlDataDocument.XmlResolver = null;
                 FileStream inStream = new FileStream("Button.XML", FileMode.Open, FileAccess.Read);
                 xmlDataDocument.Load(inStream);
-                XmlNodeList elementsByTagName = xmlDataDocument.GetElementsByTagName("Button");
-                for (int i = 0; i < elementsByTagName.Count; i++)
+                XmlNodeList buttonNodes = xmlDataDocument.GetElementsByTagName("Button");
+                for (int i = 0; i < buttonNodes.Count; i++)
                 {
-                    if (elementsByTagName[i].Attributes["ID"].Value != WinSettings.ToKhaiInfo.MenuID)
+                    if (buttonNodes[i].Attributes["ID"].Value != WinSettings.ToKhaiInfo.MenuID)
                     {
                         continue;
                     }
-                    string text = (elementsByTagName[i].Attributes["ThemPhuLuc"] != null) ? elementsByTagName[i].Attributes["ThemPhuLuc"].Value : "";
-                    if (text == "1")
+                    string showFlag = (buttonNodes[i].Attributes["ThemPhuLuc"] != null) ? buttonNodes[i].Attributes["ThemPhuLuc"].Value : "";
+                    if (showFlag == "1")
                     {
                         btnThemPhuLuc.Visible = true;
                     }
@@ -470,8 +462,8 @@ namespace HTKK
                     {
                         btnThemPhuLuc.Visible = false;
                     }
-                    text = ((elementsByTagName[i].Attributes["Ghi"] != null) ? elementsByTagName[i].Attributes["Ghi"].Value : "");
-                    if (text == "1")
+                    showFlag = ((buttonNodes[i].Attributes["Ghi"] != null) ? buttonNodes[i].Attributes["Ghi"].Value : "");
+                    if (showFlag == "1")
                     {
                         cmdSave.Visible = true;
                     }
@@ -479,8 +471,8 @@ namespace HTKK
                     {
                         cmdSave.Visible = false;
                     }
-                    text = ((elementsByTagName[i].Attributes["Xoa"] != null) ? elementsByTagName[i].Attributes["Xoa"].Value : "");
-                    if (text == "1")
+                    showFlag = ((buttonNodes[i].Attributes["Xoa"] != null) ? buttonNodes[i].Attributes["Xoa"].Value : "");
+                    if (showFlag == "1")
                     {
                         cmdDelete.Visible = true;
                     }
@@ -488,8 +480,8 @@ namespace HTKK
                     {
                         cmdDelete.Visible = false;
                     }
-                    text = ((elementsByTagName[i].Attributes["TaiToKhai"] != null) ? elementsByTagName[i].Attributes["TaiToKhai"].Value : "");
-                    if (text == "1")
+                    showFlag = ((buttonNodes[i].Attributes["TaiToKhai"] != null) ? buttonNodes[i].Attributes["TaiToKhai"].Value : "");
+                    if (showFlag == "1")
                     {
                         cmdLoadToKhai.Visible = true;
                     }
@@ -497,8 +489,8 @@ namespace HTKK
                     {
                         cmdLoadToKhai.Visible = false;
                     }
-                    text = ((elementsByTagName[i].Attributes["NhapLai"] != null) ? elementsByTagName[i].Attributes["NhapLai"].Value : "");
-                    if (text == "1")
+                    showFlag = ((buttonNodes[i].Attributes["NhapLai"] != null) ? buttonNodes[i].Attributes["NhapLai"].Value : "");
+                    if (showFlag == "1")
                     {
                         cmdClear.Visible = true;
                     }
@@ -506,8 +498,8 @@ namespace HTKK
                     {
                         cmdClear.Visible = false;
                     }
-                    text = ((elementsByTagName[i].Attributes["In"] != null) ? elementsByTagName[i].Attributes["In"].Value : "");
-                    if (text == "1")
+                    showFlag = ((buttonNodes[i].Attributes["In"] != null) ? buttonNodes[i].Attributes["In"].Value : "");
+                    if (showFlag == "1")
                     {
                         cmdPrint.Visible = true;
                     }
@@ -515,8 +507,8 @@ namespace HTKK
                     {
                         cmdPrint.Visible = false;
                     }
-                    text = ((elementsByTagName[i].Attributes["KiemTra"] != null) ? elementsByTagName[i].Attributes["KiemTra"].Value : "");
-                    if (text == "1")
+                    showFlag = ((buttonNodes[i].Attributes["KiemTra"] != null) ? buttonNodes[i].Attributes["KiemTra"].Value : "");
+                    if (showFlag == "1")
                     {
                         cmdKiemTra.Visible = true;
                     }
@@ -524,8 +516,8 @@ namespace HTKK
                     {
                         cmdKiemTra.Visible = false;
                     }
-                    text = ((elementsByTagName[i].Attributes["KetXuat"] != null) ? elementsByTagName[i].Attributes["KetXuat"].Value : "");
-                    if (text == "1")
+                    showFlag = ((buttonNodes[i].Attributes["KetXuat"] != null) ? buttonNodes[i].Attributes["KetXuat"].Value : "");
+                    if (showFlag == "1")
                     {
                         cmdExport.Visible = true;
                     }
@@ -533,8 +525,8 @@ namespace HTKK
                     {
                         cmdExport.Visible = false;
                     }
-                    text = ((elementsByTagName[i].Attributes["NhapTuXML"] != null) ? elementsByTagName[i].Attributes["NhapTuXML"].Value : "");
-                    if (text == "1")
+                    showFlag = ((buttonNodes[i].Attributes["NhapTuXML"] != null) ? buttonNodes[i].Attributes["NhapTuXML"].Value : "");
+                    if (showFlag == "1")
                     {
                         cmdImportXML.Visible = true;
                     }
@@ -542,8 +534,8 @@ namespace HTKK
                     {
                         cmdImportXML.Visible = false;
                     }
-                    text = ((elementsByTagName[i].Attributes["Dong"] != null) ? elementsByTagName[i].Attributes["Dong"].Value : "");
-                    if (text == "1")
+                    showFlag = ((buttonNodes[i].Attributes["Dong"] != null) ? buttonNodes[i].Attributes["Dong"].Value : "");
+                    if (showFlag == "1")
                     {
                         cmdExit.Visible = true;
                     }
@@ -551,8 +543,8 @@ namespace HTKK
                     {
                         cmdExit.Visible = false;
                     }
-                    text = ((elementsByTagName[i].Attributes["TaiBangKe"] != null) ? elementsByTagName[i].Attributes["TaiBangKe"].Value : "");
-                    if (text == "1")
+                    showFlag = ((buttonNodes[i].Attributes["TaiBangKe"] != null) ? buttonNodes[i].Attributes["TaiBangKe"].Value : "");
+                    if (showFlag == "1")
                     {
                         btnTaiBangKe.Visible = true;
                     }
@@ -560,8 +552,8 @@ namespace HTKK
                     {
                         btnTaiBangKe.Visible = false;
                     }
-                    text = ((elementsByTagName[i].Attributes["TaiBangKe"] != null) ? elementsByTagName[i].Attributes["TaiBangKe"].Value : "");
-                    if (text == "1")
+                    showFlag = ((buttonNodes[i].Attributes["TaiBangKe"] != null) ? buttonNodes[i].Attributes["TaiBangKe"].Value : "");
+                    if (showFlag == "1")
                     {
                         btnTaiBangKe.Visible = true;
                     }
