@@ -16,8 +16,8 @@ namespace HTKK
     {
         private int CollectionDynamicHeader01_1_KHBS(XmlNode mapCt, int ToTableindex, int nextRow, HTKKCMCSheetInfo KHBS_LanTruoc)
         {
-            string str2 = "";
-            string str4 = "";
+            string sheetName = "";
+            string maChiTieu = "";
             try
             {
                 if (mapCt == null)
@@ -25,20 +25,20 @@ namespace HTKK
                     return nextRow;
                 }
                 int intsheetindex = (mapCt.Attributes["SheetIndex"] == null) ? -1 : Convert.ToInt32(mapCt.Attributes["SheetIndex"].Value);
-                str2 = (mapCt.Attributes["SheetName"] == null) ? "" : mapCt.Attributes["SheetName"].Value.ToString().Trim();
+                sheetName = (mapCt.Attributes["SheetName"] == null) ? "" : mapCt.Attributes["SheetName"].Value.ToString().Trim();
                 string tablePath = (mapCt.Attributes["TablePath"] == null) ? "" : mapCt.Attributes["TablePath"].Value.ToString().Trim();
-                str4 = (mapCt.Attributes["MCT"] == null) ? "" : mapCt.Attributes["MCT"].Value.ToString().Trim();
+                maChiTieu = (mapCt.Attributes["MCT"] == null) ? "" : mapCt.Attributes["MCT"].Value.ToString().Trim();
                 string mctPath = (mapCt.Attributes["MCTPath"] == null) ? "" : mapCt.Attributes["MCTPath"].Value.ToString().Trim();
                 string tctPath = (mapCt.Attributes["TCTPath"] == null) ? "" : mapCt.Attributes["TCTPath"].Value.ToString().Trim();
                 string maTCTPath = (mapCt.Attributes["MaTCTPath"] == null) ? "" : mapCt.Attributes["MaTCTPath"].Value.ToString().Trim();
-                string str7 = (mapCt.Attributes["LoaiThue"] == null) ? "" : mapCt.Attributes["LoaiThue"].Value.Trim();
+                string loaiThue = (mapCt.Attributes["LoaiThue"] == null) ? "" : mapCt.Attributes["LoaiThue"].Value.Trim();
                 string strCaption = (mapCt.Attributes["Caption"] == null) ? "" : mapCt.Attributes["Caption"].Value.ToString().Trim();
                 string dvtPath = (mapCt.Attributes["DVTPath"] != null) ? mapCt.Attributes["DVTPath"].Value.ToString().Trim() : "";
                 string maDVTPath = (mapCt.Attributes["MaDVTPath"] != null) ? mapCt.Attributes["MaDVTPath"].Value.ToString().Trim() : "";
-                string str = (mapCt.Attributes["LoaiChiTieu"] != null) ? mapCt.Attributes["LoaiChiTieu"].Value.ToString().Trim() : "";
-                string str3 = (mapCt.Attributes["Manual"] != null) ? mapCt.Attributes["Manual"].Value.ToString().Trim() : "";
+                string loaiChiTieu = (mapCt.Attributes["LoaiChiTieu"] != null) ? mapCt.Attributes["LoaiChiTieu"].Value.ToString().Trim() : "";
+                string strManual = (mapCt.Attributes["Manual"] != null) ? mapCt.Attributes["Manual"].Value.ToString().Trim() : "";
                 string prefixPath = (mapCt.Attributes["PrefixPath"] != null) ? mapCt.Attributes["PrefixPath"].Value.ToString().Trim() : "";
-                string str5 = (mapCt.Attributes["Prefix"] != null) ? mapCt.Attributes["Prefix"].Value.ToString().Trim() : "";
+                string strPrefix = (mapCt.Attributes["Prefix"] != null) ? mapCt.Attributes["Prefix"].Value.ToString().Trim() : "";
                 int intNopThua = (mapCt.Attributes["NopThua"] != null) ? Convert.ToInt32(mapCt.Attributes["NopThua"].Value.ToString().Trim()) : 0;
                 int intCol2 = HTKKFile.ColumnLettersToIndex("B");
                 int intCol8 = HTKKFile.ColumnLettersToIndex("H");
@@ -98,25 +98,24 @@ namespace HTKK
                             {
                                 foreach (HTKKCMCCellInfo dCell in listDataCells)
                                 {
-                                    HTKKCMCCellInfo item = dCell;
-                                    object obj2 = oldview.Cells[item.CellTemplate.RowIndex - 1, item.CellTemplate.ColIndex - 1].Value;
-                                    string str9 = FormatValueDieuChinhStatic(item, obj2);
-                                    listDKHValue.Add(str9);
+                                    object cellValue = oldview.Cells[dCell.CellTemplate.RowIndex - 1, dCell.CellTemplate.ColIndex - 1].Value;
+                                    string formattedValue = FormatValueDieuChinhStatic(dCell, cellValue);
+                                    listDKHValue.Add(formattedValue);
                                 }
                             }
-                            object obj3 = null;
+                            object prefixCellValue = null;
                             HTKKCMCCellInfo datacellwithprefixpath = tbParent.Header.StaticCells.FirstOrDefault<HTKKCMCCellInfo>((f => f.ControlName == prefixPath));
                             int prefixCellIndex = tbParent.Header.StaticCells.FindIndex((cellIndex => cellIndex.ControlName == prefixPath));
                             if (!string.IsNullOrEmpty(prefixPath) && (datacellwithprefixpath != null))
                             {
-                                obj3 = (oldview == null) ? null : oldview.Cells[datacellwithprefixpath.CellTemplate.RowIndex - 1, datacellwithprefixpath.CellTemplate.ColIndex - 1].Value;
-                                if (((obj3 != null) && !arrpath.Contains(prefixPath)))
+                                prefixCellValue = (oldview == null) ? null : oldview.Cells[datacellwithprefixpath.CellTemplate.RowIndex - 1, datacellwithprefixpath.CellTemplate.ColIndex - 1].Value;
+                                if (((prefixCellValue != null) && !arrpath.Contains(prefixPath)))
                                 {
                                     arrpath.Add(prefixPath);
                                 }
-                                if (obj3 != null)
+                                if (prefixCellValue != null)
                                 {
-                                    listDKHValue.Add(obj3.ToString());
+                                    listDKHValue.Add(prefixCellValue.ToString());
                                 }
                             }
                             HTKKCMCTableInfo tableParentInfo = GeneralFunctions.GetTableByHeader(list, arrpath, listDKHValue);
@@ -129,44 +128,44 @@ namespace HTKK
                             int intIndexcellLoaiToKhai = tbParent.Header.StaticCells.FindIndex((f => f.ControlName == maDVTPath));
                             HTKKCMCCellInfo cellGCNKhauTru = tbParent.Header.StaticCells.FirstOrDefault<HTKKCMCCellInfo>((f => f.ControlName == dvtPath));
                             int intIndexcellGCNKhauTru = tbParent.Header.StaticCells.FindIndex((f => f.ControlName == dvtPath));
-                            string str10 = ((oldview != null) && (cellMaCQT != null)) ? Convert.ToString(oldview.Cells[cellMaCQT.CellTemplate.RowIndex - 1, cellMaCQT.CellTemplate.ColIndex - 1].Value) : "";
+                            string strMaCQT = ((oldview != null) && (cellMaCQT != null)) ? Convert.ToString(oldview.Cells[cellMaCQT.CellTemplate.RowIndex - 1, cellMaCQT.CellTemplate.ColIndex - 1].Value) : "";
                             int intindexsheetCT = WinSettings.ToKhaiInfo.SheetInfos.Count - 1;
                             SheetView viewCT = winFpSpread.Sheets[intindexsheetCT];
                             HTKKCMCTableInfo tableCT = WinSettings.ToKhaiInfo.SheetInfos[intindexsheetCT].Tables[ToTableindex];
                             int intCTRowStart = tableCT.Location.DataLocationTemplateRowStart;
                             ICellType typeview = viewCT.Cells[0, 0].CellType;
                             TextCellType textCellType = new TextCellType();
-                            string str11 = "";
+                            string strValueLanTruoc = "";
                             if (tableParentInfo != null)
                             {
                                 HTKKCMCCellInfo sConvert = tableParentInfo.Header.StaticCells.FirstOrDefault<HTKKCMCCellInfo>((f => f.ControlName == cellMCTToKhaiDieuChinh.ControlName));
                                 if (sConvert != null)
                                 {
-                                    str11 = FormatValueLanTruocStatic(cellMCTToKhaiDieuChinh, sConvert.Value);
+                                    strValueLanTruoc = FormatValueLanTruocStatic(cellMCTToKhaiDieuChinh, sConvert.Value);
                                 }
                             }
                             else
                             {
-                                str11 = FormatValueLanTruocStatic(cellMCTToKhaiDieuChinh, str11);
+                                strValueLanTruoc = FormatValueLanTruocStatic(cellMCTToKhaiDieuChinh, strValueLanTruoc);
                             }
-                            object obj4 = null;
-                            string str12 = "";
+                            object valueDieuChinh = null;
+                            string strValueDieuChinh = "";
                             if (oldview != null)
                             {
                                 if (cellMCTToKhaiDieuChinh.Controltype == "16")
                                 {
-                                    obj4 = oldview.Cells[cellMCTToKhaiDieuChinh.CellTemplate.RowIndex - 1, cellMCTToKhaiDieuChinh.CellTemplate.ColIndex - 1].Value;
+                                    valueDieuChinh = oldview.Cells[cellMCTToKhaiDieuChinh.CellTemplate.RowIndex - 1, cellMCTToKhaiDieuChinh.CellTemplate.ColIndex - 1].Value;
                                 }
                                 else
                                 {
-                                    obj4 = oldview.Cells[cellMCTToKhaiDieuChinh.CellTemplate.RowIndex - 1, cellMCTToKhaiDieuChinh.CellTemplate.ColIndex - 1].Text.Trim();
+                                    valueDieuChinh = oldview.Cells[cellMCTToKhaiDieuChinh.CellTemplate.RowIndex - 1, cellMCTToKhaiDieuChinh.CellTemplate.ColIndex - 1].Text.Trim();
                                 }
                             }
-                            str12 = FormatValueDieuChinhStatic(cellMCTToKhaiDieuChinh, obj4);
+                            strValueDieuChinh = FormatValueDieuChinhStatic(cellMCTToKhaiDieuChinh, valueDieuChinh);
                             bool isChanged = false;
-                            if ((!string.IsNullOrEmpty(str11) || !string.IsNullOrEmpty(str12)) && ((str11 == null) || (str11.ToLower().Trim() != str12.ToLower().Trim())))
+                            if ((!string.IsNullOrEmpty(strValueLanTruoc) || !string.IsNullOrEmpty(strValueDieuChinh)) && ((strValueLanTruoc == null) || (strValueLanTruoc.ToLower().Trim() != strValueDieuChinh.ToLower().Trim())))
                             {
-                                isChanged = !((str11 != null) && (str12 != null) && GeneralFunctions.IsNumeric(str11) && GeneralFunctions.IsNumeric(str12)) || (Convert.ToDouble(str11) != Convert.ToDouble(str12));
+                                isChanged = !((strValueLanTruoc != null) && (strValueDieuChinh != null) && GeneralFunctions.IsNumeric(strValueLanTruoc) && GeneralFunctions.IsNumeric(strValueDieuChinh)) || (Convert.ToDouble(strValueLanTruoc) != Convert.ToDouble(strValueDieuChinh));
                             }
                             if (!isChanged)
                             {
@@ -176,33 +175,33 @@ namespace HTKK
                             {
                                 GeneralFunctions.InsertTableRow(viewCT, (intCTRowStart + nextRow) - 1, -1, (intCTRowStart + nextRow) - 1, -1, -1, WinSettings.ToKhaiInfo.SheetInfos[intindexsheetCT], ToTableindex);
                             }
-                            this.ThongTinThemChoKHBSMoi(viewCT, intCTRowStart + nextRow, intCol26, intsheetindex, intCol27, str2, intCol40, str7);
+                            this.ThongTinThemChoKHBSMoi(viewCT, intCTRowStart + nextRow, intCol26, intsheetindex, intCol27, sheetName, intCol40, loaiThue);
                             string strKey = GeneralFunctions.ListToString(listDKHValue, " - ");
-                            if (!string.IsNullOrEmpty(prefixPath) && ((datacellwithprefixpath != null) && (obj3 != null) && !string.IsNullOrEmpty(obj3.ToString())))
+                            if (!string.IsNullOrEmpty(prefixPath) && ((datacellwithprefixpath != null) && (prefixCellValue != null) && !string.IsNullOrEmpty(prefixCellValue.ToString())))
                             {
-                                strKey = strKey.Replace(" - " + obj3.ToString(), "");
+                                strKey = strKey.Replace(" - " + prefixCellValue.ToString(), "");
                             }
                             viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol8 - 1].Value = strKey;
-                            viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol24 - 1].Value = str10;
+                            viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol24 - 1].Value = strMaCQT;
                             viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol25 - 1].Value = strCaption;
-                            viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol45 - 1].Value = str4;
+                            viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol45 - 1].Value = maChiTieu;
                             GeneralFunctions.UpsertCellType(intindexsheetCT, intCTRowStart + nextRow, intCol28, oldview, cellMCTToKhaiDieuChinh.CellTemplate.RowIndex, cellMCTToKhaiDieuChinh.CellTemplate.ColIndex);
                             FormatCol4567(intindexsheetCT, intCTRowStart + nextRow, intCol28, viewCT, intCol16, intCol28, intCol41, intCol52);
                             if (cellMCTToKhaiDieuChinh.Controltype == "16")
                             {
-                                viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol16 - 1].Value = GeneralFunctions.IsNumeric(str11) ? ((object)Convert.ToDouble(str11)) : ((object)0.0);
+                                viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol16 - 1].Value = GeneralFunctions.IsNumeric(strValueLanTruoc) ? ((object)Convert.ToDouble(strValueLanTruoc)) : ((object)0.0);
                             }
                             else
                             {
-                                viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol16 - 1].Value = str11;
+                                viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol16 - 1].Value = strValueLanTruoc;
                             }
                             if (cellMCTToKhaiDieuChinh.Controltype == "16")
                             {
-                                viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol28 - 1].Value = ((obj4 != null) && GeneralFunctions.IsNumeric(obj4.ToString())) ? obj4 : ((object)0);
+                                viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol28 - 1].Value = ((valueDieuChinh != null) && GeneralFunctions.IsNumeric(valueDieuChinh.ToString())) ? valueDieuChinh : ((object)0);
                             }
                             else
                             {
-                                viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol28 - 1].Value = obj4;
+                                viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol28 - 1].Value = valueDieuChinh;
                             }
                             XmlNode tableSource = null;
                             string intTieuMuc = this.FindTieuMucInTableHeader(tableParentInfo, intsheetindex, tablePath, mctPath, ref tableSource);
@@ -218,26 +217,26 @@ namespace HTKK
                                 viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol50 - 1].Value = oldview.Cells[cellLoaiToKhai.CellTemplate.RowIndex - 1, cellLoaiToKhai.CellTemplate.ColIndex - 1].Value;
                             }
                             viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol32 - 1].Value = cellMCTToKhaiDieuChinh.Controltype;
-                            viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol34 - 1].Value = str;
-                            viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol35 - 1].Value = string.IsNullOrEmpty(str3) ? "0" : str3;
+                            viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol34 - 1].Value = loaiChiTieu;
+                            viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol35 - 1].Value = string.IsNullOrEmpty(strManual) ? "0" : strManual;
                             viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol41 - 1].Value = viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol15 - 1].Value;
                             viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol43 - 1].Value = "";
-                            string str13 = !string.IsNullOrEmpty(str5) ? str5 : ((datacellwithprefixpath != null) ? Convert.ToString(oldview.Cells[datacellwithprefixpath.CellTemplate.RowIndex - 1, datacellwithprefixpath.CellTemplate.ColIndex - 1].Value) : "");
-                            if (!string.IsNullOrEmpty(str13))
+                            string prefixValue = !string.IsNullOrEmpty(strPrefix) ? strPrefix : ((datacellwithprefixpath != null) ? Convert.ToString(oldview.Cells[datacellwithprefixpath.CellTemplate.RowIndex - 1, datacellwithprefixpath.CellTemplate.ColIndex - 1].Value) : "");
+                            if (!string.IsNullOrEmpty(prefixValue))
                             {
-                                viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol43 - 1].Value = str13;
+                                viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol43 - 1].Value = prefixValue;
                             }
-                            if (!string.IsNullOrEmpty(str13) && (str != "2"))
+                            if (!string.IsNullOrEmpty(prefixValue) && (loaiChiTieu != "2"))
                             {
                                 string strLastKeyCT = viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol8 - 1].Text.Trim();
-                                if (!strLastKeyCT.StartsWith(str13))
+                                if (!strLastKeyCT.StartsWith(prefixValue))
                                 {
-                                    viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol8 - 1].Value = GeneralFunctions.FormatKey2(str13, strLastKeyCT, " - ");
+                                    viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol8 - 1].Value = GeneralFunctions.FormatKey2(prefixValue, strLastKeyCT, " - ");
                                 }
                             }
-                            this.UpdateCtForDoiTac(str, intCTRowStart + nextRow);
+                            this.UpdateCtForDoiTac(loaiChiTieu, intCTRowStart + nextRow);
                             viewCT.Cells[(intCTRowStart + nextRow) - 1, intCol42 - 1].Value = Functions.FomartKey(tablePath, mctPath);
-                            if (!string.IsNullOrEmpty(str7))
+                            if (!string.IsNullOrEmpty(loaiThue))
                             {
                                 this.ChangeCellTypeHoachToan(intCTRowStart + nextRow, intCol28);
                                 if (oldview != null)
@@ -250,15 +249,14 @@ namespace HTKK
                         }
                         catch (Exception exception)
                         {
-                            HTKKFile.Log(MethodBase.GetCurrentMethod().Name + "header lỗi ở sheet " + str2 + " MCT " + str4, exception);
+                            HTKKFile.Log(MethodBase.GetCurrentMethod().Name + "header lỗi ở sheet " + sheetName + " MCT " + maChiTieu, exception);
                         }
                     }
                 }
                 if ((list != null) && (list.Count > 0))
                 {
-                    foreach (HTKKCMCTableInfo tableHeaderInfo in list)
+                    foreach (HTKKCMCTableInfo tableHeaderKHBS in list)
                     {
-                        HTKKCMCTableInfo tableHeaderKHBS = tableHeaderInfo;
                         try
                         {
                             if (((tableHeaderKHBS != null) && (tableHeaderKHBS.Header != null)) && ((tableHeaderKHBS.Header.StaticCells != null) && (tableHeaderKHBS.Header.StaticCells.Count > 0)))
@@ -280,8 +278,8 @@ namespace HTKK
                                 List<string> listHeaderValueKHBS = new List<string>();
                                 foreach (HTKKCMCCellInfo hCell in headderDataCells)
                                 {
-                                    string str17 = hCell.Value;
-                                    listHeaderValueKHBS.Add(str17);
+                                    string headerValue = hCell.Value;
+                                    listHeaderValueKHBS.Add(headerValue);
                                 }
                                 if (GeneralFunctions.CheckInListEmpty(listHeaderValueKHBS))
                                 {
@@ -299,7 +297,7 @@ namespace HTKK
                                 int intIndexcellGCNKhauTruKHBS = tableHeaderKHBS.Header.StaticCells.FindIndex((f => f.ControlName == dvtPath));
                                 HTKKCMCCellInfo cellMaCQTKHBS = tableHeaderKHBS.Header.StaticCells.FirstOrDefault<HTKKCMCCellInfo>((f => f.ControlName == prefixPath));
                                 int intIndexcellMaCQTKHBS = tableHeaderKHBS.Header.StaticCells.FindIndex((f => f.ControlName == prefixPath));
-                                string str18 = (cellMCQuanLyThuKHBS != null) ? cellMCQuanLyThuKHBS.Value : "";
+                                string strMaCQTKHBS = (cellMCQuanLyThuKHBS != null) ? cellMCQuanLyThuKHBS.Value : "";
                                 if ((cellMCT_KHBS_LanTruoc == null) && (tableHeaderKHBS.Header.StaticCells.Count > 0))
                                 {
                                     continue;
@@ -310,15 +308,15 @@ namespace HTKK
                                 int intCTRowStartX = tableCTX.Location.DataLocationTemplateRowStart;
                                 ICellType typeview = viewCTX.Cells[0, 0].CellType;
                                 TextCellType textCellType = new TextCellType();
-                                if ((!string.IsNullOrEmpty(str18) && !this.checkExitsTrongsView(viewCTX, tableCTX, intCol24, str18, intCol25, strCaption)) || (string.IsNullOrEmpty(str18) && !this.checkExitsTrongsView(viewCTX, tableCTX, intCol8, strKeyKHBS, intCol25, strCaption)))
+                                if ((!string.IsNullOrEmpty(strMaCQTKHBS) && !this.checkExitsTrongsView(viewCTX, tableCTX, intCol24, strMaCQTKHBS, intCol25, strCaption)) || (string.IsNullOrEmpty(strMaCQTKHBS) && !this.checkExitsTrongsView(viewCTX, tableCTX, intCol8, strKeyKHBS, intCol25, strCaption)))
                                 {
-                                    string str20 = "";
+                                    string strValueLanTruocKHBS = "";
                                     if (cellMCT_KHBS_LanTruoc != null)
                                     {
-                                        str20 = FormatValueLanTruocStatic(cellMCT_KHBS_LanTruoc, cellMCT_KHBS_LanTruoc.Value);
+                                        strValueLanTruocKHBS = FormatValueLanTruocStatic(cellMCT_KHBS_LanTruoc, cellMCT_KHBS_LanTruoc.Value);
                                     }
-                                    object obj7 = null;
-                                    string str21 = "";
+                                    object valueDieuChinhKHBS = null;
+                                    string strValueDieuChinhKHBS = "";
                                     string strMCTKHBS_LanTruoc = "";
                                     if (!string.IsNullOrEmpty(prefixPath) && (cellMaCQTKHBS != null))
                                     {
@@ -335,33 +333,32 @@ namespace HTKK
                                     HTKKCMCTableInfo detectedHeader = (oldview == null) ? null : this.DetectIndexTableHeaderBySview(oldview, tbParents, pathKHBS, listHeaderValueKHBS, tableHeaderKHBS.TablePath);
                                     if (detectedHeader != null)
                                     {
-                                        HTKKCMCCellInfo cellMCTKHBS_LanTruoc;
+                                        HTKKCMCCellInfo cellMCTKHBS;
                                         if (detectedHeader != null)
                                         {
-                                            cellMCTKHBS_LanTruoc = detectedHeader.Header.StaticCells.FirstOrDefault<HTKKCMCCellInfo>((f => f.ControlName == cellMCT_KHBS_LanTruoc.ControlName));
+                                            cellMCTKHBS = detectedHeader.Header.StaticCells.FirstOrDefault<HTKKCMCCellInfo>((f => f.ControlName == cellMCT_KHBS_LanTruoc.ControlName));
                                         }
                                         else
                                         {
-                                            cellMCTKHBS_LanTruoc = null;
+                                            cellMCTKHBS = null;
                                         }
-                                        HTKKCMCCellInfo cellMCTKHBS = cellMCTKHBS_LanTruoc;
                                         if (oldview != null)
                                         {
                                             if (cellMCT_KHBS_LanTruoc.Controltype == "16")
                                             {
-                                                obj7 = oldview.Cells[cellMCTKHBS.CellTemplate.RowIndex - 1, cellMCTKHBS.CellTemplate.ColIndex - 1].Value;
+                                                valueDieuChinhKHBS = oldview.Cells[cellMCTKHBS.CellTemplate.RowIndex - 1, cellMCTKHBS.CellTemplate.ColIndex - 1].Value;
                                             }
                                             else
                                             {
-                                                obj7 = oldview.Cells[cellMCTKHBS.CellTemplate.RowIndex - 1, cellMCTKHBS.CellTemplate.ColIndex - 1].Text.Trim();
+                                                valueDieuChinhKHBS = oldview.Cells[cellMCTKHBS.CellTemplate.RowIndex - 1, cellMCTKHBS.CellTemplate.ColIndex - 1].Text.Trim();
                                             }
                                         }
                                     }
-                                    str21 = FormatValueDieuChinhStatic(cellMCT_KHBS_LanTruoc, obj7);
+                                    strValueDieuChinhKHBS = FormatValueDieuChinhStatic(cellMCT_KHBS_LanTruoc, valueDieuChinhKHBS);
                                     bool isChangedKHBS = false;
-                                    if ((!string.IsNullOrEmpty(str20) || !string.IsNullOrEmpty(str21)) && ((str20 == null) || (str20.ToLower().Trim() != str21.ToLower().Trim())))
+                                    if ((!string.IsNullOrEmpty(strValueLanTruocKHBS) || !string.IsNullOrEmpty(strValueDieuChinhKHBS)) && ((strValueLanTruocKHBS == null) || (strValueLanTruocKHBS.ToLower().Trim() != strValueDieuChinhKHBS.ToLower().Trim())))
                                     {
-                                        isChangedKHBS = !((str20 != null) && (str21 != null) && GeneralFunctions.IsNumeric(str20) && GeneralFunctions.IsNumeric(str21)) || (Convert.ToDouble(str20) != Convert.ToDouble(str21));
+                                        isChangedKHBS = !((strValueLanTruocKHBS != null) && (strValueDieuChinhKHBS != null) && GeneralFunctions.IsNumeric(strValueLanTruocKHBS) && GeneralFunctions.IsNumeric(strValueDieuChinhKHBS)) || (Convert.ToDouble(strValueLanTruocKHBS) != Convert.ToDouble(strValueDieuChinhKHBS));
                                     }
                                     if (!isChangedKHBS)
                                     {
@@ -371,20 +368,20 @@ namespace HTKK
                                     {
                                         GeneralFunctions.InsertTableRow(viewCTX, (intCTRowStartX + nextRow) - 1, -1, (intCTRowStartX + nextRow) - 1, -1, -1, WinSettings.ToKhaiInfo.SheetInfos[intindexsheetCTX], ToTableindex);
                                     }
-                                    this.ThongTinThemChoKHBSMoi(viewCTX, intCTRowStartX + nextRow, intCol26, intsheetindex, intCol27, str2, intCol40, str7);
+                                    this.ThongTinThemChoKHBSMoi(viewCTX, intCTRowStartX + nextRow, intCol26, intsheetindex, intCol27, sheetName, intCol40, loaiThue);
                                     strKeyKHBS = GeneralFunctions.ListToString(listHeaderValueKHBS, " - ");
                                     if (!string.IsNullOrEmpty(prefixPath) && ((cellMaCQTKHBS != null) && !string.IsNullOrEmpty(strMCTKHBS_LanTruoc)))
                                     {
                                         strKeyKHBS = strKeyKHBS.Replace(" - " + strMCTKHBS_LanTruoc, "");
                                     }
                                     viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol8 - 1].Value = strKeyKHBS;
-                                    viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol24 - 1].Value = str18;
+                                    viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol24 - 1].Value = strMaCQTKHBS;
                                     viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol25 - 1].Value = strCaption;
-                                    viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol45 - 1].Value = str4;
+                                    viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol45 - 1].Value = maChiTieu;
                                     if ((oldview != null) && (detectedHeader != null))
                                     {
-                                        bool flag = GeneralFunctions.UpsertCellType(intindexsheetCTX, intCTRowStartX + nextRow, intCol28, oldview, cellMCT_KHBS_LanTruoc.CellTemplate.RowIndex, cellMCT_KHBS_LanTruoc.CellTemplate.ColIndex);
-                                        if (flag)
+                                        bool cellTypeUpserted = GeneralFunctions.UpsertCellType(intindexsheetCTX, intCTRowStartX + nextRow, intCol28, oldview, cellMCT_KHBS_LanTruoc.CellTemplate.RowIndex, cellMCT_KHBS_LanTruoc.CellTemplate.ColIndex);
+                                        if (cellTypeUpserted)
                                         {
                                             FormatCol4567(intindexsheetCTX, intCTRowStartX + nextRow, intCol28, viewCTX, intCol16, intCol28, intCol41, intCol52);
                                         }
@@ -399,11 +396,11 @@ namespace HTKK
                                     }
                                     if (cellMCT_KHBS_LanTruoc.Controltype == "16")
                                     {
-                                        viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol16 - 1].Value = GeneralFunctions.IsNumeric(str20) ? ((object)Convert.ToDouble(str20)) : ((object)0.0);
+                                        viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol16 - 1].Value = GeneralFunctions.IsNumeric(strValueLanTruocKHBS) ? ((object)Convert.ToDouble(strValueLanTruocKHBS)) : ((object)0.0);
                                     }
                                     else
                                     {
-                                        viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol16 - 1].Value = str20;
+                                        viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol16 - 1].Value = strValueLanTruocKHBS;
                                     }
                                     if (cellMCT_KHBS_LanTruoc.Controltype == "16")
                                     {
@@ -418,13 +415,13 @@ namespace HTKK
                                     viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol30 - 1].Value = intTieuMucKHBS;
                                     viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol55 - 1].Value = intNopThua;
                                     viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol32 - 1].Value = cellMCT_KHBS_LanTruoc.Controltype;
-                                    viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol34 - 1].Value = str;
-                                    viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol35 - 1].Value = string.IsNullOrEmpty(str3) ? "0" : str3;
+                                    viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol34 - 1].Value = loaiChiTieu;
+                                    viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol35 - 1].Value = string.IsNullOrEmpty(strManual) ? "0" : strManual;
                                     viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol41 - 1].Value = viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol15 - 1].Value;
                                     viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol43 - 1].Value = "";
-                                    this.UpdateCtForDoiTac(str, intCTRowStartX + nextRow);
+                                    this.UpdateCtForDoiTac(loaiChiTieu, intCTRowStartX + nextRow);
                                     viewCTX.Cells[(intCTRowStartX + nextRow) - 1, intCol42 - 1].Value = Functions.FomartKey(tablePath, mctPath);
-                                    if (!string.IsNullOrEmpty(str7))
+                                    if (!string.IsNullOrEmpty(loaiThue))
                                     {
                                         this.ChangeCellTypeHoachToan(intCTRowStartX + nextRow, intCol28);
                                         if (oldview != null)
@@ -437,16 +434,16 @@ namespace HTKK
                                 }
                             }
                         }
-                        catch (Exception exception2)
+                        catch (Exception exception)
                         {
-                            HTKKFile.Log(MethodBase.GetCurrentMethod().Name + "header lỗi ở sheet " + str2 + " MCT " + str4, exception2);
+                            HTKKFile.Log(MethodBase.GetCurrentMethod().Name + "header lỗi ở sheet " + sheetName + " MCT " + maChiTieu, exception);
                         }
                     }
                 }
             }
-            catch (Exception exception3)
+            catch (Exception exception)
             {
-                HTKKFile.Log(MethodBase.GetCurrentMethod().Name + "header lỗi ở sheet " + str2 + " MCT " + str4, exception3);
+                HTKKFile.Log(MethodBase.GetCurrentMethod().Name + "header lỗi ở sheet " + sheetName + " MCT " + maChiTieu, exception);
             }
             return nextRow;
         }
