@@ -11,7 +11,16 @@ namespace HTKK.Tests.Foundation
     public class SignatureTests
     {
         // Mono has no CertificateRequest: the test certificate is made with Mono.Security.
+        // Mono's PKCS#12 import now and then leaves the private key out: such a certificate is made again.
         internal static X509Certificate2 MakeCertificate(string mst, DateTime from, DateTime to)
+        {
+            X509Certificate2 certificate;
+            do certificate = MakeCertificateOnce(mst, from, to);
+            while (certificate.PrivateKey == null);
+            return certificate;
+        }
+
+        private static X509Certificate2 MakeCertificateOnce(string mst, DateTime from, DateTime to)
         {
             var rsa = new RSACryptoServiceProvider(2048);
             string subject = "CN=Cong ty A, OU=MST:" + mst;
