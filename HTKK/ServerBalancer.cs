@@ -179,10 +179,15 @@ using System.ComponentModel;
         }
         
         /// <remarks/>
-        public System.IAsyncResult BeginGetLastestVersionCode(string maSoThue, string clientGuid, System.AsyncCallback callback, object asyncState) {
+        public System.IAsyncResult BeginGetLastestVersionCode(string maSoThue, string clientGuid, string curr_version, string tenCQTCapCuc, string maCQTCapCuc, string tenCQTNoiNop, string maCQTNoiNop, System.AsyncCallback callback, object asyncState) {
             return this.BeginInvoke("GetLastestVersionCode", new object[] {
                         maSoThue,
-                        clientGuid}, callback, asyncState);
+                        clientGuid,
+                        curr_version,
+                        tenCQTCapCuc,
+                        maCQTCapCuc,
+                        tenCQTNoiNop,
+                        maCQTNoiNop}, callback, asyncState);
         }
         
         /// <remarks/>
@@ -197,18 +202,23 @@ using System.ComponentModel;
         }
         
         /// <remarks/>
-        public void GetLastestVersionCodeAsync(string maSoThue, string clientGuid) {
-            this.GetLastestVersionCodeAsync(maSoThue, clientGuid, null);
+        public void GetLastestVersionCodeAsync(string maSoThue, string clientGuid, string curr_version, string tenCQTCapCuc, string maCQTCapCuc, string tenCQTNoiNop, string maCQTNoiNop) {
+            this.GetLastestVersionCodeAsync(maSoThue, clientGuid, curr_version, tenCQTCapCuc, maCQTCapCuc, tenCQTNoiNop, maCQTNoiNop, null);
         }
         
         /// <remarks/>
-        public void GetLastestVersionCodeAsync(string maSoThue, string clientGuid, object userState) {
+        public void GetLastestVersionCodeAsync(string maSoThue, string clientGuid, string curr_version, string tenCQTCapCuc, string maCQTCapCuc, string tenCQTNoiNop, string maCQTNoiNop, object userState) {
             if ((this.GetLastestVersionCodeOperationCompleted == null)) {
                 this.GetLastestVersionCodeOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetLastestVersionCodeOperationCompleted);
             }
             this.InvokeAsync("GetLastestVersionCode", new object[] {
                         maSoThue,
-                        clientGuid}, this.GetLastestVersionCodeOperationCompleted, userState);
+                        clientGuid,
+                        curr_version,
+                        tenCQTCapCuc,
+                        maCQTCapCuc,
+                        tenCQTNoiNop,
+                        maCQTNoiNop}, this.GetLastestVersionCodeOperationCompleted, userState);
         }
         
         private void OnGetLastestVersionCodeOperationCompleted(object arg) {

@@ -690,7 +690,7 @@ namespace HTKK
         /// Change value True/False to 1/0
         /// </summary>
         /// <param name="value"></param>
-        public static void ChangeValue(string value, string controlType)
+        public static void ChangeValue(ref string value, string controlType)
         {
 
             try
